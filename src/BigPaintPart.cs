@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class BigPaintPart : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,195 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Online play and leaderboard hooks. Leaderboard and room calls here have empty bodies, and the
+/// send methods build the message bytes but do not send them.
+/// </summary>
+public class GPGSActions : ALRORIOSingleton<GPGSActions>
+{
+    public string lead_ID;
+    public string _lastReceivedMessage = string.Empty;
+    public bool _isGameInProgress;
+    public bool _isGameOver;
+    bool callOverOnce;
+    public float _lastMessageTime;
+
+    public bool isSingle;
+
+    public void QuitMatch() {
+        Time.timeScale = 1;
+        ALRORIOSingleton<GameManager>.I.EndGame("Fail");
+    }
+
+    public void AuthUser(){
+        Debug.Log("trying to auth");
+    }
+
+    public void ShowLeaderboard(string leaderboardID)
+    {
+    }
+
+    public void LoadScoresForLeaderboard(string lead_ID)
+    {
+    }
+
+    public void SubmitLeaderboardScore(int score)
+    {
+    }
+
+    public void SubmitScoreForLeaderboard(string lid, int score)
+    {
+    }
+
+    public void ShowLeaderboards()
+    {
+    }
+
+    public void GetLeaderBoardMeta()
+    {
+    }
+
+    #region MultiPlayer
+
+    public void StartQuickMatch()
+    {
+    }
+
+    public string GetCurrentParticipantId()
+    {
+        return string.Empty;
+    }
+
+    public void ShowShare(string url)
+    {
+    }
+
+    public void SendMessageUnreliable()
+    {
+        byte[] message = System.Text.Encoding.UTF8.GetBytes("Current time: " + System.DateTime.Now);
+    }
+
+    public void SendTransformUnreliable(string code, float ppX, float ppY, float ppZ, float prX, float prY, float prZ,
+                                        float pvX, float pvY, float pvZ,
+                                        float swI, float gI, float bI,
+                                        bool forward, int lcp)
+    {
+        // Comma-separated transform packet, with floats at two decimals, for example 1.234 becomes
+        // "1.23". The field order is part of the message format.
+        byte[] message = System.Text.Encoding.UTF8.GetBytes(
+            code + "," +
+            ppX.ToString("F2") + "," + ppY.ToString("F2") + "," + ppZ.ToString("F2") + "," +
+            prX.ToString("F2") + "," + prY.ToString("F2") + "," + prZ.ToString("F2") + "," +
+            pvX.ToString("F2") + "," + pvY.ToString("F2") + "," + pvZ.ToString("F2") + "," +
+            swI.ToString("F2") + "," + gI.ToString("F2") + "," + bI.ToString("F2") + "," +
+            forward + "," +
+            lcp);
+    }
+
+    public void SendInputUnreliable(float steer, float throttle, float brake)
+    {
+        byte[] message = System.Text.Encoding.UTF8.GetBytes("I," + steer + "," + throttle + "," + brake);
+    }
+    
+    public void SendPositionUnreliable(bool status)
+    {
+        byte[] message = System.Text.Encoding.UTF8.GetBytes("P," + status);
+    }
+
+    public void SendQuitUnreliable()
+    {
+        byte[] message = System.Text.Encoding.UTF8.GetBytes("PlayerQuit");
+    }
+
+    public void SendCarIdReliable(int carIndex)
+    {
+        byte[] message = System.Text.Encoding.UTF8.GetBytes("C," + carIndex);
+    }
+
+    #endregion
+
+    public void LeaveRoom()
+    {
+    }
+
+    void Start()
+    {
+    }
+
+    public bool IsSignedIn()
+    {
+        return true;
+    }
+
+    #region QuickMatch
+
+    public void QuickSceneMatch(string levelNum) {
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + levelNum);
+        // Both keys hold the same "Level N" name.
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + levelNum);
+        // Multiplayer waits for the room event to load the scene, while single player loads it
+        // straight away.
+        isSingle = false;
+    }
+
+    public void QuickSceneMatchSingle(string levelNum)
+    {
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + levelNum);
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + levelNum);
+        isSingle = true;
+        Application.LoadLevel("GameSceneSP");
+    }
+
+	public void QuitMatchMainMenu()
+	{
+    }
+    #endregion
+
+    void Update()
+    {
+        // Runs every frame while a match is in progress, so LoadLevel is called again and again
+        // until this object goes away or the flag clears.
+        if (_isGameInProgress && !isSingle)
+        {
+            Application.LoadLevel("GameSceneMP");
+        }
+
+        // callOverOnce makes game-over handling run only once per instance.
+        if (_isGameOver && !callOverOnce)
+        {
+            _isGameInProgress = false;
+            callOverOnce = true;
+        }
+
+    }
+
+    void OnEnable() { }
+
+    void OnDisable() { }
+
+    void onWaitingRoomCompletedEvent(bool didSucceed)
+    {
+        _isGameInProgress = didSucceed;
+    }
+
+    void onDisconnectedOrLeftRoom()
+    {
+        _isGameInProgress = false;
+    }
+
+    void onRealTimeMessageReceivedEvent(string senderParticipantId, byte[] message)
+    {
+        string msg = System.Text.Encoding.UTF8.GetString(message);
+        // The raw payload goes to string.Format, so braces in it can throw.
+        _lastReceivedMessage = string.Format(msg);
+
+        // Requires an MP_GameManager on the same GameObject.
+        _lastMessageTime = gameObject.GetComponent<MP_GameManager>().timeSinceStart;
+        // The peer's quit message marks the game over and flags the quit as a disconnect.
+        if (msg == "PlayerQuit") {
+            _isGameOver = true;
+            gameObject.GetComponent<MP_GameManager>().disconnectQuit = true;
+        }
+
+    }
+}

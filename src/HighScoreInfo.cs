@@ -1,0 +1,72 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HighScoreInfo : MonoBehaviour
+{
+    public Text highScoreAlert;
+
+    private int roundGameScore;
+    private int thisRoundScore;
+
+    // Use this for initialization
+    private void Start()
+    {
+        // Picks the stored best and this round's score by mode: endless and survival compare round
+        // cash, special mode compares opponents killed.
+        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == false && ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        {
+            // GetInt returns 0 for a missing key, so a first round with a non-negative score
+            // counts as a new best. Keys are prefixed by getPrefsPrefix().
+            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashEndless");
+            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
+        }
+
+        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == true && ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        {
+            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashSurvival");
+            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
+        }
+
+        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == true)
+        {
+            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundSpecial");
+            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().deadOpponentCount;
+        }
+
+        // A tie counts as a new high score; only the non-special modes show a dollar sign.
+        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        {
+            if (thisRoundScore >= roundGameScore)
+            {
+                gameObject.GetComponent<Text>().text = "Best so far: $" + thisRoundScore.ToString();
+                highScoreAlert.text = "NEW HIGH SCORE!";
+                highScoreAlert.gameObject.SetActive(true);
+            }
+            else
+            {
+                gameObject.GetComponent<Text>().text = "Best so far: $" + roundGameScore.ToString();
+                highScoreAlert.text = "NEW HIGH SCORE!";
+                highScoreAlert.gameObject.SetActive(false);
+            }
+        }
+        else if (thisRoundScore >= roundGameScore)
+        {
+            gameObject.GetComponent<Text>().text = "Best so far: " + thisRoundScore.ToString();
+            highScoreAlert.text = "NEW HIGH SCORE!";
+            highScoreAlert.gameObject.SetActive(true);
+        }
+        else
+        {
+            gameObject.GetComponent<Text>().text = "Best so far: " + roundGameScore.ToString();
+            highScoreAlert.text = "NEW HIGH SCORE!";
+            highScoreAlert.gameObject.SetActive(false);
+        }
+
+        // Test drive overrides whatever text and alert the comparisons above set.
+        if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+        {
+            gameObject.GetComponent<Text>().text = "TEST DRIVE";
+            highScoreAlert.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class LookAtPart : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,85 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// End-of-match summary. What it shows depends on race, speed-parking and solo or multiplayer mode.
+/// </summary>
+public class RaceInfoUI : MonoBehaviour
+{
+    private Text label;
+
+    public Text unlockedYeah;
+    public const string format = "{0:00}:{1:00}";
+
+    // Use this for initialization
+    void Start()
+    {
+        label = gameObject.GetComponent<Text>();
+
+        if (!ALRORIOSingleton<GameManager>.I.isRace)
+        {
+            if (ALRORIOSingleton<GameManager>.I.isSpeedParking && ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+            {
+                // Whole minutes and leftover seconds, for example 125.7 gives 02:05.
+                int minutes = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) / 60f);
+                int seconds = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) - (minutes * 60));
+
+                string tmp = string.Format(format, minutes, seconds);
+                label.text = "Time played: " + tmp + "\n\nYou got " + ALRORIOSingleton<GameManager>.I.newStarsForThisLevel + " stars.";
+            }
+            else if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer && !ALRORIOSingleton<GameManager>.I.isSpeedParking)
+            {
+                label.text = "Your time: " + ALRORIOSingleton<GameManager>.I.playerTime.ToString("F2") + " sec" + "\n" +
+                           "Opponent time: " + ALRORIOSingleton<GameManager>.I.opponentTime.ToString("F2") + " sec";
+
+            }
+            else
+            {
+                label.text = "Your time: " + ALRORIOSingleton<GameManager>.I.playerTime.ToString("F2") + " sec";
+            }
+        }
+        else
+        {
+            PositionManager pm = ALRORIOSingleton<SimulatorManager>.I.currentActiveLevel.GetComponent<PositionManager>();
+            label.text = string.Empty;
+            int counter = 0;
+            int playerPos = 0;
+            // pm.times must have at least as many entries as pm.names, since both are read with
+            // the same index.
+            foreach (var indivName in pm.names)
+            {
+                string lapTime = pm.times[counter];
+
+                if (indivName == "Player")
+                {
+                    label.text += (counter + 1) + ". " + indivName + " \t\t\t\t\t" + lapTime + "\n\r";
+                    playerPos = counter;
+                }
+                else if (indivName == "NaN")
+                {
+                    // Opponent entries named "NaN" are shown by their position instead.
+                    label.text += (counter + 1) + ". " + "Opponent " + (counter + 1) + " \t\t" + lapTime + "\n\r";
+                }
+                else
+                {
+                    label.text += (counter + 1) + ". " + indivName + " \t\t" + lapTime + "\n\r";
+                }
+                counter++;
+            }
+
+            // First place shows the unlock text as set up in the scene. Any other place replaces
+            // it with the loss message.
+            if (playerPos == 0)
+            {
+                unlockedYeah.gameObject.SetActive(true);
+            }
+            else
+            {
+                unlockedYeah.text = "You lost. Better luck next time :(";
+                unlockedYeah.gameObject.SetActive(true);
+            }
+
+        }
+    }
+}

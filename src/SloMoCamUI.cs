@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Blinks the background and label every 0.3 s for as long as this component is enabled.
+/// </summary>
+public class SloMoCamUI : MonoBehaviour
+{
+
+	public GameObject bgImg;
+	public GameObject textLabel;
+
+	void OnEnable()
+	{
+		bgImg.SetActive(true);
+		textLabel.SetActive(true);
+
+		StartCoroutine(Blink());
+	}
+
+	void OnDisable()
+	{
+		StopCoroutine(Blink());
+		bgImg.SetActive(false);
+		textLabel.SetActive(false);
+
+	}
+
+	/// <summary>
+	/// Loops forever, so it only stops when the object is disabled, which halts its coroutines.
+	/// </summary>
+	IEnumerator Blink()
+	{
+		while(true)
+		{
+			yield return new WaitForSeconds(0.3f);
+			bgImg.SetActive(false);
+			textLabel.SetActive(false);
+
+			yield return new WaitForSeconds(0.3f);
+			bgImg.SetActive(true);
+			textLabel.SetActive(true);
+		}
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

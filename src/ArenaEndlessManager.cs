@@ -320,13 +320,12 @@ public class ArenaEndlessManager : MonoBehaviour
             //check for big cars or reg car : BigVehicleMode
             if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode)
             {
-                // For big vehicles the top is clamped to the list length. The bottom is reset to
-                // 0, so the whole list becomes eligible.
+                // For big vehicles the top is clamped to the list length, the bottom at 0.
                 if (maxIndex >= VehicleList.Instance.bigAiCars.Length)
                 {
                     maxIndex = VehicleList.Instance.bigAiCars.Length;
-                    minIndex = 0;
                 }
+                minIndex = Mathf.Max(minIndex, 0);
                 carIndex = Random.Range(minIndex, maxIndex);
                 opponentCar = (GameObject)Instantiate(VehicleList.Instance.bigAiCars[carIndex], spawnPosition[positionIndex].transform.position, spawnPosition[positionIndex].transform.rotation);
             }
@@ -785,10 +784,6 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void AddCashUponHit(int partValue)
     {
-        if (specialMode)
-        {
-        }
-        else
         {
             if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
             {
@@ -992,7 +987,12 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void WatchVideoForHealth()
     {
-
+        // Offered once per round; time holds until the refill or "no thanks" restores it.
+        if (offeredRefillOnce || !ALRORIOSingleton<GameManager>.I.inGame)
+            return;
+        offeredRefillOnce = true;
+        MenuHandlerGameplay.Instance.refillPopup.SetActive(true);
+        Time.timeScale = 0;
     }
 
     public void VideoNoThanks()

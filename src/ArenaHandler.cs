@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Lean.Touch;
 using System.Linq;
 
 /// <summary>
@@ -32,6 +31,8 @@ public class ArenaHandler : MonoBehaviour {
     }
     void Start()
     {
+        playerCar = GameManager.I.playerObject;
+        SpawnAI();
         StartCoroutine("CountDown");
     }
 

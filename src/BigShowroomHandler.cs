@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lean.Touch;
 using UnityEngine.UI;
 using Lean.Localization;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Builds the ordered checkpoint list for the active level. Slot 0 is the spawn point, followed by

@@ -94,7 +94,7 @@ public class ComboManager : MonoBehaviour
             Time.timeScale = GameManager.I.globalTimeScale/2;
             crashSloMoCam.gameObject.SetActive(true);
         }
-        else
+        else if (crashSloMoCam.activeSelf)
         {
             Time.timeScale = GameManager.I.globalTimeScale;
             crashSloMoCam.gameObject.SetActive(false);

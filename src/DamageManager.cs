@@ -58,8 +58,8 @@ public class DamageManager : MonoBehaviour
             ApplyColorValues();
         }
 
-        // This goes out for the player as well as for opponents.
-        SimulatorManager.I.gameObject.SendMessage("RegisterOpponent", SendMessageOptions.DontRequireReceiver);
+        if (isAI)
+            SimulatorManager.I.gameObject.SendMessage("RegisterOpponent", SendMessageOptions.DontRequireReceiver);
 
 
 

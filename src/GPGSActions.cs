@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Online play and leaderboard hooks. Leaderboard and room calls here have empty bodies, and the
-/// send methods build the message bytes but do not send them.
+/// Online play and leaderboard hooks: leaderboards through Social, the quick-match room through
+/// the multiplayer service.
 /// </summary>
 public class GPGSActions : ALRORIOSingleton<GPGSActions>
 {
@@ -23,10 +23,12 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void AuthUser(){
         Debug.Log("trying to auth");
+        Social.localUser.Authenticate(null);
     }
 
     public void ShowLeaderboard(string leaderboardID)
     {
+        Social.ShowLeaderboardUI();
     }
 
     public void LoadScoresForLeaderboard(string lead_ID)
@@ -35,14 +37,17 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void SubmitLeaderboardScore(int score)
     {
+        SubmitScoreForLeaderboard(lead_ID, score);
     }
 
     public void SubmitScoreForLeaderboard(string lid, int score)
     {
+        Social.ReportScore(score, lid, null);
     }
 
     public void ShowLeaderboards()
     {
+        Social.ShowLeaderboardUI();
     }
 
     public void GetLeaderBoardMeta()
@@ -53,6 +58,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void StartQuickMatch()
     {
+        GPGSMultiplayer.CreateQuickMatch();
     }
 
     public string GetCurrentParticipantId()
@@ -67,6 +73,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
     public void SendMessageUnreliable()
     {
         byte[] message = System.Text.Encoding.UTF8.GetBytes("Current time: " + System.DateTime.Now);
+        GPGSMultiplayer.room?.SendMessageToAll(false, message);
     }
 
     public void SendTransformUnreliable(string code, float ppX, float ppY, float ppZ, float prX, float prY, float prZ,
@@ -84,36 +91,43 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
             swI.ToString("F2") + "," + gI.ToString("F2") + "," + bI.ToString("F2") + "," +
             forward + "," +
             lcp);
+        GPGSMultiplayer.room?.SendMessageToAll(false, message);
     }
 
     public void SendInputUnreliable(float steer, float throttle, float brake)
     {
         byte[] message = System.Text.Encoding.UTF8.GetBytes("I," + steer + "," + throttle + "," + brake);
+        GPGSMultiplayer.room?.SendMessageToAll(false, message);
     }
     
     public void SendPositionUnreliable(bool status)
     {
         byte[] message = System.Text.Encoding.UTF8.GetBytes("P," + status);
+        GPGSMultiplayer.room?.SendMessageToAll(false, message);
     }
 
     public void SendQuitUnreliable()
     {
         byte[] message = System.Text.Encoding.UTF8.GetBytes("PlayerQuit");
+        GPGSMultiplayer.room?.SendMessageToAll(false, message);
     }
 
     public void SendCarIdReliable(int carIndex)
     {
         byte[] message = System.Text.Encoding.UTF8.GetBytes("C," + carIndex);
+        GPGSMultiplayer.room?.SendMessageToAll(true, message);
     }
 
     #endregion
 
     public void LeaveRoom()
     {
+        GPGSMultiplayer.room?.Leave();
     }
 
     void Start()
     {
+        AuthUser();
     }
 
     public bool IsSignedIn()
@@ -147,9 +161,8 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     void Update()
     {
-        // Runs every frame while a match is in progress, so LoadLevel is called again and again
-        // until this object goes away or the flag clears.
-        if (_isGameInProgress && !isSingle)
+        // Loads the match scene once while a match is in progress.
+        if (_isGameInProgress && !isSingle && Application.loadedLevelName != "GameSceneMP")
         {
             Application.LoadLevel("GameSceneMP");
         }
@@ -163,9 +176,19 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     }
 
-    void OnEnable() { }
+    void OnEnable()
+    {
+        GPGSMultiplayer.onWaitingRoomCompletedEvent += onWaitingRoomCompletedEvent;
+        GPGSMultiplayer.onDisconnectedOrLeftRoom += onDisconnectedOrLeftRoom;
+        GPGSMultiplayer.onRealTimeMessageReceivedEvent += onRealTimeMessageReceivedEvent;
+    }
 
-    void OnDisable() { }
+    void OnDisable()
+    {
+        GPGSMultiplayer.onWaitingRoomCompletedEvent -= onWaitingRoomCompletedEvent;
+        GPGSMultiplayer.onDisconnectedOrLeftRoom -= onDisconnectedOrLeftRoom;
+        GPGSMultiplayer.onRealTimeMessageReceivedEvent -= onRealTimeMessageReceivedEvent;
+    }
 
     void onWaitingRoomCompletedEvent(bool didSucceed)
     {
@@ -185,6 +208,9 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
         // Requires an MP_GameManager on the same GameObject.
         _lastMessageTime = gameObject.GetComponent<MP_GameManager>().timeSinceStart;
+        // The peer's ready status lets the synced start go.
+        if (msg == "P,True")
+            ALRORIOSingleton<GameManager>.I.opponentReady = true;
         // The peer's quit message marks the game over and flags the quit as a disconnect.
         if (msg == "PlayerQuit") {
             _isGameOver = true;

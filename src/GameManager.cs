@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -344,7 +343,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 		if (playerObject.GetComponent<RobotController> ())
 			playerObject.GetComponent<RobotController> ().enabled = false;
 
-		MenuHandlerGameplay.Instance.EnableMenu (MenuHandlerGameplay.Instance.gameoverCanvas);
+		MenuHandlerGameplay.Instance.EnableMenu (status == "Win" ? MenuHandlerGameplay.Instance.gamewinCanvas : MenuHandlerGameplay.Instance.gameoverCanvas);
 
 		StartCoroutine (EndGameDelayed (status));
 		AdManager.I.DisplayBanner ();
@@ -508,7 +507,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 		{
 			string currentLevel = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "SelectedLevelGameObjectName");
 			string[] result = currentLevel.Split(' ');
-			string levelNum = result [1];
+			string levelNum = result [result.Length - 1];
 
 			// Loss data for this level
 			string keyTimesLost = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesLost";
@@ -881,7 +880,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 
 	void Update()
 	{
-		if (sendScoreAtFail) 
+		if (sendScoreAtFail || isFreeDrive) 
 		{
 			playerTime = TimeManager.I.getTimePassed ();
 		}
@@ -916,6 +915,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 	public void SetPlayerReady()
 	{
 		playerReady = true;
+		inGame = true;
 	}
 
 	/// <summary>

@@ -22,6 +22,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
 
     public void ShowLeaderboardForSelectedLevelIndex()
     {   
+        ALRORIOSingleton<GPGSActions>.I.ShowLeaderboard(leaderboardIds[selectedLevelIndex]);
     }
 
     public void StartTimeTrialForSelectedLevelIndex()
@@ -29,11 +30,16 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         // The selected index is zero-based and the level number one-based, so index 0 gives level
         // 1.
         int level = selectedLevelIndex + 1;
+        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        ALRORIOSingleton<GPGSActions>.I.QuickSceneMatchSingle(level.ToString());
     }
 
     public void StartMuliplayerForSelectedLevelIndex()
     {
         int level = selectedLevelIndex + 1;
+        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        ALRORIOSingleton<GPGSActions>.I.QuickSceneMatch(level.ToString());
+        ALRORIOSingleton<GPGSActions>.I.StartQuickMatch();
     }
 
     public void StartTimeTrialEndlessForSelectedLevelIndex()

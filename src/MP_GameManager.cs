@@ -71,6 +71,25 @@ public class MP_GameManager : MonoBehaviour
     }
 
     /// <summary>
+    /// After the opponent's quit, the notice counts down from disconnectNoticeTime; at
+    /// disconnectEndTime the match ends once.
+    /// </summary>
+    void Update()
+    {
+        timeSinceStart += Time.deltaTime;
+        if (!disconnectQuit || firedQuit)
+            return;
+        disconnectNotice.SetActive(true);
+        timer -= Time.deltaTime;
+        disconnectTimer.text = Mathf.Max(timer, 0f).ToString("F0");
+        if (timer <= disconnectEndTime)
+        {
+            firedQuit = true;
+            StartCoroutine(EndGameDisconnected());
+        }
+    }
+
+    /// <summary>
     /// Ending a match on disconnect counts as a win for the player who stayed. The short wait lets
     /// the current frame finish first.
     /// </summary>

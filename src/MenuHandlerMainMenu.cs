@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ALRORIOUtils;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public class MenuHandlerMainMenu : MonoBehaviour
@@ -609,9 +607,8 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	{
 		if (successful)
 		{
-			// Writes the saved total plus 1500 but leaves playerCoins alone, so the label only
-			// changes once playerCoins is read again. For example, 200 coins are saved as 1700.
-			PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins + 1500);
+			// Adds 1500 to playerCoins and saves the new total. For example, 200 coins become 1700.
+			PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins += 1500);
 		}
 		else
 		{
@@ -633,6 +630,7 @@ public class MenuHandlerMainMenu : MonoBehaviour
         // The next level is the one after the unlocked count: 3 unlocked gives "Level 4".
         int nextLevelCount = ALRORIOSingleton<MenuLevelManager>.I.unlockedLevelCount + 1;
         string nextLevelCountString = "Level " + nextLevelCount;
+        PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", nextLevelCountString);
         SetLevelStringName(nextLevelCountString);
         StartCoroutine(showAdDelayed());
         StartCoroutine(startSceneDelayed("GameScene"));
@@ -657,8 +655,8 @@ public class MenuHandlerMainMenu : MonoBehaviour
 
     public void AddBunchOfCash(int cash)
     {
-		// Replaces the saved total with cash rather than adding to it. playerCoins is not changed.
-		PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", cash);
+		// Adds cash to playerCoins and saves the new total.
+		PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", playerCoins += cash);
     }
 
     public void SetSelectedLevelType(GameObject g)

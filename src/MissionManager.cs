@@ -222,7 +222,8 @@ public class MissionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Only DestroyOpponents is counted; other types are ignored.
+    /// Only DestroyOpponents is counted; other types are ignored. A mission whose count reaches
+    /// its opponentNum is completed.
     /// </summary>
     public void UpdateActiveMissions(GameMission.Type type, int amount)
     {
@@ -239,6 +240,7 @@ public class MissionManager : MonoBehaviour
                 PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() +
                     "currentOpponentNumInMission_" + gm.missionId, currentOpponentsNum);
             }
+            CompleteActiveMissionsByType(gms.FindAll(gm => gm.currentOpponentNum >= gm.opponentNum));
         }
     }
 }

@@ -97,13 +97,14 @@ public class RewardsHandler : MonoBehaviour
         rewardOKView.SetActive(true);
         SoundEffects(rewardClip);
         MenuHandlerMainMenu.Instance.playerCoins += rewardAmount;
-        MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString();
+        MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString("D6");
         // SAVE
         PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
 
-        // Blocks further rewards this session and writes the reward time so the cooldown carries
-        // over restarts.
+        // Blocks further rewards this session (also for buttons that register later) and writes the
+        // reward time so the cooldown carries over restarts.
         canWatch = false;
+        total = 0;
 
         var tmp = SetPrefString(DateTime.Now);
         writePrefString(tmp);
@@ -116,8 +117,7 @@ public class RewardsHandler : MonoBehaviour
     {
         SoundEffects(rewardClip);
         MenuHandlerMainMenu.Instance.playerCoins += amount;
-        // Unlike TriggerReward, the label is zero-padded here to six digits, for example 1234
-        // becomes "001234".
+        // The label is zero-padded to six digits, for example 1234 becomes "001234".
         MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString("D6");
         // SAVE
         PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins); 
@@ -331,7 +331,7 @@ public class RewardsHandler : MonoBehaviour
 
     private void LoadLevelSelectionBasedOnGameType()
     {
-        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.RegularMode ||
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.ArenaEndless ||
             ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode ||
             ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {

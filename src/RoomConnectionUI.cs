@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Room-join countdown. When it hits zero, back and retry buttons appear. The countdown itself only

@@ -241,8 +241,9 @@ public class TuningHandler : ALRORIOSingleton<TuningHandler> {
         MenuHandlerMainMenu.Instance.playerCoins -= selectedPart.partChangePrice;
         PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
 
-        // The key is per car and per slot object name; TuningPart reads it back as the owned part.
-        PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "_carIndex_" + this.selectedCarIndex + "_part_" + this.selectedPart.gameObject.name, selectedPart.activePartIndex);
+        // The key is per car (the one shown, as TuningPart reads it in the menu) and per slot object
+        // name; TuningPart reads it back as the owned part.
+        PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "_carIndex_" + Showroom.Instance.carIndex + "_part_" + this.selectedPart.gameObject.name, selectedPart.activePartIndex);
         // Marks the bought part as owned, so NoPartChange and the buy checks keep it.
         selectedPart.oldActivePart = selectedPart.currentActivePart;
         selectedPart.oldActivePartIndex = selectedPart.activePartIndex;

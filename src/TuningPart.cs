@@ -28,7 +28,7 @@ public class TuningPart : MonoBehaviour {
             // one.
             if(Application.loadedLevel == 0)
             {
-                tempCarIndex = ShowroomHandler.Instance.carIndex;
+                tempCarIndex = Showroom.Instance.carIndex;
             }
             else
             {
@@ -113,7 +113,7 @@ public class TuningPart : MonoBehaviour {
         {
             if (!isBig)
             {
-                carIndex = ShowroomHandler.Instance.carIndex;
+                carIndex = Showroom.Instance.carIndex;
             }
             else
             {
@@ -178,7 +178,7 @@ public class TuningPart : MonoBehaviour {
 
         if (Application.loadedLevel == 0)
         {
-            tempCarIndex = ShowroomHandler.Instance.carIndex;
+            tempCarIndex = Showroom.Instance.carIndex;
         }
         else
         {

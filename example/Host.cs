@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+// The host's part: the typed commands of the example, run against the engine stand-in.
+public static class Host
+{
+    public static void Start()
+    {
+        Scenes.Register();
+        Engine.LoadScene("MainMenu");
+        Engine.Step();
+    }
+
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    public static IEnumerable<Transform> All(Transform t)
+    {
+        yield return t;
+        for (int i = 0; i < t.childCount; i++)
+            foreach (Transform c in All(t.GetChild(i)))
+                yield return c;
+    }
+
+    public static List<string> Texts()
+    {
+        List<string> lines = new List<string>();
+        foreach (GameObject root in Engine.Roots.ToList())
+            foreach (Transform t in All(root.transform))
+            {
+                Text text = t.GetComponent<Text>();
+                if (text != null && t.gameObject.activeInHierarchy && text.enabled)
+                    lines.Add(PathOf(t) + ": " + text.text);
+            }
+        return lines;
+    }
+
+    public static string Click(string path)
+    {
+        GameObject go = Engine.Find(path);
+        if (go == null)
+            return "no object at " + path;
+        Button button = go.GetComponent<Button>();
+        if (button == null)
+            return path + " is not a button";
+        if (!go.activeInHierarchy || !button.enabled || !button.interactable)
+            return path + " is inactive";
+        button.onClick.Invoke();
+        Engine.Step();
+        return "clicked " + path;
+    }
+
+    public static string Execute(string line)
+    {
+        string[] parts = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#"))
+            return null;
+        float number;
+        switch (parts[0])
+        {
+            case "click":
+                return parts.Length == 2 ? Click(parts[1]) : "usage: click PATH";
+            case "wait":
+                if (parts.Length != 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    return "usage: wait SECONDS";
+                Engine.Run(number);
+                return "waited " + parts[1] + " s";
+            case "key":
+                KeyCode key;
+                if (parts.Length != 2 || !Enum.TryParse(parts[1], true, out key))
+                    return "unknown key";
+                Engine.PressKey(key);
+                Engine.Step();
+                return "pressed " + key;
+            case "hit":
+            case "touch":
+                GameObject a = parts.Length > 2 ? Engine.Find(parts[1]) : null;
+                GameObject b = parts.Length > 2 ? Engine.Find(parts[2]) : null;
+                if (a == null || b == null)
+                    return "no object at " + (parts.Length > 2 ? (a == null ? parts[1] : parts[2]) : "(usage: " + parts[0] + " PATH_A PATH_B" + (parts[0] == "hit" ? " SPEED)" : ")"));
+                if (parts[0] == "touch")
+                    Engine.Trigger(a, b);
+                else if (parts.Length == 4 && float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    Engine.Collide(a, b, number);
+                else
+                    return "usage: hit PATH_A PATH_B SPEED";
+                Engine.Step();
+                return parts[0] + " " + parts[1] + " " + parts[2];
+            case "show":
+                return "scene " + Application.loadedLevelName + "\n" + string.Join("\n", Texts());
+            case "prefs":
+                return string.Join("\n", Engine.PlayerPrefsEntries.Select(e => e.Key + " = " + e.Value));
+            case "quit":
+                Application.Quit();
+                return "bye";
+            default:
+                return "unknown command " + parts[0];
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// GameSceneMP, the quick match's scene: a standard round (GameScenes.BuildRound) set up for two players,
+// the player's car spawned over Photon, the room countdown, the position label and the quit button.
+public static class MultiplayerScene
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("GameSceneMP", () => GameScenes.BuildRound("GameSceneMP", Configure));
+    }
+
+    static void Configure(GameObject root)
+    {
+        GameManager gm = root.GetComponentInChildren<GameManager>(true);
+        gm.overrideMultiplayer = false;
+        // The network cars are the player's own cars, spawned by name through Photon.
+        VehicleList list = root.GetComponentInChildren<VehicleList>(true);
+        list.multiplayerCars = list.playerCars;
+        Build.Add<PhotonCrashManager>("PhotonCrashManager", root, p => p.isMultiplayerEnabled = true);
+
+        MenuHandlerGameplay menu = root.GetComponentInChildren<MenuHandlerGameplay>(true);
+        GPGSActions gpgs = root.GetComponentInChildren<GPGSActions>(true);
+        GameObject hud = root.transform.Find("HUD").gameObject;
+
+        GameObject room = Build.Go("RoomConnection", hud);
+        RoomConnectionUI roomUI = Build.Add<RoomConnectionUI>(room, r => { r.startTime = 10f; r.counterLabel = Build.Label("Counter", room); });
+        Button back = Build.Button("Back", room, gpgs.LeaveRoom);
+        back.onClick.AddListener(menu.MainMenu);
+        roomUI.backButton = back.gameObject;
+        roomUI.retryButton = Build.Button("Retry", room, roomUI.ResetTime).gameObject;
+
+        Build.Add<PositionUI>(Build.Go("Position", hud), p => Build.Label("Label", p.gameObject));
+
+        Button quit = Build.Button("QuitMatch", hud, gpgs.SendQuitUnreliable);
+        quit.onClick.AddListener(gpgs.LeaveRoom);
+        quit.onClick.AddListener(gpgs.QuitMatch);
+
+        // The host's part: the matched peer, who can quit the match.
+        Build.Button("PeerQuit", Build.Go("Peer", root), () => { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.PeerQuit(); });
+    }
+}

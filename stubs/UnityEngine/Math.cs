@@ -1,0 +1,174 @@
+// Stand-in for the Unity engine: vector, quaternion, colour and random math.
+using System;
+namespace UnityEngine {
+public struct Vector3 {
+    public float x, y, z;
+    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+    public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
+    public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+    public static Vector3 up { get { return new Vector3(0, 1, 0); } }
+    public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
+    public static Vector3 right { get { return new Vector3(1, 0, 0); } }
+    public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+    public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+    public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
+    public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+    public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+    public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+    public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+    public static Vector3 operator *(float d, Vector3 a) { return a * d; }
+    public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+    public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
+    public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+    public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
+    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+    public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+    public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+    public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
+    public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+    public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta) {
+        Vector3 d = target - current; float m = d.magnitude;
+        if (m <= maxDelta || m == 0f) return target;
+        return current + d / m * maxDelta;
+    }
+}
+
+public struct Vector2 {
+    public float x, y;
+    public Vector2(float x, float y) { this.x = x; this.y = y; }
+    public static Vector2 zero { get { return new Vector2(0, 0); } }
+    public float sqrMagnitude { get { return x * x + y * y; } }
+    public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
+    public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+    public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+    public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+    public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+    public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
+    public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+    public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
+    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
+}
+
+public struct Quaternion {
+    public float x, y, z, w;
+    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+    public static Quaternion operator *(Quaternion a, Quaternion b) {
+        return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+    }
+    public static Vector3 operator *(Quaternion q, Vector3 v) {
+        float x2 = q.x * 2, y2 = q.y * 2, z2 = q.z * 2, xx = q.x * x2, yy = q.y * y2, zz = q.z * z2, xy = q.x * y2, xz = q.x * z2,
+            yz = q.y * z2, wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+        return new Vector3((1 - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z, (xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
+            (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
+    }
+    public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+    public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+    public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
+    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+    public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+    static Quaternion Norm(Quaternion q) { float m = (float)Math.Sqrt(Dot(q, q)); return m < 1e-8f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m); }
+    public Quaternion normalized { get { return Norm(this); } }
+    public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return n < 1e-12f ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
+    public static Quaternion AngleAxis(float angle, Vector3 axis) {
+        axis = axis.normalized; if (axis.sqrMagnitude == 0f) return identity;
+        double h = angle * Mathf.Deg2Rad * 0.5; float s = (float)Math.Sin(h);
+        return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
+    }
+    // Unity order: rotate around z, then x, then y.
+    public static Quaternion Euler(float x, float y, float z) { return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward); }
+    public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
+    public Vector3 eulerAngles {
+        get {
+            Quaternion q = Norm(this);
+            float sinX = 2f * (q.w * q.x - q.y * q.z); float ex, ey, ez;
+            if (Math.Abs(sinX) > 0.99999f) { // gimbal lock: put everything into y
+                ex = (float)Math.Sign(sinX) * 90f; ez = 0f;
+                ey = (float)Math.Atan2(-2f * (q.x * q.z - q.w * q.y), 1f - 2f * (q.y * q.y + q.z * q.z)) * Mathf.Rad2Deg;
+            } else {
+                ex = (float)Math.Asin(sinX) * Mathf.Rad2Deg;
+                ey = (float)Math.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
+                ez = (float)Math.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
+            }
+            return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+        }
+        set { this = Euler(value); }
+    }
+    public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+    public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
+        Vector3 f = forward.normalized; if (f.sqrMagnitude == 0f) return identity;
+        Vector3 r = Vector3.Cross(up, f).normalized;
+        if (r.sqrMagnitude == 0f) r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f).normalized;
+        Vector3 u = Vector3.Cross(f, r);
+        float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
+        float tr = m00 + m11 + m22; Quaternion q;
+        if (tr > 0f) { float s = (float)Math.Sqrt(tr + 1f) * 2f; q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s); }
+        else if (m00 > m11 && m00 > m22) { float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f; q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s); }
+        else if (m11 > m22) { float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f; q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s); }
+        else { float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
+        return Norm(q);
+    }
+    public static float Angle(Quaternion a, Quaternion b) { float d = Math.Min(Math.Abs(Dot(Norm(a), Norm(b))), 1f); return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg; }
+    static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
+        a = Norm(a); b = Norm(b); float d = Dot(a, b);
+        if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
+        if (d > 0.9995f) return Norm(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+        double th = Math.Acos(d), s = Math.Sin(th); float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
+        return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+    }
+    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
+        float angle = Angle(from, to); if (angle == 0f) return to;
+        return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+    }
+}
+
+public static class Mathf {
+    public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
+    public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon;
+    public static float Min(float a, float b) { return a < b ? a : b; }
+    public static int Min(int a, int b) { return a < b ? a : b; }
+    public static float Max(float a, float b) { return a > b ? a : b; }
+    public static int Max(int a, int b) { return a > b ? a : b; }
+    public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+    public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
+    public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
+    public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+    public static float Floor(float f) { return (float)Math.Floor(f); }
+    public static float Ceil(float f) { return (float)Math.Ceiling(f); }
+    public static float Round(float f) { return (float)Math.Round(f, MidpointRounding.ToEven); }
+    public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+    public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+    public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+    public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+    public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+    public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f); }
+}
+
+public struct Color {
+    public float r, g, b, a;
+    public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    public Color(float r, float g, float b) : this(r, g, b, 1f) { }
+    public static Color white { get { return new Color(1, 1, 1, 1); } }
+    public static Color red { get { return new Color(1, 0, 0, 1); } }
+    public static Color green { get { return new Color(0, 1, 0, 1); } }
+    public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f; }
+    public static bool operator !=(Color x, Color y) { return !(x == y); }
+    public override bool Equals(object o) { return o is Color && this == (Color)o; }
+    public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+}
+
+public static class Random {
+    static System.Random rng = new System.Random();
+    public static void InitState(int seed) { rng = new System.Random(seed); }
+    /// <summary>Integer range: min inclusive, max exclusive (min when max &lt;= min).</summary>
+    public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
+    /// <summary>Float range: both ends inclusive.</summary>
+    public static float Range(float min, float max) { return min + (max - min) * value; }
+    public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
+}
+}

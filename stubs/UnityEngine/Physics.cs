@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine: physics as data (Rigidbody, colliders, wheels, joints, layers); no physics world.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Impulse = 1, VelocityChange = 2 }
+
+    [System.Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
+        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity, angularVelocity, centerOfMass;
+        public float mass = 1f;
+        public bool isKinematic, detectCollisions = true;
+        public RigidbodyConstraints constraints;
+
+        // A kinematic body ignores forces; frozen position axes keep their velocity.
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            velocity += mode == ForceMode.Impulse ? force / mass : force;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
+        }
+
+        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
+    }
+
+    public class SphereCollider : Collider { }
+
+    public class WheelCollider : Collider
+    {
+        public float motorTorque, brakeTorque;
+    }
+
+    public struct JointMotor
+    {
+        public float targetVelocity, force;
+    }
+
+    public struct JointLimits
+    {
+        public float min, max;
+    }
+
+    // No solver: with useMotor on, the angle turns at the motor's targetVelocity (degrees per second of
+    // game time), held within the limits when useLimits is on.
+    public class HingeJoint : Component
+    {
+        JointMotor m;
+        JointLimits lim;
+        bool motorOn, limitsOn;
+        float angle0, t0;
+
+        void Rebase() { angle0 = angle; t0 = Time.time; }
+
+        public JointMotor motor { get { return m; } set { Rebase(); m = value; } }
+        public bool useMotor { get { return motorOn; } set { Rebase(); motorOn = value; } }
+        public JointLimits limits { get { return lim; } set { Rebase(); lim = value; } }
+        public bool useLimits { get { return limitsOn; } set { Rebase(); limitsOn = value; } }
+
+        public float angle
+        {
+            get
+            {
+                float a = angle0 + (motorOn ? m.targetVelocity * (Time.time - t0) : 0f);
+                return limitsOn ? Mathf.Clamp(a, lim.min, lim.max) : a;
+            }
+        }
+    }
+
+    public struct RaycastHit { }
+
+    public static class Physics
+    {
+        // There is no physics world, so a ray hits nothing.
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default(RaycastHit);
+            return false;
+        }
+    }
+
+    public struct LayerMask
+    {
+        public int value;
+
+        static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
+
+        // Built-in layers as Unity's; the project's own layer names (no settings file here) get the
+        // next free user layer, 8 and up, the first time they are named.
+        public static int NameToLayer(string layerName)
+        {
+            int i = layers.IndexOf(layerName);
+            if (i >= 0) return i;
+            if (layers.Count == 32) return -1;
+            layers.Add(layerName);
+            return layers.Count - 1;
+        }
+    }
+}

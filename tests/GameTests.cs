@@ -1,0 +1,362 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+// The gameplay jobs G1-G10, each through a round that the example builds, driven by typed commands.
+public class GameTests : SceneTest
+{
+    // A round as the menu's launch leaves it: mode, level and vehicle saved, the scene loaded, Play pressed.
+    static void Round(string scene, ModeManager.ModeType mode = ModeManager.ModeType.ArenaEndless, string level = "Level 1", bool play = true)
+    {
+        PlayerPrefs.SetInt(P("activeGameMode"), (int)mode);
+        PlayerPrefs.SetString(P("SelectedLevelGameObjectName"), level);
+        PlayerPrefs.SetString(P("SceneIndex"), level);
+        Engine.LoadScene(scene);
+        Engine.Step();
+        if (play)
+            Assert.StartsWith("clicked", Run("click " + scene + "/Loading/Play"));
+    }
+
+    static void Opponents(string kind, int count, int delay)
+    {
+        PlayerPrefs.SetInt(P("_maxOpponents" + kind), count);
+        PlayerPrefs.SetInt(P("_spawnDelay" + kind), delay);
+    }
+
+    static GameObject Player { get { return GameManager.I.playerObject; } }
+    static string PathOf(GameObject g) { return Host.PathOf(g.transform); }
+    static ArenaEndlessManager Aem { get { return ArenaEndlessManager.Instance; } }
+    static GameObject[] Ai() { return GameObject.FindGameObjectsWithTag("OtherPlayerCar"); }
+    static int Coins() { return PlayerPrefs.GetInt(P("PlayerCoins")); }
+
+    // Hits until the AI is dead (its health bar reports AI_Died).
+    static void Crush(GameObject ai)
+    {
+        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
+            Run("hit " + PathOf(Player) + " " + PathOf(ai) + " 30");
+        Run("wait 0.1");
+    }
+
+    static void Wreck()
+    {
+        GameObject wall = GameObject.Find("Sign") ?? Ai().First();
+        for (int i = 0; i < 60 && GameManager.I.inGame; i++)
+        {
+            Run("hit " + PathOf(Player) + " " + PathOf(wall) + " 40");
+            if (MenuHandlerGameplay.Instance.refillPopup.activeSelf) Run("click " + PathOf(MenuHandlerGameplay.Instance.refillPopup) + "/NoThanks");
+        }
+        Run("wait 4");
+    }
+
+    [Fact]
+    public void G1_RoundStart_SpawnsChosenVehicleAndStartsOnPlay()
+    {
+        PlayerPrefs.SetInt(P("CarIndex"), 1);
+        Round("Arena1", play: false);
+        Assert.Equal("Car2", Player.name.Replace("(Clone)", ""));
+        Assert.Equal(Player.transform.Find("COM"), GameManager.I.vcc.target);
+        Assert.False(GameManager.I.inGame);
+        Run("click Arena1/Loading/Play", "wait 5");
+        Assert.True(GameManager.I.inGame && !GameManager.I.brakeOnStart);
+        Assert.InRange(TimeManager.I.timer, 4f, 6f);
+
+        Round("Arena2", ModeManager.ModeType.TankMode);
+        Assert.Equal("Tank2", Player.name.Replace("(Clone)", ""));
+        Assert.True(SimulatorManager.I.currentActiveLevel.GetComponent<LevelTime>().isEnabled);
+    }
+
+    [Fact]
+    public void G2_ArenaEndless_KillsPayAndWreckEndsRound()
+    {
+        Opponents("Car", 2, 2);
+        Round("Arena1");
+        Run("wait 12");
+        GameObject ai = Ai().First();
+        Crush(ai);
+        Assert.Equal(1, Aem.deadOpponentCount > 0 ? 1 : Aem.deadOpponentCount + 0 * Run("wait 4").Length);
+        Assert.True(Aem.roundScore > 100);
+        Assert.StartsWith("Cash Earned: $", TextAt("Arena1/HUD/CashLabel"));
+        int round = Aem.roundScore;
+        Wreck();
+        Assert.Equal(Aem.roundScore, Coins());
+        Assert.True(round <= Coins());
+        Assert.Equal(Coins(), PlayerPrefs.GetInt(P("BestRoundCashEndless")));
+        Run("wait 2");
+        Assert.Equal("NEW HIGH SCORE!", TextAt("Arena1/GameOver/Steps/HighScoreAlert"));
+    }
+
+    [Fact]
+    public void G2_OpponentCount_FollowsCrashSettings()
+    {
+        Opponents("Car", 3, 2);
+        Round("Arena1");
+        Run("wait 30");
+        Assert.Equal(3, Ai().Length);
+        Assert.Equal(3, Aem.totalOpponents);
+    }
+
+    [Fact]
+    public void G2_BigVehicle_SpawnsBigOpponentsFromIndexZero()
+    {
+        Opponents("Car", 2, 2);
+        Round("Arena1", ModeManager.ModeType.BigVehicleMode);
+        Run("wait 14");
+        Assert.StartsWith("BigCar1", Player.name);
+        Assert.Equal(2, Ai().Length);
+        Assert.All(Ai(), a => Assert.StartsWith("AI_BigCar", a.name));
+    }
+
+    [Fact]
+    public void G2_Payout_PerMode_AndNoneOnTestDrive()
+    {
+        Opponents("Car", 1, 2);
+        Round("Arena1");
+        Run("wait 12");
+        Crush(Ai().First());
+        Wreck();
+        int endless = Coins();
+        Assert.Equal(Aem.roundScore, endless);
+
+        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 1");
+        Assert.Equal(100, Aem.coinCashCollected);
+        Wreck();
+        Assert.Equal(endless + 100, Coins());
+
+        PlayerPrefs.SetInt(P("testDrive"), 1);
+        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 1");
+        Assert.Equal("TEST DRIVE", TextAt("Arena1/HUD/CashLabel"));
+        Wreck();
+        Assert.Equal(endless + 100, Coins());
+    }
+
+    [Fact]
+    public void G3_Survival_CoinsAndTimeLimitEndTheRound()
+    {
+        Round("Arena2", ModeManager.ModeType.ArenaSurvival);
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin50")), "wait 0.5");
+        Assert.Equal("Coins collected: 1", TextAt("Arena2/HUD/OpponentsLabel"));
+        Assert.Equal("Cash Earned: $50", TextAt("Arena2/HUD/CashLabel"));
+        Run("wait 299");
+        Assert.True(GameManager.I.inGame);
+        Run("wait 3");
+        Assert.False(GameManager.I.inGame);
+        Assert.Equal(50, Coins());
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
+    }
+
+    [Fact]
+    public void G4_PowerUps_GiveTheirEffects()
+    {
+        Round("Arena1");
+        string label = "Arena1/HUD/PowerUpLabel/Text";
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Boost")));
+        Assert.Equal("Booooooost!!...", TextAt(label));
+        Assert.True(Player.GetComponent<Rigidbody>().velocity.magnitude > 1);
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Strength")));
+        Assert.Equal("Invincible...", TextAt(label));
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Explosion")), "wait 1.1");
+        Assert.Equal("BOOOM!!!", TextAt(label));
+        ArenaEndlessManager.Instance.player.currentDamage = 0;
+        Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Sign") ?? Player) + " 30");
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Repair")));
+        Assert.Equal("Repairing...", TextAt(label));
+        Run("wait 6");
+        Assert.True(GameObject.Find("Repair").activeSelf);
+    }
+
+    [Fact]
+    public void G5_TankHunt_ShellHitPaysByDistance_MechShoots_TankRunHunts()
+    {
+        Opponents("Tank", 1, 2);
+        Round("Arena2", ModeManager.ModeType.TankMode);
+        Run("wait 9");
+        GameObject ai = Ai().First();
+        Assert.Equal(ai.transform, Player.GetComponentInChildren<Turret_CS>().target);
+        Run("click Arena2/HUD/Controls/Shoot");
+        GameObject shell = GameObject.Find("TankShell(Clone)");
+        Assert.NotNull(shell);
+        Run("hit " + PathOf(shell) + " " + PathOf(ai) + " 50", "wait 0.5");
+        Assert.Equal(1, GameManager.I.tankHits);
+        float d = Vector3.Distance(Player.transform.position, ai.transform.position);
+        Assert.Equal(Mathf.CeilToInt(d) / 16, Aem.roundScore);
+        Assert.EndsWith("m hit!", TextAt("Arena2/HUD/RepairLabel/Text"));
+
+        Round("Arena2", ModeManager.ModeType.MechMode);
+        Run("click Arena2/HUD/Controls/Shoot");
+        Assert.Equal(1, GameManager.I.tankTotalFired);
+        Assert.NotNull(GameObject.Find("TankShell(Clone)"));
+
+        Opponents("Survival", 1, 2);
+        Round("Arena2", ModeManager.ModeType.TankRunMode);
+        Run("wait 12");
+        Assert.NotNull(GameObject.Find("AI_Tank(Clone)"));
+        Assert.Equal(Player.transform, GameObject.Find("AI_Tank(Clone)").GetComponentInChildren<Turret_CS>().target);
+    }
+
+    [Fact]
+    public void G6_RewardedAds_DoubleCashAndRefill()
+    {
+        Opponents("Car", 1, 2);
+        Round("Arena1");
+        Run("click Arena1/HUD/BonusMoney");
+        Assert.Equal(2, Aem.rewardFactorIncrease);
+        Assert.Equal("YOU WILL NOW EARN DOUBLE CASH IN THIS BATTLE", TextAt("Arena1/HUD/BonusMoney/Text"));
+        Run("wait 11");
+        Run("hit " + PathOf(Player) + " " + PathOf(Ai().First()) + " 30");
+        Assert.Equal(0, Aem.roundScore % 2);
+        Assert.True(Aem.roundScore > 0);
+        for (int i = 0; i < 20 && !MenuHandlerGameplay.Instance.refillPopup.activeSelf; i++)
+            Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Sign") ?? Ai().First()) + " 40");
+        Assert.True(MenuHandlerGameplay.Instance.refillPopup.activeSelf);
+        Assert.Equal(0, Time.timeScale);
+        Run("click Arena1/RefillPopup/RefillHealth");
+        Assert.Equal(0, Aem.player.currentDamage);
+        Assert.False(MenuHandlerGameplay.Instance.refillPopup.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void G6_SkippedVideo_GivesNothing()
+    {
+        Round("Arena1");
+        Advertisement.NextResult = ShowResult.Skipped;
+        Run("click Arena1/HUD/BonusMoney");
+        Assert.Equal(1, Aem.rewardFactorIncrease);
+        Assert.True(Engine.Find("Arena1/HUD/BonusMoney").GetComponent<Button>().interactable);
+    }
+
+    [Fact]
+    public void G7_ThreeOpponentArena_WinWhenAllThreeDead()
+    {
+        Round("GameSceneSP_Arena");
+        Assert.False(Player.GetComponent<EVP.VehicleController>().enabled);
+        Run("wait 6");
+        Assert.True(Player.GetComponent<EVP.VehicleController>().enabled);
+        foreach (string ai in new[] { "AI1", "AI2", "AI3" })
+            Crush(Engine.Find("GameSceneSP_Arena/Opponents/" + ai));
+        Run("wait 2");
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_timesWonArena")));
+        Assert.True(Engine.Find("GameSceneSP_Arena/GameWin").activeSelf);
+    }
+
+    [Fact]
+    public void G7_ThreeOpponentArena_FailPastTenLostParts()
+    {
+        Round("GameSceneSP_Arena");
+        Run("wait 6");
+        Wreck();
+        Assert.True(Player.GetComponent<DamageManager>().detachedParts > 10);
+        Assert.True(Engine.Find("GameSceneSP_Arena/GameOver").activeSelf);
+        Assert.Equal(0, PlayerPrefs.GetInt(P("_timesWonArena")));
+    }
+
+    [Fact]
+    public void G8_CoinLevel_WinPaysStarsAndUnlocksOnce()
+    {
+        for (int round = 0; round < 2; round++)
+        {
+            Round("GameScene");
+            Run("wait 4");
+            foreach (string coin in new[] { "Coin25", "Coin50", "Coin100" })
+                Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find(coin)));
+            Assert.Equal("3 / 3", TextAt("GameScene/HUD/CoinsPanel/Coins"));
+            Run("wait 2");
+            Assert.True(Engine.Find("GameScene/GameWin").activeSelf);
+            Assert.Equal(3, Coins());
+            Assert.Equal(1, PlayerPrefs.GetInt(P("unlockedLevelCount")));
+            Assert.Equal(3, PlayerPrefs.GetInt(P("Level 1_currentLevelStars")));
+        }
+        Assert.True(PlayerPrefs.GetFloat(P("_level_1_bestTime")) > 3);
+    }
+
+    [Fact]
+    public void G8_Checkpoints_RespawnAtLastPassed()
+    {
+        Round("GameSceneSP_Race");
+        Run("wait 4", "click GameSceneSP_Race/Options/ResetCar");
+        GameManager.I.ResetCarToLastCheckpoint();
+        Run("touch " + PathOf(Player) + " GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1".Replace(" 1/", " 1/"));
+        Assert.Equal(Engine.Find("GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1").transform, GameManager.I.lastCheckpointSpawnPoint);
+        GameManager.I.ResetCarToLastCheckpoint();
+        Assert.Equal(52.5f, Player.transform.position.z, 1);
+    }
+
+    [Fact]
+    public void G8_SpeedParking_StarsFromTimeLeft()
+    {
+        Round("GameSceneSP_Speed");
+        Run("wait 22");
+        Engine.Trigger(Player, GameManager.I.parkingSpot.gameObject);
+        Run("wait 2");
+        Assert.Equal(1, GameManager.I.newStarsForThisLevel);
+        Assert.StartsWith("Time played: 00:2", TextAt("GameSceneSP_Speed/GameWin/RaceInfo"));
+        Round("GameSceneSP_Speed");
+        Run("wait 5");
+        Engine.Trigger(Player, GameManager.I.parkingSpot.gameObject);
+        Assert.Equal(3, GameManager.I.newStarsForThisLevel);
+        Assert.Equal(1 + 2, Coins());
+    }
+
+    [Fact]
+    public void G8_CrashMode_CombosPayBestCombo()
+    {
+        Round("GameSceneSP_Crash");
+        Run("wait 4");
+        foreach (Transform part in Player.GetComponent<DamageManager>().parts.Take(3).Select(p => p.transform))
+            Run("hit " + PathOf(part.gameObject) + " GameSceneSP_Crash/Sign 60");
+        Assert.True(SimulatorManager.I.GetComponent<ComboManager>().isCrashing);
+        Run("wait 3", "key Escape", "wait 2");
+        float best = SimulatorManager.I.GetComponent<ComboManager>().comboDamages.Max();
+        Assert.True(best > 0);
+        Assert.Equal((int)best, Coins());
+        Assert.Equal((int)best, PlayerPrefs.GetInt(P("_bestComboScore")));
+    }
+
+    [Fact]
+    public void G9_RoundMenu_PauseSoundNextLevelEscape()
+    {
+        Round("GameScene");
+        Run("click GameScene/HUD/Pause");
+        Assert.True(Time.timeScale < 0.001f);
+        Run("click GameScene/Options/Resume");
+        Assert.Equal(1, Time.timeScale);
+        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound");
+        Assert.Equal(1, PlayerPrefs.GetInt(P("PlayerVolume")));
+        Run("click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");
+        Assert.True(Engine.QuitRequested);
+        Run("key Escape", "wait 2", "key Escape", "wait 2");
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
+        Run("click GameScene/GameOver/Buttons/Restart", "wait 1");
+        Assert.Equal("GameScene", Application.loadedLevelName);
+        MenuHandlerGameplay.Instance.NextLevel();
+        Run("wait 1.5");
+        Assert.Equal("Level 2", PlayerPrefs.GetString(P("SceneIndex")));
+        Assert.Equal("Level 2", SimulatorManager.I.currentLevelName);
+        MenuHandlerGameplay.Instance.MainMenu();
+        Run("wait 1");
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void G10_SceneBehaviours()
+    {
+        Round("GameScene");
+        GameObject traffic = Engine.Find("GameScene/Traffic/TrafficCar1");
+        Run("hit " + PathOf(Player) + " GameScene/Traffic/TrafficCar1 20", "wait 0.3");
+        Assert.False(traffic.GetComponent<TrafficCarController>().canControl);
+        Assert.True(traffic.GetComponent<TrafficCarController>().signalLights.Any(l => l.intensity > 0));
+        GameManager.I.SloMo(Player);
+        Run("wait 0.1");
+        Assert.Equal(0.5f, Time.timeScale);
+        Run("wait 1.2");
+        Assert.Equal(1, Time.timeScale);
+        Assert.Null(GameObject.Find("Sparks"));
+        Run("wait 2");
+        Assert.Equal(Engine.Find("GameScene/MainCamera/Camera").transform.rotation, Engine.Find("GameScene/Sign").transform.rotation);
+        Assert.NotEqual(0f, Engine.Find("GameScene/Gate/Arm").GetComponent<HingeJoint>().angle);
+    }
+}

@@ -1,0 +1,480 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.Advertisements;
+using UnityEngine.UI;
+using Xunit;
+
+// The main-menu jobs M1..M15, played through the example's MainMenu scene.
+public class MenuTests : SceneTest
+{
+    const string M = "MainMenu/";
+
+    // Clicks each path (relative to MainMenu) and lets the menu run 0.6 s after each, as a player would.
+    static void Click(params string[] paths)
+    {
+        foreach (string path in paths)
+        {
+            string answer = Host.Click(M + path);
+            Assert.True(answer.StartsWith("clicked"), answer);
+            Engine.Run(0.6f);
+        }
+    }
+
+    static bool Active(string path) { return Engine.Find(M + path).activeInHierarchy; }
+    static string Text(string path) { return TextAt(M + path); }
+    static int Int(string key) { return PlayerPrefs.GetInt(P(key)); }
+    static string Str(string key) { return PlayerPrefs.GetString(P(key)); }
+    static T Get<T>(string path) where T : Component { return Engine.Find(M + path).GetComponent<T>(); }
+
+    // The program's next start: same prefs file, fresh engine, MainMenu loaded.
+    static void Restart()
+    {
+        Engine.Reset();
+        Host.Start();
+        Engine.Run(0.6f);
+    }
+
+    static void Coins(int coins)
+    {
+        PlayerPrefs.SetInt(P("PlayerCoins"), coins);
+        Restart();
+    }
+
+    static string Output(Action action)
+    {
+        TextWriter old = Console.Out;
+        StringWriter capture = new StringWriter();
+        Console.SetOut(capture);
+        try { action(); } finally { Console.SetOut(old); }
+        return capture.ToString();
+    }
+
+    static void Showroom(string mode) { Click("Entrance/Play", "GameType/" + mode); }
+
+    [Fact]
+    public void M1_MenusSoundMusicGraphicsAndExit()
+    {
+        Assert.Contains("MainMenu/Coins: 000000", Host.Execute("show"));
+        Click("Entrance/Options", "Options/Sound", "Options/Music");
+        Assert.Equal(0, Int("PlayerVolume"));
+        Assert.Equal(0, Int("MusicVolume"));
+        Assert.False(Get<AudioSource>("Soundtracks").enabled);
+        Restart();
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.False(Get<AudioSource>("Soundtracks").enabled);
+        Assert.False(MenuHandlerMainMenu.Instance.soundsOn);
+        Click("Entrance/Options", "Options/Music");
+        Assert.True(Get<AudioSource>("Soundtracks").isPlaying);
+        Click("Options/Back", "Entrance/Graphics", "Graphics/High");
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Click("Graphics/Low", "Graphics/Back");
+        Assert.Equal(0, QualitySettings.GetQualityLevel());
+        Assert.Contains("play.google.com", Output(() => Click("Entrance/Rate")));
+        Showroom("Endless");
+        Assert.True(Active("SelectVehicle"));
+        Assert.False(Active("GameType"));
+        Click("SelectVehicle/Back", "GameType/Back", "Entrance/Exit");
+        Assert.True(Active("ExitPrompt"));
+        Click("ExitPrompt/No");
+        Assert.False(Active("ExitPrompt"));
+        Host.Execute("key Escape");
+        Engine.Run(0.1f);
+        Assert.True(Active("ExitPrompt"));
+        Assert.False(Active("Entrance"));
+        Click("ExitPrompt/Yes");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void M2_WalletEarnBunchAndPurchaseRewards()
+    {
+        Coins(200);
+        Assert.Equal("000200", Text("Coins"));
+        Click("Entrance/Shop/Coins1500");
+        Assert.Equal("001700", Text("Coins"));
+        Click("Entrance/Shop/CashBundle");
+        Assert.Equal(6700, Int("PlayerCoins"));
+        Click("Entrance/Shop/CashPack");
+        Assert.Equal("016700", Text("Coins"));
+        Assert.Equal(16700, Int("PlayerCoins"));
+    }
+
+    [Fact]
+    public void Wallet_EarnedCoinsSurviveTheNextPurchase()
+    {
+        Coins(200);
+        Click("Entrance/Shop/Coins1500");
+        Showroom("Endless");
+        Click("SelectVehicle/Next", "SelectVehicle/Buy");
+        Assert.Equal(700, Int("PlayerCoins"));
+        Assert.Equal("000700", Text("Coins"));
+    }
+
+    [Fact]
+    public void M3_CarShowroomBrowseBuySelect()
+    {
+        Coins(500);
+        Showroom("Endless");
+        Click("SelectVehicle/Next");
+        Assert.Equal("DummyCar1(Clone)", GameObject.FindGameObjectWithTag("DummyCar").name);
+        Assert.True(Active("SelectVehicle/Buy"));
+        Assert.False(Active("SelectVehicle/Select"));
+        Assert.Equal("Price: $1000", Text("SelectVehicle/Price"));
+        Assert.Equal("Current cash earned: $500", Text("SelectVehicle/Info"));
+        // Too few coins: the reward screen opens; a video pays the rest.
+        Click("SelectVehicle/Buy");
+        Assert.True(Active("Reward"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex1")));
+        Engine.Run(5f);
+        Click("Reward/Watch", "RewardDone/Next", "SelectVehicle/Buy");
+        Assert.Equal(1, Int("OwnedCarIndex1"));
+        Assert.Equal(0, Int("PlayerCoins"));
+        Assert.Equal("000000", Text("Coins"));
+        Assert.True(Active("SelectVehicle/Select"));
+        Click("SelectVehicle/Select");
+        Assert.Equal(1, Int("CarIndex"));
+        Assert.True(Active("LevelSelectionEndless"));
+    }
+
+    [Fact]
+    public void Showroom_AllowanceGateOpensRewardScreen()
+    {
+        Coins(5000);
+        Showroom("Endless");
+        Click("SelectVehicle/Prev", "SelectVehicle/Buy");
+        Assert.True(Active("Reward"));
+        Assert.False(Active("SelectVehicle"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex2")));
+        Assert.Equal(5000, Int("PlayerCoins"));
+        Assert.Equal(2, SubscriptionManager.Instance.unlockedCars);
+    }
+
+    [Fact]
+    public void Showroom_UnlockByLevelNeedsTheLevelAndTakesNoCoins()
+    {
+        PlayerPrefs.SetInt(P("unlockedLevelCount"), 2);
+        ShowroomHandler handler = Get<ShowroomHandler>("SelectVehicle");
+        handler.unlockByCash = false;
+        handler.unlockByLevel = true;
+        handler.vehiclePrices = new[] { 0, 2, 5 };
+        Showroom("Endless");
+        Click("SelectVehicle/Next");
+        Assert.Equal("Finish level 2 in Career mode to unlock this car.", Text("SelectVehicle/Price"));
+        Assert.Equal("Current unlocked level: 3 / 3", Text("SelectVehicle/Info"));
+        Click("SelectVehicle/Buy");
+        Assert.Equal(1, Int("OwnedCarIndex1"));
+        Assert.Equal(0, Int("PlayerCoins"));
+        Click("SelectVehicle/Next", "SelectVehicle/Buy");
+        Assert.Equal("Finish level 5 to unlock.", Text("SelectVehicle/NotEnoughCoins/Message"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex2")));
+    }
+
+    [Fact]
+    public void M4_BigShowroomBuyAndSelect()
+    {
+        Coins(1500);
+        Showroom("BigVehicle");
+        Assert.True(Active("BigSelect"));
+        Click("BigSelect/Next");
+        Assert.Equal("BigDummy1(Clone)", GameObject.FindGameObjectWithTag("DummyCar").name);
+        Assert.Equal("Price: $1500", Text("BigSelect/Price"));
+        Click("BigSelect/Buy", "BigSelect/Select");
+        Assert.Equal(1, Int("OwnedBigCarIndex1"));
+        Assert.Equal(0, Int("PlayerCoins"));
+        Assert.Equal(1, Int("CarBigIndex"));
+        Assert.True(Active("LevelSelectionEndless"));
+    }
+
+    [Fact]
+    public void M5_TankShowroomBuyAndSelect()
+    {
+        Coins(3000);
+        Showroom("Tank");
+        Assert.True(Active("TankSelect"));
+        Click("TankSelect/Next");
+        Assert.Equal("TankDummy1(Clone)", GameObject.FindGameObjectWithTag("DummyCar").name);
+        Click("TankSelect/Buy", "TankSelect/Select");
+        Assert.Equal(1, Int("OwnedTankIndex1"));
+        Assert.Equal(500, Int("PlayerCoins"));
+        Assert.Equal(1, Int("CarIndex"));
+        Assert.True(Active("LevelSelectionHunt"));
+    }
+
+    [Fact]
+    public void M6_CarUpgradesAreSavedForTheRound()
+    {
+        Coins(300);
+        Showroom("Endless");
+        Click("SelectVehicle/Upgrade");
+        Assert.Equal("$200", Text("Upgrade/Speed/Price"));
+        Click("Upgrade/Speed/Buy");
+        Assert.Equal(100, Int("PlayerCoins"));
+        Assert.Equal(130f, Get<Slider>("Upgrade/Speed/Level").value);
+        Assert.EndsWith("is inactive", Host.Click(M + "Upgrade/Speed/Buy"));
+        Click("Upgrade/Back");
+        Assert.Equal(130f, PlayerPrefs.GetFloat(P("SpeedValue_0")));
+    }
+
+    [Fact]
+    public void M7_BigUpgradesAreSavedForTheRound()
+    {
+        Coins(400);
+        Showroom("BigVehicle");
+        Click("BigSelect/Upgrade");
+        Assert.Equal("$300", Text("BigUpgrade/Speed/Price"));
+        Click("BigUpgrade/Speed/Buy");
+        Assert.Equal(100, Int("PlayerCoins"));
+        Assert.Equal(1, Int("BigSpeedIndex_0"));
+        Assert.EndsWith("is inactive", Host.Click(M + "BigUpgrade/Force/Buy"));
+        Click("BigUpgrade/Back");
+        Assert.Equal(108f, PlayerPrefs.GetFloat(P("BigSpeedValue_0")));
+        Assert.Equal(3500f, PlayerPrefs.GetFloat(P("BigForceValue_0")));
+    }
+
+    [Fact]
+    public void M8_TankUpgradesAreSavedForTheRound()
+    {
+        Coins(600);
+        Showroom("Tank");
+        Click("TankSelect/Upgrade");
+        Click("TankUpgrade/ShootForce/Buy");
+        Assert.Equal(250, Int("PlayerCoins"));
+        Assert.Equal(1, Int("ShootIndex_0"));
+        Assert.EndsWith("is inactive", Host.Click(M + "TankUpgrade/ShootForce/Buy"));
+        Click("TankUpgrade/Back");
+        Assert.Equal(2250f, PlayerPrefs.GetFloat(P("ShootForceValue_0")));
+        Assert.Equal(40f, PlayerPrefs.GetFloat(P("TankSpeedValue_0")));
+    }
+
+    [Fact]
+    public void M9_TuningBuysAPartThatStaysOnTheCar()
+    {
+        Coins(700);
+        Showroom("Endless");
+        Click("SelectVehicle/Tuning", "Tuning/Controls/RearWing");
+        Assert.False(Active("Tuning/Buy/BuyPart"));
+        Click("Tuning/Buy/Next", "Tuning/Buy/Next");
+        Assert.Equal("$500", Text("Tuning/Buy/PricePanel/Frame/Price"));
+        Click("Tuning/Buy/BuyPart");
+        Assert.Equal(200, Int("PlayerCoins"));
+        Assert.Equal(1, Int("_carIndex_0_part_RearWing"));
+        // An unbought change is reverted on Back; too few coins leaves the buy button dead.
+        Engine.Run(2f);
+        Click("Tuning/Controls/RearWing", "Tuning/Buy/Prev");
+        Assert.EndsWith("is inactive", Host.Click(M + "Tuning/Buy/BuyPart"));
+        Click("Tuning/Buy/Back");
+        Assert.Equal(1, GameObject.FindGameObjectWithTag("DummyCar").GetComponentInChildren<TuningPart>().activePartIndex);
+        Restart();
+        Showroom("Endless");
+        GameObject car = GameObject.FindGameObjectWithTag("DummyCar");
+        Assert.True(car.transform.Find("RearWing/WingRace").gameObject.activeSelf);
+        Assert.False(car.transform.Find("RearWing/WingSport").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Tuning_PartIsKeptForTheShownCar()
+    {
+        Coins(1500);
+        Showroom("Endless");
+        Click("SelectVehicle/Next", "SelectVehicle/Buy", "SelectVehicle/Tuning", "Tuning/Controls/RearWing", "Tuning/Buy/Next", "Tuning/Buy/BuyPart");
+        Assert.Equal(0, Int("_carIndex_1_part_RearWing"));
+        Assert.False(PlayerPrefs.HasKey(P("_carIndex_0_part_RearWing")));
+        Restart();
+        Showroom("Endless");
+        Assert.False(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingSport").gameObject.activeSelf);
+        Click("SelectVehicle/Next");
+        Assert.True(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingSport").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void M10_RewardVideoPaysOnceThenTryLater()
+    {
+        Click("Entrance/GetCoins");
+        Assert.True(Active("Reward"));
+        Assert.StartsWith("WAIT ", Text("Reward/Watch/Label"));
+        Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
+        Engine.Run(5f);
+        Assert.Equal("FREE", Text("Reward/Watch/Label"));
+        Click("Reward/Watch");
+        Assert.Equal(500, Int("PlayerCoins"));
+        Assert.Equal("000500", Text("Coins"));
+        Assert.True(PlayerPrefs.HasKey(P("RewardVideoTime")));
+        Click("RewardDone/Next");
+        Assert.True(Active("Entrance"));
+        // Another screen's button registers later: still no second video.
+        Showroom("Endless");
+        Click("SelectVehicle/GetCoins");
+        Engine.Run(5f);
+        Assert.Equal("TRY LATER", Text("Reward/Watch/Label"));
+        Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
+        Click("Reward/Back");
+        Assert.True(Active("SelectVehicle"));
+        Restart();
+        Click("Entrance/GetCoins");
+        Engine.Run(5f);
+        Assert.Equal("TRY LATER", Text("Reward/Watch/Label"));
+    }
+
+    [Theory]
+    [InlineData(2, "TRY LATER")]
+    [InlineData(3.1, "FREE")]
+    public void Reward_ThreeHourCooldown(double hoursAgo, string label)
+    {
+        PlayerPrefs.SetString(P("RewardVideoTime"), Get<RewardsHandler>("RewardsHandler").SetPrefString(DateTime.Now.AddHours(-hoursAgo)));
+        Restart();
+        Click("Entrance/GetCoins");
+        Engine.Run(5f);
+        Assert.Equal(label, Text("Reward/Watch/Label"));
+    }
+
+    [Fact]
+    public void Reward_SkippedVideoPaysNothing()
+    {
+        Advertisement.NextResult = ShowResult.Skipped;
+        Click("Entrance/GetCoins");
+        Engine.Run(5f);
+        Click("Reward/Watch");
+        Assert.Equal(0, Int("PlayerCoins"));
+        Assert.False(PlayerPrefs.HasKey(P("RewardVideoTime")));
+        Assert.False(Active("RewardDone"));
+    }
+
+    [Fact]
+    public void M11_TestDriveOpensLevelsWithoutOwning()
+    {
+        Showroom("Endless");
+        Click("SelectVehicle/Next", "SelectVehicle/TestDrive");
+        Assert.True(Active("LevelSelectionEndless"));
+        Assert.Equal(1, Int("testDrive"));
+        Assert.Equal(1, Int("CarIndex"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex1")));
+        Click("LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Engine.Run(1f);
+        Assert.Equal(GameScenes.ArenaScenes[0], Application.loadedLevelName);
+        Assert.Equal("TEST DRIVE", TextAt(GameScenes.ArenaScenes[0] + "/HUD/CashLabel"));
+        Engine.LoadScene("MainMenu");
+        Engine.Run(0.1f);
+        Assert.False(PlayerPrefs.HasKey(P("testDrive")));
+    }
+
+    [Theory]
+    [InlineData("GameType/Career", "GameScene", "Level 1")]
+    [InlineData("FreeRide/FreeDrive", "FreeDrive", "FreeDrive")]
+    [InlineData("Parking/Level2", "GameSceneSP_Speed", "Level 2")]
+    [InlineData("GameType/Race", "GameSceneSP_Race", "Level 1")]
+    [InlineData("GameType/Crash", "GameSceneSP_Crash", "Level 1")]
+    [InlineData("GameType/Free", "GameSceneSP_Free", "Level 1")]
+    [InlineData("GameType/Speed", "GameSceneSP_Speed", "Level 1")]
+    [InlineData("GameType/TimeTrialEndless", "GameSceneSP_Endless", "Level 1")]
+    [InlineData("GameType/Arena", "GameSceneSP_Arena", "Level 1")]
+    public void M12_LaunchButtonsShowAnAdAndLoadTheirScene(string button, string scene, string level)
+    {
+        PlayerPrefs.SetInt(P("timesLoaded"), 5);
+        Restart();
+        Click("Entrance/Play");
+        if (button.StartsWith("FreeRide")) Click("GameType/FreeRide");
+        if (button.StartsWith("Parking")) Click("GameType/Parking");
+        string output = Output(() => { Host.Click(M + button); Engine.Run(1.5f); });
+        Assert.Contains("[Ads]", output);
+        Assert.Equal(scene, Application.loadedLevelName);
+        Assert.Equal(level, Str("SceneIndex"));
+        Assert.Equal(level, Str("SelectedLevelGameObjectName"));
+    }
+
+    [Fact]
+    public void M12_ArenaModesKeepTheModeAndLaunch()
+    {
+        Click("Entrance/Play", "GameType/Mech");
+        Assert.True(Active("LevelSelectionHunt"));
+        Restart();
+        Assert.Equal(ModeManager.ModeType.MechMode, ModeManager.Instance.activeGameMode);
+        Showroom("Survival");
+        Click("SelectVehicle/Select", "LevelSelectionSurvival/Level1", "LoadingArenaSurvival/Start");
+        Engine.Run(1f);
+        Assert.Equal(GameScenes.ArenaScenes[1], Application.loadedLevelName);
+        Assert.Equal("Yes", Str("isSurvival"));
+        Assert.Equal(ModeManager.ModeType.ArenaSurvival, ModeManager.Instance.activeGameMode);
+    }
+
+    [Fact]
+    public void M13_CrashSettingsStepClampAndSave()
+    {
+        Showroom("Endless");
+        Click("SelectVehicle/Select", "LevelSelectionEndless/Level1");
+        Assert.Equal("3", Text("LoadingArenaEndless/Opponents/Value"));
+        Click("LoadingArenaEndless/Opponents/Plus");
+        Assert.Equal("4", Text("LoadingArenaEndless/Opponents/Value"));
+        Assert.Equal(4, Int("_maxOpponentsCar"));
+        Click("LoadingArenaEndless/SpawnDelay/Minus");
+        Assert.Equal(6, Int("_spawnDelayCar"));
+        Restart();
+        Click("Entrance/Play", "GameType/Mech", "LevelSelectionHunt/Level1");
+        Click("LoadingArenaHunt/Opponents/Plus", "LoadingArenaHunt/SpawnDelay/Plus");
+        Assert.Equal(5, Int("_maxOpponentsTank"));
+        Assert.Equal("8", Text("LoadingArenaHunt/SpawnDelay/Value"));
+        Assert.Equal("4", Text("LoadingArenaEndless/Opponents/Value"));
+    }
+
+    [Fact]
+    public void CrashSettings_ClampToMinAndMax()
+    {
+        Showroom("Survival");
+        Click("SelectVehicle/Select", "LevelSelectionSurvival/Level1");
+        for (int i = 0; i < 8; i++)
+            Click("LoadingArenaSurvival/Opponents/Plus", "LoadingArenaSurvival/SpawnDelay/Plus");
+        Assert.Equal("9", Text("LoadingArenaSurvival/Opponents/Value"));
+        Assert.Equal("10", Text("LoadingArenaSurvival/SpawnDelay/Value"));
+        for (int i = 0; i < 10; i++)
+            Click("LoadingArenaSurvival/Opponents/Minus", "LoadingArenaSurvival/SpawnDelay/Minus");
+        Assert.Equal(2, Int("_maxOpponentsSurvival"));
+        Assert.Equal(5, Int("_spawnDelaySurvival"));
+    }
+
+    [Fact]
+    public void M14_LevelStatsShowTheSelectedLevel()
+    {
+        PlayerPrefs.SetInt(P("_level_2_timesPlayed"), 4);
+        PlayerPrefs.SetInt(P("_level_2_timesWon"), 3);
+        PlayerPrefs.SetInt(P("_level_2_timesLost"), 1);
+        PlayerPrefs.SetFloat(P("_level_2_bestTime"), 61.5f);
+        Showroom("Endless");
+        Click("SelectVehicle/Select", "LevelSelectionEndless/Level2");
+        Assert.Equal("LEVEL: Level 2", Text("LoadingArenaEndless/Title"));
+        Assert.Equal("PLAYER STATS: Level 2", Text("LoadingArenaEndless/StatsHeader"));
+        Assert.Equal(new[] { "4", "3", "1", "61.5" }, new[] { Text("LoadingArenaEndless/Played"), Text("LoadingArenaEndless/Won"), Text("LoadingArenaEndless/Lost"), Text("LoadingArenaEndless/BestTime") });
+        Click("LoadingArenaEndless/Back", "LevelSelectionEndless/Level1");
+        Assert.Equal("0", Text("LoadingArenaEndless/Played"));
+    }
+
+    [Fact]
+    public void M15_MissionCountsKillsAndCompletes()
+    {
+        MissionManager missions = MissionManager.Instance;
+        GameMission mission = Assert.Single(missions.activeMissions);
+        Assert.True(PlayerPrefs.HasKey(P("isActiveMission_" + mission.missionId)));
+        for (int kill = 1; kill < mission.opponentNum; kill++)
+            missions.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
+        Assert.Equal(mission.opponentNum - 1, Int("currentOpponentNumInMission_" + mission.missionId));
+        Assert.False(mission.isCompleted);
+        missions.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
+        Assert.True(mission.isCompleted);
+        Assert.True(PlayerPrefs.HasKey(P("isCompletedMission_" + mission.missionId)));
+        Assert.False(PlayerPrefs.HasKey(P("isActiveMission_" + mission.missionId)));
+        Restart();
+        Assert.Single(MissionManager.Instance.activeMissions);
+    }
+
+    [Fact]
+    public void Missions_SavedMissionIsRestoredWithItsCount()
+    {
+        PlayerPrefs.SetInt(P("isActiveMission_m1"), 1);
+        PlayerPrefs.SetInt(P("currentOpponentNumInMission_m1"), 4);
+        Restart();
+        GameMission mission = Assert.Single(MissionManager.Instance.activeMissions);
+        Assert.Equal("m1", mission.missionId);
+        Assert.Equal(4, mission.currentOpponentNum);
+        MissionManager.Instance.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
+        Assert.Equal(5, Int("currentOpponentNumInMission_m1"));
+    }
+}

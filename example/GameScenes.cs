@@ -60,7 +60,17 @@ public static class GameScenes
         Build.Add<VehicleList>("VehicleList", root, VehicleListPrefabs);
         GameObject services = Build.Go("Services", root);
         Build.Add<AdManager>(services); Build.Add<AnalyticsManager>(services);
-        Build.Add<LeaderboardManager>(services); Build.Add<AchievementsManager>(services); Build.Add<PlayerData>(services);
+        Build.Add<LeaderboardManager>(services, l =>
+        {
+            l.arenaLeaderboardID = "lb_arena"; l.warLeaderboardID = "lb_war"; l.tankLeaderboardID = "lb_tank";
+            l.runLeaderboardID = "lb_run"; l.mechLeaderboardID = "lb_mech";
+        });
+        Build.Add<AchievementsManager>(services, a => a.achievements = new[]
+        {
+            new AchievementsManager.Achievement { type = "Kills", id = "ach_kills_10", goal = 10 },
+            new AchievementsManager.Achievement { type = "TotalCoins", id = "ach_coins_5000", goal = 5000 },
+        });
+        Build.Add<PlayerData>(services);
         Build.Add<MissionManager>("Missions", root, m => m.allMissions = Missions());
         Build.Add<Soundtracks>(Build.Add<AudioSource>("Soundtracks", root).gameObject, s => s.clips = new[] { Clip("Soundtrack", 120) });
 
@@ -107,7 +117,6 @@ public static class GameScenes
         Slider playerSlider = Build.Slider("PlayerHealth", healthPanel);
         Text coinsLabel = Build.Label("Coins", Build.Go("CoinsPanel", hud));
         Text ringsLabel = Build.Label("Rings", Build.Go("RingsPanel", hud));
-        Text timeLabel = Build.Label("TimeLabel", hud);
         GameObject notification = Note("Notification", hud), repair = Note("RepairLabel", hud), powerUpLabel = Note("PowerUpLabel", hud), lostPoints = Note("LostPoints", hud);
         GameObject raceInfoStatic = Build.Label("RaceInfoStatic", hud, "Race the opponent to the finish").gameObject;
         GameObject maxDamage = Build.Go("MaxDamage", hud, race);
@@ -131,6 +140,7 @@ public static class GameScenes
         GameObject nitro = Build.Button("Nitro", controls).gameObject, handbrake = Build.Button("Handbrake", controls).gameObject;
         Button shoot = Build.Button("Shoot", controls);
         ShootUITimeout shootTimeout = Build.Add<ShootUITimeout>(shoot.gameObject);
+        shoot.onClick.AddListener(() => { Gm(root).FireTankShell(); shootTimeout.Cooldown(); });
         Button lockTarget = Build.Button("LockTarget", controls);
         TankLockTarget lockToggle = Build.Add<TankLockTarget>(lockTarget.gameObject, t => { t.lockOffColor = Color.white; t.lockOnColor = Color.red; });
         lockTarget.onClick.AddListener(lockToggle.LockToggleOnClick);
@@ -193,6 +203,8 @@ public static class GameScenes
         menu.crashSFX = Clip("Crash", 0.5f); menu.blastSFX = Clip("Blast", 1);
         menu.lostPointsLabel = lostPoints; menu.disabledOnWeb = new GameObject[0]; menu.fadeBG = fade; menu.refillPopup = refill;
 
+        At(Build.Go("Wall", root), 0, 0, -20);
+
         // The world: collectables, rings, power-ups and coins, traffic, a gate, effects.
         CollectableObjets collectables = Build.Add<CollectableObjets>("Collectables", root, c =>
         {
@@ -211,19 +223,6 @@ public static class GameScenes
             Mesh(At(Build.Go("RingBig", rings.gameObject), 5, 0, 30));
             Mesh(At(Build.Go("RingSmall", rings.gameObject), -5, 0, 60));
         }
-        if (sceneName == "GameScene" || sceneName == "FreeDrive")
-        {
-            GameObject traffic = Build.Go("Traffic", root);
-            Build.Add<TrafficPooling>(traffic);
-            TrafficCar("TrafficCar1", traffic, 40);
-            TrafficCar("TrafficCar2", traffic, 80);
-            GameObject gate = Build.Go("Gate", root);
-            HingeJoint arm = Build.Add<HingeJoint>("Arm", gate, h => { h.limits = new JointLimits { min = 0, max = 90 }; h.useLimits = true; h.useMotor = true; });
-            Build.Add<RotatorOpenClose>(gate, g => { g.topPause = 2; g.bottomPause = 2; });
-            Build.Add<Billboard>("Sign", root);
-            Build.Add<SelfDestroy>("Sparks", root);
-        }
-
         // Online part (single player keeps it for the position messages and the opponent label).
         GameObject mpGo = Build.Go("MPManager", root);
         Build.Add<GPGSActions>(mpGo);
@@ -254,6 +253,20 @@ public static class GameScenes
             s._gameType = arena || threeArena ? SceneVehicleSpawner.GameType.arenaMode : SceneVehicleSpawner.GameType.freeRoamMode;
             s.startingPosition = levels[0].transform.Find("Start/StartingPosition"); s.cameraObject = vcc; s.mp = mp; s.multiplayerEnabled = false;
         });
+
+        // Traffic looks for the spawned player in its Start.
+        if (sceneName == "GameScene" || sceneName == "FreeDrive")
+        {
+            GameObject traffic = Build.Go("Traffic", root);
+            Build.Add<TrafficPooling>(traffic);
+            TrafficCar("TrafficCar1", traffic, 10);
+            TrafficCar("TrafficCar2", traffic, 80);
+            GameObject gate = Build.Go("Gate", root);
+            HingeJoint arm = Build.Add<HingeJoint>("Arm", gate, h => { h.limits = new JointLimits { min = 0, max = 90 }; h.useLimits = true; h.useMotor = true; });
+            Build.Add<RotatorOpenClose>(gate, g => { g.topPause = 2; g.bottomPause = 2; });
+            Build.Add<Billboard>("Sign", root);
+            Build.Add<SelfDestroy>("Sparks", root);
+        }
 
         // Simulator: level selection, the arena rules, power-ups and combos on one object.
         Transform arenaSpawns = levels[0].transform.Find("AISpawns");
@@ -289,8 +302,9 @@ public static class GameScenes
             ThreeOpponentArena(root, hud, controls, notification, levels[0]);
 
         // LevelTime reads its isEnabled in Start, after GameManager.Start has set it for tank and survival rounds.
+        // Arena rounds last five minutes (kills add time); the other rounds have no limit unless their scene sets one.
         foreach (GameObject level in levels)
-            Build.Add<LevelTime>(level, t => t.timeToComplete = 300);
+            Build.Add<LevelTime>(level, t => { t.timeToComplete = 300; t.isEnabled = arena; });
         configure?.Invoke(root);
         return root;
     }
@@ -365,7 +379,7 @@ public static class GameScenes
     // A player vehicle: body, detachable parts, camera targets, damage and the player's handler.
     static GameObject PlayerCar(string name, int level, bool big)
     {
-        GameObject car = Vehicle(name, "Player", 12, big ? 500 : 300);
+        GameObject car = Vehicle(name, "Player", 12, big ? 1500 : 1000);
         DamageManager dm = car.GetComponent<DamageManager>();
         dm.useDeform = true;
         car.GetComponent<VehicleController>().maxSpeedForward = 20 + level * 5;
@@ -541,11 +555,10 @@ public static class GameScenes
         return Build.Add<ParticleSystem>(name, parent).gameObject;
     }
 
-    // A label object whose text sits on a child, as the scripts' GetComponentInChildren<Text>() expects.
+    // A hidden notice; the scripts read its Text with GetComponentInChildren<Text>() while it is hidden.
     static GameObject Note(string name, GameObject parent)
     {
-        GameObject g = Build.Go(name, parent);
-        Build.Label("Text", g);
+        GameObject g = Build.Label(name, parent).gameObject;
         g.SetActive(false);
         return g;
     }

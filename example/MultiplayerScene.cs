@@ -23,14 +23,15 @@ public static class MultiplayerScene
         GPGSActions gpgs = root.GetComponentInChildren<GPGSActions>(true);
         GameObject hud = root.transform.Find("HUD").gameObject;
 
-        GameObject room = Build.Go("RoomConnection", hud);
+        GameObject room = Build.Go("RoomConnection", root);
         RoomConnectionUI roomUI = Build.Add<RoomConnectionUI>(room, r => { r.startTime = 10f; r.counterLabel = Build.Label("Counter", room); });
         Button back = Build.Button("Back", room, gpgs.LeaveRoom);
         back.onClick.AddListener(menu.MainMenu);
         roomUI.backButton = back.gameObject;
         roomUI.retryButton = Build.Button("Retry", room, roomUI.ResetTime).gameObject;
 
-        Build.Add<PositionUI>(Build.Go("Position", hud), p => Build.Label("Label", p.gameObject));
+        // Beside the HUD, which the loading screen's Play turns off and on (that would stop its coroutine).
+        Build.Add<PositionUI>(Build.Go("Position", root), p => Build.Label("Label", p.gameObject));
 
         Button quit = Build.Button("QuitMatch", hud, gpgs.SendQuitUnreliable);
         quit.onClick.AddListener(gpgs.LeaveRoom);

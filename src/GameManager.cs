@@ -336,6 +336,8 @@ public class GameManager : ALRORIOSingleton<GameManager>
 	/// </summary>
 	public void EndGame(string status)
 	{
+		if (status == "Win")
+			playerTime = TimeManager.I.getTimePassed ();
 		// DISABLE: CAR CONTROLLER
 		if (playerObject.GetComponent<EVP.VehicleController> ())
 			playerObject.GetComponent<EVP.VehicleController> ().enabled = false;

@@ -41,7 +41,7 @@ public class GameTests : SceneTest
 
     static void Wreck()
     {
-        GameObject wall = GameObject.Find("Sign") ?? Ai().First();
+        GameObject wall = GameObject.Find("Wall");
         for (int i = 0; i < 60 && GameManager.I.inGame; i++)
         {
             Run("hit " + PathOf(Player) + " " + PathOf(wall) + " 40");
@@ -75,7 +75,8 @@ public class GameTests : SceneTest
         Run("wait 12");
         GameObject ai = Ai().First();
         Crush(ai);
-        Assert.Equal(1, Aem.deadOpponentCount > 0 ? 1 : Aem.deadOpponentCount + 0 * Run("wait 4").Length);
+        Run("wait 4");
+        Assert.Equal(1, Aem.deadOpponentCount);
         Assert.True(Aem.roundScore > 100);
         Assert.StartsWith("Cash Earned: $", TextAt("Arena1/HUD/CashLabel"));
         int round = Aem.roundScore;
@@ -152,7 +153,7 @@ public class GameTests : SceneTest
     public void G4_PowerUps_GiveTheirEffects()
     {
         Round("Arena1");
-        string label = "Arena1/HUD/PowerUpLabel/Text";
+        string label = "Arena1/HUD/PowerUpLabel";
         Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Boost")));
         Assert.Equal("Booooooost!!...", TextAt(label));
         Assert.True(Player.GetComponent<Rigidbody>().velocity.magnitude > 1);
@@ -161,7 +162,7 @@ public class GameTests : SceneTest
         Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Explosion")), "wait 1.1");
         Assert.Equal("BOOOM!!!", TextAt(label));
         ArenaEndlessManager.Instance.player.currentDamage = 0;
-        Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Sign") ?? Player) + " 30");
+        Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Wall")) + " 30");
         Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Repair")));
         Assert.Equal("Repairing...", TextAt(label));
         Run("wait 6");
@@ -183,7 +184,7 @@ public class GameTests : SceneTest
         Assert.Equal(1, GameManager.I.tankHits);
         float d = Vector3.Distance(Player.transform.position, ai.transform.position);
         Assert.Equal(Mathf.CeilToInt(d) / 16, Aem.roundScore);
-        Assert.EndsWith("m hit!", TextAt("Arena2/HUD/RepairLabel/Text"));
+        Assert.EndsWith("m hit!", TextAt("Arena2/HUD/RepairLabel"));
 
         Round("Arena2", ModeManager.ModeType.MechMode);
         Run("click Arena2/HUD/Controls/Shoot");
@@ -210,7 +211,7 @@ public class GameTests : SceneTest
         Assert.Equal(0, Aem.roundScore % 2);
         Assert.True(Aem.roundScore > 0);
         for (int i = 0; i < 20 && !MenuHandlerGameplay.Instance.refillPopup.activeSelf; i++)
-            Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Sign") ?? Ai().First()) + " 40");
+            Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Wall")) + " 40");
         Assert.True(MenuHandlerGameplay.Instance.refillPopup.activeSelf);
         Assert.Equal(0, Time.timeScale);
         Run("click Arena1/RefillPopup/RefillHealth");
@@ -289,7 +290,7 @@ public class GameTests : SceneTest
     public void G8_SpeedParking_StarsFromTimeLeft()
     {
         Round("GameSceneSP_Speed");
-        Run("wait 22");
+        Run("wait 27");
         Engine.Trigger(Player, GameManager.I.parkingSpot.gameObject);
         Run("wait 2");
         Assert.Equal(1, GameManager.I.newStarsForThisLevel);
@@ -307,7 +308,7 @@ public class GameTests : SceneTest
         Round("GameSceneSP_Crash");
         Run("wait 4");
         foreach (Transform part in Player.GetComponent<DamageManager>().parts.Take(3).Select(p => p.transform))
-            Run("hit " + PathOf(part.gameObject) + " GameSceneSP_Crash/Sign 60");
+            Run("hit " + PathOf(part.gameObject) + " GameSceneSP_Crash/Wall 60");
         Assert.True(SimulatorManager.I.GetComponent<ComboManager>().isCrashing);
         Run("wait 3", "key Escape", "wait 2");
         float best = SimulatorManager.I.GetComponent<ComboManager>().comboDamages.Max();
@@ -324,8 +325,9 @@ public class GameTests : SceneTest
         Assert.True(Time.timeScale < 0.001f);
         Run("click GameScene/Options/Resume");
         Assert.Equal(1, Time.timeScale);
+        int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
         Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound");
-        Assert.Equal(1, PlayerPrefs.GetInt(P("PlayerVolume")));
+        Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
         Run("click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");
         Assert.True(Engine.QuitRequested);
         Run("key Escape", "wait 2", "key Escape", "wait 2");

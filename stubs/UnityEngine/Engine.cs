@@ -412,11 +412,14 @@ public static class Engine {
     // A contact goes to the scripts of the object and of the object carrying its Rigidbody (disabled scripts too).
     static void Contact(GameObject g, string name, object arg) {
         if (g.destroyed || !g.activeInHierarchy) return;
-        Deliver(g, name, arg, true);
+        // The body's object is picked before any callback runs (a part may detach in its own handler).
+        GameObject body = null;
         Type rb = typeof(Object).Assembly.GetType("UnityEngine.Rigidbody");
-        if (rb == null || g.GetComponent(rb) != null) return;
-        for (Transform t = g.transform.parentTr; t != null; t = t.parentTr)
-            if (t.gameObject.GetComponent(rb) != null) { Deliver(t.gameObject, name, arg, true); return; }
+        if (rb != null && g.GetComponent(rb) == null)
+            for (Transform t = g.transform.parentTr; t != null && body == null; t = t.parentTr)
+                if (t.gameObject.GetComponent(rb) != null) body = t.gameObject;
+        Deliver(g, name, arg, true);
+        if (body != null) Deliver(body, name, arg, true);
     }
 
     internal static void Report(string type, string method, Exception e) {

@@ -52,10 +52,11 @@ public sealed class GameObject : Object {
         Walk(this, type, includeInactive, mode, first, r);
         return r;
     }
-    static void Walk(GameObject g, Type type, bool includeInactive, int mode, bool first, List<Component> r) {
-        if (mode == 0 || includeInactive || g.activeInHierarchy)
+    // The object asked is always searched itself, so a hidden label's own Text is found.
+    static void Walk(GameObject g, Type type, bool includeInactive, int mode, bool first, List<Component> r, bool self = true) {
+        if (self || includeInactive || g.activeInHierarchy)
             foreach (Component c in g.components) if (!c.destroyed && type.IsInstanceOfType(c)) { r.Add(c); if (first) return; }
-        if (mode == 1) foreach (Transform ch in g.tr.children.ToArray()) { if (first && r.Count > 0) return; if (!ch.destroyed) Walk(ch.gameObject, type, includeInactive, 1, first, r); }
+        if (mode == 1) foreach (Transform ch in g.tr.children.ToArray()) { if (first && r.Count > 0) return; if (!ch.destroyed) Walk(ch.gameObject, type, includeInactive, 1, first, r, false); }
     }
 
     public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }

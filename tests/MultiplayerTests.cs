@@ -1,0 +1,73 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Leaderboards, achievements and XP (G11) and the quick match (G12), through the example's scenes.
+public class MultiplayerTests : SceneTest
+{
+    static string PathOf(GameObject g) { return Host.PathOf(g.transform); }
+
+    static void QuickMatch()
+    {
+        Run("click MainMenu/Entrance/Play", "click MainMenu/GameType/MultiplayerLevel", "wait 1");
+        Assert.Equal("GameSceneMP", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void G11_ScoresReachTheirBoards_KillReportsAchievement_RoundXpSaved()
+    {
+        Run("click MainMenu/Entrance/Play", "click MainMenu/GameType/Endless", "click MainMenu/SelectVehicle/Select", "click MainMenu/LevelSelectionEndless/Level1",
+            "click MainMenu/LoadingArenaEndless/Start", "wait 1", "click Arena1/Loading/Play", "wait 12");
+        GameObject player = GameManager.I.playerObject, ai = GameObject.FindGameObjectsWithTag("OtherPlayerCar").First();
+        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
+            Run("hit " + PathOf(player) + " " + PathOf(ai) + " 30");
+        Run("wait 2");
+        Assert.Equal(10.0, Social.Achievements["ach_kills_10"]);
+        int round = ArenaEndlessManager.Instance.roundScore;
+        Assert.True(round > 0);
+        Run("key Escape", "wait 3");
+        Assert.Equal(round, PlayerPrefs.GetInt(P("PlayerExp")));
+        Assert.Equal(round, Social.Boards["lb_arena"]);
+
+        Engine.LoadScene("MainMenu");
+        Run("click MainMenu/Entrance/Play", "click MainMenu/GameType/TimeTrial", "wait 1", "click GameSceneSP/Loading/Play", "wait 6");
+        Engine.Trigger(GameManager.I.playerObject, GameObject.FindGameObjectWithTag("ParkingSpot"));
+        Run("wait 2");
+        Assert.True(Social.Boards.ContainsKey(SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().leaderboardID));
+    }
+
+    [Fact]
+    public void G12_QuickMatch_LoadsOnce_SpawnsOverPhoton_CountsDown_ShowsPosition()
+    {
+        QuickMatch();
+        GameObject scene = Engine.Find("GameSceneMP");
+        Assert.True(PhotonCrashManager.Instance.isPlayerSpawned);
+        Assert.Equal("Car1(Clone)", GameManager.I.playerObject.name);
+        Run("wait 10");
+        Assert.Same(scene, Engine.Find("GameSceneMP"));
+        Assert.Equal("0.0", TextAt("GameSceneMP/RoomConnection/Counter"));
+        Run("click GameSceneMP/RoomConnection/Retry");
+        Assert.Equal("10.0", TextAt("GameSceneMP/RoomConnection/Counter"));
+        Assert.False(Engine.Find("GameSceneMP/RoomConnection/Retry").activeSelf);
+        Run("click GameSceneMP/Loading/Play", "wait 5");
+        Assert.Equal("Position: 1 / 2 ", TextAt("GameSceneMP/Position/Label"));
+        Assert.False(GameManager.I.brakeOnStart);
+        Assert.Contains("P,True", GPGSMultiplayer.room.unreliableSent.Select(b => System.Text.Encoding.UTF8.GetString(b)));
+        Run("click GameSceneMP/HUD/QuitMatch", "wait 2");
+        Assert.Null(GPGSMultiplayer.room);
+        Assert.True(Engine.Find("GameSceneMP/GameOver").activeSelf);
+    }
+
+    [Fact]
+    public void G12_PeerQuit_EndsTheMatchWithAWin()
+    {
+        QuickMatch();
+        Run("click GameSceneMP/Loading/Play", "wait 5", "click GameSceneMP/Peer/PeerQuit", "wait 1");
+        Assert.StartsWith("9", TextAt("GameSceneMP/HUD/Disconnected"));
+        Run("wait 10");
+        Assert.Null(GPGSMultiplayer.room);
+        Assert.True(Engine.Find("GameSceneMP/GameWin").activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesWon")));
+        Assert.Equal(1, Social.Boards["lb_Level1"]);
+    }
+}

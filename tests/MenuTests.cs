@@ -468,6 +468,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void Missions_SavedMissionIsRestoredWithItsCount()
     {
+        PlayerPrefs.DeleteKey(P("isActiveMission_m0"));
         PlayerPrefs.SetInt(P("isActiveMission_m1"), 1);
         PlayerPrefs.SetInt(P("currentOpponentNumInMission_m1"), 4);
         Restart();

@@ -136,6 +136,8 @@ public static class GameScenes
         GameObject controls = Build.Go("Controls", hud);
         Build.Button("Pause", hud, menu.PauseGame);
         Build.Button("OptionsButton", hud, menu.OptionsMenu);
+        // Respawn: at the last passed checkpoint in races, at the level start (after a count) in arenas.
+        Build.Button("Respawn", hud, () => { if (race) Gm(root).ResetCarToLastCheckpoint(); else Gm(root).ResetVehicleAtSpawnPoint(); });
         Button camButton = Build.Button("CamButton", hud);
         GameObject nitro = Build.Button("Nitro", controls).gameObject, handbrake = Build.Button("Handbrake", controls).gameObject;
         Button shoot = Build.Button("Shoot", controls);
@@ -156,8 +158,9 @@ public static class GameScenes
         Build.Button("Resume", options, menu.PauseGame);
         Build.Button("Sound", options, menu.EnableSound);
         Build.Button("ResetCar", options, menu.ResetCar);
-        Build.Button("Restart", options, menu.RestartScene);
-        Build.Button("MainMenu", options, menu.MainMenu);
+        // The options panel is also the pause panel: leaving it first restores the time its waits run on.
+        Build.Button("Restart", options, menu.UnFreezeGame).onClick.AddListener(menu.RestartScene);
+        Build.Button("MainMenu", options, menu.UnFreezeGame).onClick.AddListener(menu.MainMenu);
         Build.Button("MoreGames", options, () => menu.OpenURL("https://example.com/more-games"));
         Build.Button("Exit", options, () => menu.EnableMenu(exit));
         Build.Label("Question", exit, "Quit the game?");
@@ -493,7 +496,7 @@ public static class GameScenes
     {
         GameObject smoke = Build.Go("MuzzleSmoke", launcher.gameObject);
         Build.Add<ParticleSystem>(smoke);
-        Sound("Shot", smoke, 0.5f);
+        Build.Add<AudioSource>(smoke, a => a.clip = Clip("Shot", 0.5f));
         f.smokeEffect = smoke; f.Launcher = launcher; f.Projectile = Shell(); f.shellForce = 10000;
     }
 
@@ -529,6 +532,7 @@ public static class GameScenes
         GameObject p = Build.Go(name, parent);
         Mesh(p);
         Build.Add<SphereCollider>(p);
+        Build.Label("Label", p, name);  // so that `show` tells where the power-up stands now
         Build.Add<PowerUp>(p, x => { x.effect = type; x.coinValue = coinValue; x.giveHealth = type == PowerUp.Effect.Repair; });
         return p;
     }

@@ -80,18 +80,26 @@ public static class Host
                 return "pressed " + key;
             case "hit":
             case "touch":
-                GameObject a = parts.Length > 2 ? Engine.Find(parts[1]) : null;
-                GameObject b = parts.Length > 2 ? Engine.Find(parts[2]) : null;
+                // Paths may hold spaces ("Levels/Level 1/CP1"): the first split where both objects exist.
+                int end = parts[0] == "hit" ? parts.Length - 1 : parts.Length;
+                GameObject a = null, b = null;
+                string pathA = parts.Length > 1 ? parts[1] : "", pathB = parts.Length > 2 ? parts[2] : "";
+                for (int k = 2; k < end && (a == null || b == null); k++)
+                {
+                    a = Engine.Find(string.Join(" ", parts, 1, k - 1));
+                    b = Engine.Find(string.Join(" ", parts, k, end - k));
+                    if (a != null && b != null) { pathA = string.Join(" ", parts, 1, k - 1); pathB = string.Join(" ", parts, k, end - k); }
+                }
                 if (a == null || b == null)
-                    return "no object at " + (parts.Length > 2 ? (a == null ? parts[1] : parts[2]) : "(usage: " + parts[0] + " PATH_A PATH_B" + (parts[0] == "hit" ? " SPEED)" : ")"));
+                    return end > 2 ? "no object at " + (Engine.Find(pathA) == null ? pathA : pathB) : "usage: " + parts[0] + " PATH_A PATH_B" + (parts[0] == "hit" ? " SPEED" : "");
                 if (parts[0] == "touch")
                     Engine.Trigger(a, b);
-                else if (parts.Length == 4 && float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                else if (float.TryParse(parts[end], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                     Engine.Collide(a, b, number);
                 else
                     return "usage: hit PATH_A PATH_B SPEED";
                 Engine.Step();
-                return parts[0] + " " + parts[1] + " " + parts[2];
+                return parts[0] + " " + pathA + " " + pathB;
             case "show":
                 return "scene " + Application.loadedLevelName + "\n" + string.Join("\n", Texts());
             case "prefs":

@@ -131,7 +131,8 @@ public class ArenaEndlessManager : MonoBehaviour
             bonusMoneyButton.gameObject.SetActive(false);
 
         }
-        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.ArenaSurvival)
+        // Tank run is a survival round (its coins, its labels and payout) with the AI tank added.
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.ArenaSurvival || isTankRun)
         {
             isSurvival = true;
             overrideAIData = true;

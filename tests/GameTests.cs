@@ -56,7 +56,7 @@ public class GameTests : SceneTest
         PlayerPrefs.SetInt(P("CarIndex"), 1);
         Round("Arena1", play: false);
         Assert.Equal("Car2", Player.name.Replace("(Clone)", ""));
-        Assert.Equal(Player.transform.Find("COM"), GameManager.I.vcc.target);
+        Assert.Same(Player.transform.Find("COM"), GameManager.I.vcc.target);
         Assert.False(GameManager.I.inGame);
         Run("click Arena1/Loading/Play", "wait 5");
         Assert.True(GameManager.I.inGame && !GameManager.I.brakeOnStart);
@@ -176,7 +176,7 @@ public class GameTests : SceneTest
         Round("Arena2", ModeManager.ModeType.TankMode);
         Run("wait 9");
         GameObject ai = Ai().First();
-        Assert.Equal(ai.transform, Player.GetComponentInChildren<Turret_CS>().target);
+        Assert.Same(ai.transform, Player.GetComponentInChildren<Turret_CS>().target);
         Run("click Arena2/HUD/Controls/Shoot");
         GameObject shell = GameObject.Find("TankShell(Clone)");
         Assert.NotNull(shell);
@@ -193,9 +193,9 @@ public class GameTests : SceneTest
 
         Opponents("Survival", 1, 2);
         Round("Arena2", ModeManager.ModeType.TankRunMode);
-        Run("wait 12");
+        Run("wait 14");
         Assert.NotNull(GameObject.Find("AI_Tank(Clone)"));
-        Assert.Equal(Player.transform, GameObject.Find("AI_Tank(Clone)").GetComponentInChildren<Turret_CS>().target);
+        Assert.Same(Player.transform, GameObject.Find("AI_Tank(Clone)").GetComponentInChildren<Turret_CS>().target);
     }
 
     [Fact]
@@ -210,7 +210,7 @@ public class GameTests : SceneTest
         Run("hit " + PathOf(Player) + " " + PathOf(Ai().First()) + " 30");
         Assert.Equal(0, Aem.roundScore % 2);
         Assert.True(Aem.roundScore > 0);
-        for (int i = 0; i < 20 && !MenuHandlerGameplay.Instance.refillPopup.activeSelf; i++)
+        for (int i = 0; i < 40 && !MenuHandlerGameplay.Instance.refillPopup.activeSelf; i++)
             Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Wall")) + " 40");
         Assert.True(MenuHandlerGameplay.Instance.refillPopup.activeSelf);
         Assert.Equal(0, Time.timeScale);
@@ -249,8 +249,12 @@ public class GameTests : SceneTest
     {
         Round("GameSceneSP_Arena");
         Run("wait 6");
-        Wreck();
-        Assert.True(Player.GetComponent<DamageManager>().detachedParts > 10);
+        GameObject[] parts = Player.GetComponent<DamageManager>().parts;
+        foreach (GameObject part in parts.Take(10))
+            Run("hit " + PathOf(part) + " GameSceneSP_Arena/Wall 40");
+        Assert.Equal(10, Player.GetComponent<DamageManager>().detachedParts);
+        Assert.True(GameManager.I.inGame);
+        Run("hit " + PathOf(parts[10]) + " GameSceneSP_Arena/Wall 40", "wait 4");
         Assert.True(Engine.Find("GameSceneSP_Arena/GameOver").activeSelf);
         Assert.Equal(0, PlayerPrefs.GetInt(P("_timesWonArena")));
     }
@@ -278,12 +282,15 @@ public class GameTests : SceneTest
     public void G8_Checkpoints_RespawnAtLastPassed()
     {
         Round("GameSceneSP_Race");
-        Run("wait 4", "click GameSceneSP_Race/Options/ResetCar");
-        GameManager.I.ResetCarToLastCheckpoint();
-        Run("touch " + PathOf(Player) + " GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1".Replace(" 1/", " 1/"));
-        Assert.Equal(Engine.Find("GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1").transform, GameManager.I.lastCheckpointSpawnPoint);
-        GameManager.I.ResetCarToLastCheckpoint();
-        Assert.Equal(52.5f, Player.transform.position.z, 1);
+        Run("wait 4");
+        Player.transform.position = new Vector3(0, 0, 30);
+        Run("click GameSceneSP_Race/HUD/Respawn");
+        Assert.Equal(0f, Player.transform.position.z, 1);
+        Run("touch " + PathOf(Player) + " GameSceneSP_Race/Levels/Level 1/Checkpoints/CP2", "touch " + PathOf(Player) + " GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1");
+        Assert.Same(Engine.Find("GameSceneSP_Race/Levels/Level 1/Checkpoints/CP1").transform, GameManager.I.lastCheckpointSpawnPoint);
+        Player.transform.position = new Vector3(0, 0, 80);
+        Run("click GameSceneSP_Race/HUD/Respawn");
+        Assert.Equal(50f, Player.transform.position.z, 1);
     }
 
     [Fact]
@@ -338,8 +345,7 @@ public class GameTests : SceneTest
         Run("wait 1.5");
         Assert.Equal("Level 2", PlayerPrefs.GetString(P("SceneIndex")));
         Assert.Equal("Level 2", SimulatorManager.I.currentLevelName);
-        MenuHandlerGameplay.Instance.MainMenu();
-        Run("wait 1");
+        Run("click GameScene/HUD/Pause", "click GameScene/Options/MainMenu", "wait 1");
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 

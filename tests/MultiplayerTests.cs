@@ -3,8 +3,11 @@ using UnityEngine;
 using Xunit;
 
 // Leaderboards, achievements and XP (G11) and the quick match (G12), through the example's scenes.
-public class MultiplayerTests : SceneTest
+public class MultiplayerTests : SceneTest, System.IDisposable
 {
+    // The service's room outlives the scenes: a failed test must not leave it open for the next.
+    public void Dispose() { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.Leave(); }
+
     static string PathOf(GameObject g) { return Host.PathOf(g.transform); }
 
     static void QuickMatch()
@@ -68,6 +71,6 @@ public class MultiplayerTests : SceneTest
         Assert.Null(GPGSMultiplayer.room);
         Assert.True(Engine.Find("GameSceneMP/GameWin").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesWon")));
-        Assert.Equal(1, Social.Boards["lb_Level1"]);
+        Assert.Equal(1, Social.Boards[SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().leaderboardID]);
     }
 }

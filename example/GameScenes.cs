@@ -155,7 +155,8 @@ public static class GameScenes
         Text loadingHowTo = Build.Label("HowTo", loading, "Press Play to start.");
 
         Image soundSprite = Build.Image("SoundIcon", options);
-        Build.Button("Resume", options, menu.PauseGame);
+        // Resume leaves the panel the way it was opened: the pause button's pause, or the options button's menu.
+        Build.Button("Resume", options, () => { if (menu.gamePaused) menu.PauseGame(); else { menu.OptionsMenu(); menu.EnableMenu(menu.gameplayCanvas); } });
         Build.Button("Sound", options, menu.EnableSound);
         Build.Button("ResetCar", options, menu.ResetCar);
         // The options panel is also the pause panel: leaving it first restores the time its waits run on.
@@ -165,7 +166,7 @@ public static class GameScenes
         Build.Button("Exit", options, () => menu.EnableMenu(exit));
         Build.Label("Question", exit, "Quit the game?");
         Build.Button("Yes", exit, menu.Exit);
-        Build.Button("No", exit, () => menu.EnableMenu(menu.gameplayCanvas));
+        Build.Button("No", exit, () => menu.EnableMenu(options));
 
         // End screens: their labels compute their text when the screen first shows (Start).
         GameObject overSteps = Build.Go("Steps", gameOver, false), overButtons = Build.Go("Buttons", gameOver, false);
@@ -372,11 +373,12 @@ public static class GameScenes
         v.playerTanks = new[] { PlayerTank("Tank1"), PlayerTank("Tank2") };
         v.playerMech = PlayerMech("Mech");
         v.aiCars = new[] { AiCar("AI_Car1", null, 4, true), AiCar("AI_Car2", null, 4, true), AiCar("AI_Car3", null, 5, true), AiCar("AI_Car4", null, 5, true), AiCar("AI_Car5", null, 6, true) };
-        v.bigAiCars = new[] { AiCar("AI_BigCar1", null, 6, true), AiCar("AI_BigCar2", null, 6, true) };
+        v.bigAiCars = new[] { AiCar("AI_BigCar1", null, 6, true), AiCar("AI_BigCar2", null, 6, true), AiCar("AI_BigCar3", null, 6, true) };
         v.specialEnemies = new[] { AiCar("AI_Boss", null, 8, true) };
         v.aiTankEnemy = AiTank("AI_Tank");
         v.playerExplosion = Effect("Explosion", 3);
-        v.playerFire = Effect("Fire", 2);
+        // The fire burns on the wreck (parented to it), so it has no AutoDestroy, which would take its root along.
+        v.playerFire = Build.Add<ParticleSystem>(Build.Prefab("Fire")).gameObject;
     }
 
     // A player vehicle: body, detachable parts, camera targets, damage and the player's handler.

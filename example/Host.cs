@@ -65,7 +65,7 @@ public static class Host
         switch (parts[0])
         {
             case "click":
-                return parts.Length == 2 ? Click(parts[1]) : "usage: click PATH";
+                return parts.Length > 1 ? Click(string.Join(" ", parts, 1, parts.Length - 1)) : "usage: click PATH";
             case "wait":
                 if (parts.Length != 2 || !float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                     return "usage: wait SECONDS";

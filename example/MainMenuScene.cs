@@ -54,7 +54,7 @@ public static class MainMenuScene
         B.Add<MenuLevelManager>("MenuLevelManager", root, m => m.menuLevels = levelObjects);
         MPLevelManager mp = B.Add<MPLevelManager>("MPLevelManager", root, m => { m.mpLevels = levelObjects; m.leaderboardIds = new[] { "lb_level_1", "lb_level_2", "lb_level_3" }; });
         GPGSActions gpgs = B.Add<GPGSActions>("GPGSActions", root, g => g.lead_ID = "lb_endless");
-        B.Add<AdManager>("AdManager", root);
+        AdManager ads = B.Add<AdManager>("AdManager", root);
         B.Add<SubscriptionManager>("SubscriptionManager", root, s => { s.unlockedCars = 2; s.unlockedTanks = 2; });
         B.Add<AnalyticsManager>("AnalyticsManager", root);
         MissionManager missions = B.Add<MissionManager>("MissionManager", root);
@@ -171,7 +171,8 @@ public static class MainMenuScene
         GameObject exit = menu.exitMenu = Panel("ExitPrompt", root);
         Label("Question", exit).text = "Leave the game?";
         B.Button("Yes", exit, menu.Exit);
-        B.Button("No", exit, () => { menu.ExitMenu(); menu.EnableMenu(menu.entranceMenu); });
+        // Escape opens the prompt through EnableMenu, leaving exitMenuOn false: then No must not toggle it.
+        B.Button("No", exit, () => { if (menu.exitMenuOn) menu.ExitMenu(); menu.EnableMenu(menu.entranceMenu); });
         menu.creditsMenu = Panel("Credits", root);
         B.Button("Back", menu.creditsMenu, () => menu.EnableMenu(menu.entranceMenu));
         menu.achievementsMenu = Panel("Achievements", root);
@@ -202,8 +203,9 @@ public static class MainMenuScene
         B.Button("Tank", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.TankMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.EnableMenu(tankSelect); menu.TankSelectMenu(); });
         B.Button("TankRun", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.TankRunMode); tankRun.SetTankRunMode(true); menu.SetSelectedLevelType(selHunt); menu.EnableMenu(tankSelect); menu.TankSelectMenu(); });
         B.Button("Mech", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MechMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.LoadSelectedLevelType(); showroom.SpawnTank(); });
-        B.Button("Multiplayer", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode); gpgs.QuickSceneMatch("1"); });
-        B.Button("QuickMatch", types, () => gpgs.QuickSceneMatchSingle("1"));
+        B.Button("Multiplayer", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode); gpgs.QuickSceneMatch("1"); }).onClick.AddListener(gpgs.StartQuickMatch);
+        Button quick = B.Button("QuickMatch", types, ads.DisplayInterstitial);
+        quick.onClick.AddListener(() => gpgs.QuickSceneMatchSingle("1"));
         B.Button("Career", types, menu.MenuNextLevel);
         B.Button("FreeRide", types, () => menu.EnableMenu(menu.freeRideStagesMenu));
         B.Button("Parking", types, () => menu.EnableMenu(menu.parkingStagesMenu));
@@ -216,6 +218,9 @@ public static class MainMenuScene
         B.Button("Arena", types, mp.StartArenaForSelectedLevelIndex);
         B.Button("MultiplayerLevel", types, mp.StartMuliplayerForSelectedLevelIndex);
         B.Button("Back", types, () => menu.EnableMenu(menu.entranceMenu));
+        GameObject boards = B.Go("Leaderboards", root);
+        B.Button("Level", boards, mp.ShowLeaderboardForSelectedLevelIndex);
+        B.Button("Arena", boards, () => mp.ShowLeaderboardForEndless("lb_arena"));
 
         GameObject free = menu.freeRideStagesMenu = Panel("FreeRide", root);
         B.Button("FreeDrive", free, menu.LoadFreeDrive);

@@ -37,6 +37,10 @@ public static class MultiplayerScene
         quit.onClick.AddListener(gpgs.LeaveRoom);
         quit.onClick.AddListener(gpgs.QuitMatch);
 
+        MP_GameManager mp = root.GetComponentInChildren<MP_GameManager>(true);
+        string board = root.GetComponentInChildren<CheckpointManager>(true).leaderboardID;
+        Build.Button("Leaderboard", root.transform.Find("GameWin").gameObject, () => mp.ShowLeaderboardForEndless(board));
+
         // The host's part: the matched peer, who can quit the match.
         Build.Button("PeerQuit", Build.Go("Peer", root), () => { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.PeerQuit(); });
     }

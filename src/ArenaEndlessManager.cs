@@ -321,10 +321,12 @@ public class ArenaEndlessManager : MonoBehaviour
             //check for big cars or reg car : BigVehicleMode
             if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode)
             {
-                // For big vehicles the top is clamped to the list length, the bottom at 0.
+                // For big vehicles the top is clamped to the list length. The bottom is reset to
+                // 0, so the whole list becomes eligible.
                 if (maxIndex >= VehicleList.Instance.bigAiCars.Length)
                 {
                     maxIndex = VehicleList.Instance.bigAiCars.Length;
+                    minIndex = 0;
                 }
                 minIndex = Mathf.Max(minIndex, 0);
                 carIndex = Random.Range(minIndex, maxIndex);
@@ -988,8 +990,9 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void WatchVideoForHealth()
     {
-        // Offered once per round; time holds until the refill or "no thanks" restores it.
-        if (offeredRefillOnce || !ALRORIOSingleton<GameManager>.I.inGame)
+        // Offered once per round to a player not yet wrecked (none in tank and mech hunts, where
+        // the player is indestructible); time holds until the refill or "no thanks" restores it.
+        if (offeredRefillOnce || specialMode || !ALRORIOSingleton<GameManager>.I.inGame || player.currentDamage >= player.maxDamage)
             return;
         offeredRefillOnce = true;
         MenuHandlerGameplay.Instance.refillPopup.SetActive(true);

@@ -234,7 +234,9 @@ public class MenuHandlerGameplay : MonoBehaviour
 	{
 		
 		yield return new WaitForSeconds(1f);
-		GameManager.I.EndGame("Fail");
+		// A second Escape within that second, or a round ended meanwhile, does not end it again.
+		if (GameManager.I.inGame)
+			GameManager.I.EndGame("Fail");
 		
 	}
 

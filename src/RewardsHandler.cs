@@ -343,7 +343,8 @@ public class RewardsHandler : MonoBehaviour
             MenuHandlerMainMenu.Instance.EnableMenu(MenuHandlerMainMenu.Instance.levelSelectionSurvival);
         }
 
-        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankRunMode)
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankMode ||
+            ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankRunMode)
         {
             MenuHandlerMainMenu.Instance.EnableMenu(MenuHandlerMainMenu.Instance.levelSelectionHunt);
         }

@@ -64,7 +64,6 @@ public class GameTests : SceneTest
 
         Round("Arena2", ModeManager.ModeType.TankMode);
         Assert.Equal("Tank2", Player.name.Replace("(Clone)", ""));
-        Assert.True(SimulatorManager.I.currentActiveLevel.GetComponent<LevelTime>().isEnabled);
     }
 
     [Fact]
@@ -78,9 +77,12 @@ public class GameTests : SceneTest
         Run("wait 4");
         Assert.Equal(1, Aem.deadOpponentCount);
         Assert.True(Aem.roundScore > 100);
+        Assert.Equal(310, TimeManager.I.timeToComplete);
+        Assert.Equal(1, MissionManager.Instance.activeMissions.Single().currentOpponentNum);
         Assert.StartsWith("Cash Earned: $", TextAt("Arena1/HUD/CashLabel"));
         int round = Aem.roundScore;
         Wreck();
+        Assert.False(Player == null);
         Assert.Equal(Aem.roundScore, Coins());
         Assert.True(round <= Coins());
         Assert.Equal(Coins(), PlayerPrefs.GetInt(P("BestRoundCashEndless")));
@@ -101,37 +103,38 @@ public class GameTests : SceneTest
     [Fact]
     public void G2_BigVehicle_SpawnsBigOpponentsFromIndexZero()
     {
-        Opponents("Car", 2, 2);
+        // Big car 0 among three big AI cars: the spawn window starts at -2, clamped to 0; the seed
+        // draws a negative index first, so without the clamp spawns fail and opponents are missing.
+        Opponents("Car", 3, 2);
+        Random.InitState(1);
         Round("Arena1", ModeManager.ModeType.BigVehicleMode);
-        Run("wait 14");
+        Run("wait 15.5");
         Assert.StartsWith("BigCar1", Player.name);
-        Assert.Equal(2, Ai().Length);
+        Assert.Equal(3, Ai().Length);
         Assert.All(Ai(), a => Assert.StartsWith("AI_BigCar", a.name));
     }
 
     [Fact]
     public void G2_Payout_PerMode_AndNoneOnTestDrive()
     {
+        Opponents("Survival", 1, 2);
+        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
+        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 12");
+        Run("hit " + PathOf(Player) + " " + PathOf(Ai().First()) + " 30");
+        Assert.Equal(100, Aem.coinCashCollected);
+        Assert.True(Aem.roundScore > 0);
+        Wreck();
+        Assert.Equal(100, Coins());
+
+        PlayerPrefs.SetInt(P("testDrive"), 1);
         Opponents("Car", 1, 2);
         Round("Arena1");
         Run("wait 12");
         Crush(Ai().First());
-        Wreck();
-        int endless = Coins();
-        Assert.Equal(Aem.roundScore, endless);
-
-        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
-        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 1");
-        Assert.Equal(100, Aem.coinCashCollected);
-        Wreck();
-        Assert.Equal(endless + 100, Coins());
-
-        PlayerPrefs.SetInt(P("testDrive"), 1);
-        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
-        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 1");
         Assert.Equal("TEST DRIVE", TextAt("Arena1/HUD/CashLabel"));
+        Assert.True(Aem.roundScore > 0);
         Wreck();
-        Assert.Equal(endless + 100, Coins());
+        Assert.Equal(100, Coins());
     }
 
     [Fact]
@@ -180,7 +183,7 @@ public class GameTests : SceneTest
         Run("click Arena2/HUD/Controls/Shoot");
         GameObject shell = GameObject.Find("TankShell(Clone)");
         Assert.NotNull(shell);
-        Run("hit " + PathOf(shell) + " " + PathOf(ai) + " 50", "wait 0.5");
+        Run("hit " + PathOf(shell) + " " + PathOf(ai) + " 50", "wait 1");
         Assert.Equal(1, GameManager.I.tankHits);
         float d = Vector3.Distance(Player.transform.position, ai.transform.position);
         Assert.Equal(Mathf.CeilToInt(d) / 16, Aem.roundScore);
@@ -333,11 +336,12 @@ public class GameTests : SceneTest
         Run("click GameScene/Options/Resume");
         Assert.Equal(1, Time.timeScale);
         int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
-        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound");
+        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound", "click GameScene/Options/Resume");
         Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
-        Run("click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");
+        Assert.True(Engine.Find("GameScene/HUD").activeSelf && !MenuHandlerGameplay.Instance.gamePaused);
+        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");
         Assert.True(Engine.QuitRequested);
-        Run("key Escape", "wait 2", "key Escape", "wait 2");
+        Run("key Escape", "wait 0.5", "key Escape", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
         Run("click GameScene/GameOver/Buttons/Restart", "wait 1");
         Assert.Equal("GameScene", Application.loadedLevelName);

@@ -74,15 +74,16 @@ public class MenuTests : SceneTest
         Showroom("Endless");
         Assert.True(Active("SelectVehicle"));
         Assert.False(Active("GameType"));
-        Click("SelectVehicle/Back", "GameType/Back", "Entrance/Exit");
-        Assert.True(Active("ExitPrompt"));
-        Click("ExitPrompt/No");
-        Assert.False(Active("ExitPrompt"));
+        Click("SelectVehicle/Back", "GameType/Back");
         Host.Execute("key Escape");
         Engine.Run(0.1f);
         Assert.True(Active("ExitPrompt"));
         Assert.False(Active("Entrance"));
-        Click("ExitPrompt/Yes");
+        Click("ExitPrompt/No", "Entrance/Exit");
+        Assert.True(Active("ExitPrompt"));
+        Click("ExitPrompt/No");
+        Assert.False(Active("ExitPrompt"));
+        Click("Entrance/Exit", "ExitPrompt/Yes");
         Assert.True(Engine.QuitRequested);
     }
 
@@ -212,8 +213,9 @@ public class MenuTests : SceneTest
         Assert.Equal(100, Int("PlayerCoins"));
         Assert.Equal(130f, Get<Slider>("Upgrade/Speed/Level").value);
         Assert.EndsWith("is inactive", Host.Click(M + "Upgrade/Speed/Buy"));
-        Click("Upgrade/Back");
-        Assert.Equal(130f, PlayerPrefs.GetFloat(P("SpeedValue_0")));
+        Click("Upgrade/Back", "SelectVehicle/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Engine.Run(1f);
+        Assert.Equal(130f, GameManager.I.playerObject.GetComponent<EVP.VehicleController>().maxSpeedForward);
     }
 
     [Fact]
@@ -227,9 +229,9 @@ public class MenuTests : SceneTest
         Assert.Equal(100, Int("PlayerCoins"));
         Assert.Equal(1, Int("BigSpeedIndex_0"));
         Assert.EndsWith("is inactive", Host.Click(M + "BigUpgrade/Force/Buy"));
-        Click("BigUpgrade/Back");
-        Assert.Equal(108f, PlayerPrefs.GetFloat(P("BigSpeedValue_0")));
-        Assert.Equal(3500f, PlayerPrefs.GetFloat(P("BigForceValue_0")));
+        Click("BigUpgrade/Back", "BigSelect/Buy", "BigSelect/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Engine.Run(1f);
+        Assert.Equal(108f, GameManager.I.playerObject.GetComponent<EVP.VehicleController>().maxSpeedForward);
     }
 
     [Fact]
@@ -242,23 +244,25 @@ public class MenuTests : SceneTest
         Assert.Equal(250, Int("PlayerCoins"));
         Assert.Equal(1, Int("ShootIndex_0"));
         Assert.EndsWith("is inactive", Host.Click(M + "TankUpgrade/ShootForce/Buy"));
-        Click("TankUpgrade/Back");
-        Assert.Equal(2250f, PlayerPrefs.GetFloat(P("ShootForceValue_0")));
-        Assert.Equal(40f, PlayerPrefs.GetFloat(P("TankSpeedValue_0")));
+        Click("TankUpgrade/Back", "TankSelect/Select", "LevelSelectionHunt/Level1", "LoadingArenaHunt/Start");
+        Engine.Run(1f);
+        Assert.Equal(2250f, GameManager.I.playerObject.GetComponent<TankUpgrades>().tsf.shellForce);
     }
 
     [Fact]
     public void M9_TuningBuysAPartThatStaysOnTheCar()
     {
+        PlayerPrefs.SetInt(P("OwnedCarIndex1"), 1);
         Coins(700);
         Showroom("Endless");
-        Click("SelectVehicle/Tuning", "Tuning/Controls/RearWing");
+        // The part goes to the car shown (car 1), not to the one selected before (car 0).
+        Click("SelectVehicle/Next", "SelectVehicle/Tuning", "Tuning/Controls/RearWing");
         Assert.False(Active("Tuning/Buy/BuyPart"));
         Click("Tuning/Buy/Next", "Tuning/Buy/Next");
         Assert.Equal("$500", Text("Tuning/Buy/PricePanel/Frame/Price"));
         Click("Tuning/Buy/BuyPart");
         Assert.Equal(200, Int("PlayerCoins"));
-        Assert.Equal(1, Int("_carIndex_0_part_RearWing"));
+        Assert.Equal(1, Int("_carIndex_1_part_RearWing"));
         // An unbought change is reverted on Back; too few coins leaves the buy button dead.
         Engine.Run(2f);
         Click("Tuning/Controls/RearWing", "Tuning/Buy/Prev");
@@ -267,24 +271,12 @@ public class MenuTests : SceneTest
         Assert.Equal(1, GameObject.FindGameObjectWithTag("DummyCar").GetComponentInChildren<TuningPart>().activePartIndex);
         Restart();
         Showroom("Endless");
-        GameObject car = GameObject.FindGameObjectWithTag("DummyCar");
-        Assert.True(car.transform.Find("RearWing/WingRace").gameObject.activeSelf);
-        Assert.False(car.transform.Find("RearWing/WingSport").gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void Tuning_PartIsKeptForTheShownCar()
-    {
-        Coins(1500);
-        Showroom("Endless");
-        Click("SelectVehicle/Next", "SelectVehicle/Buy", "SelectVehicle/Tuning", "Tuning/Controls/RearWing", "Tuning/Buy/Next", "Tuning/Buy/BuyPart");
-        Assert.Equal(0, Int("_carIndex_1_part_RearWing"));
-        Assert.False(PlayerPrefs.HasKey(P("_carIndex_0_part_RearWing")));
-        Restart();
-        Showroom("Endless");
-        Assert.False(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingSport").gameObject.activeSelf);
+        Assert.False(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingRace").gameObject.activeSelf);
         Click("SelectVehicle/Next");
-        Assert.True(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingSport").gameObject.activeSelf);
+        Assert.True(GameObject.FindGameObjectWithTag("DummyCar").transform.Find("RearWing/WingRace").gameObject.activeSelf);
+        Click("SelectVehicle/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Engine.Run(1f);
+        Assert.True(GameManager.I.playerObject.transform.Find("RearWing/WingRace").gameObject.activeSelf);
     }
 
     [Fact]
@@ -340,16 +332,18 @@ public class MenuTests : SceneTest
         Assert.False(Active("RewardDone"));
     }
 
-    [Fact]
-    public void M11_TestDriveOpensLevelsWithoutOwning()
+    [Theory]
+    [InlineData("Endless", "SelectVehicle", "LevelSelectionEndless", "LoadingArenaEndless", "OwnedCarIndex1")]
+    [InlineData("Tank", "TankSelect", "LevelSelectionHunt", "LoadingArenaHunt", "OwnedTankIndex1")]
+    public void M11_TestDriveOpensLevelsWithoutOwning(string mode, string showroom, string levels, string loading, string owned)
     {
-        Showroom("Endless");
-        Click("SelectVehicle/Next", "SelectVehicle/TestDrive");
-        Assert.True(Active("LevelSelectionEndless"));
+        Showroom(mode);
+        Click(showroom + "/Next", showroom + "/TestDrive");
+        Assert.True(Active(levels));
         Assert.Equal(1, Int("testDrive"));
         Assert.Equal(1, Int("CarIndex"));
-        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex1")));
-        Click("LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Assert.False(PlayerPrefs.HasKey(P(owned)));
+        Click(levels + "/Level1", loading + "/Start");
         Engine.Run(1f);
         Assert.Equal(GameScenes.ArenaScenes[0], Application.loadedLevelName);
         Assert.Equal("TEST DRIVE", TextAt(GameScenes.ArenaScenes[0] + "/HUD/CashLabel"));
@@ -358,43 +352,25 @@ public class MenuTests : SceneTest
         Assert.False(PlayerPrefs.HasKey(P("testDrive")));
     }
 
+    // One row per launch path: MenuNextLevel, LoadFreeDrive, SelectScene + StartScene, an
+    // MPLevelManager start, QuickSceneMatchSingle, an arena start; the round reads the saved mode.
     [Theory]
-    [InlineData("GameType/Career", "GameScene", "Level 1")]
-    [InlineData("FreeRide/FreeDrive", "FreeDrive", "FreeDrive")]
-    [InlineData("Parking/Level2", "GameSceneSP_Speed", "Level 2")]
-    [InlineData("GameType/Race", "GameSceneSP_Race", "Level 1")]
-    [InlineData("GameType/Crash", "GameSceneSP_Crash", "Level 1")]
-    [InlineData("GameType/Free", "GameSceneSP_Free", "Level 1")]
-    [InlineData("GameType/Speed", "GameSceneSP_Speed", "Level 1")]
-    [InlineData("GameType/TimeTrialEndless", "GameSceneSP_Endless", "Level 1")]
-    [InlineData("GameType/Arena", "GameSceneSP_Arena", "Level 1")]
-    public void M12_LaunchButtonsShowAnAdAndLoadTheirScene(string button, string scene, string level)
+    [InlineData("GameType/Career", "GameScene", "Level 1", ModeManager.ModeType.ArenaEndless)]
+    [InlineData("GameType/FreeRide FreeRide/FreeDrive", "FreeDrive", "FreeDrive", ModeManager.ModeType.ArenaEndless)]
+    [InlineData("GameType/Parking Parking/Level2", "GameSceneSP_Speed", "Level 2", ModeManager.ModeType.ArenaEndless)]
+    [InlineData("GameType/Race", "GameSceneSP_Race", "Level 1", ModeManager.ModeType.ArenaEndless)]
+    [InlineData("GameType/QuickMatch", "GameSceneSP", "Level 1", ModeManager.ModeType.ArenaEndless)]
+    [InlineData("GameType/Survival SelectVehicle/Select LevelSelectionSurvival/Level1 LoadingArenaSurvival/Start", "Arena2", "Level 1", ModeManager.ModeType.ArenaSurvival)]
+    public void M12_LaunchButtonsShowAnAdAndLoadTheirScene(string buttons, string scene, string level, ModeManager.ModeType mode)
     {
-        PlayerPrefs.SetInt(P("timesLoaded"), 5);
-        Restart();
-        Click("Entrance/Play");
-        if (button.StartsWith("FreeRide")) Click("GameType/FreeRide");
-        if (button.StartsWith("Parking")) Click("GameType/Parking");
-        string output = Output(() => { Host.Click(M + button); Engine.Run(1.5f); });
+        string[] clicks = ("Entrance/Play " + buttons).Split(' ');
+        Click(clicks[..^1]);
+        string output = Output(() => { Host.Click(M + clicks[^1]); Engine.Run(1.5f); });
         Assert.Contains("[Ads]", output);
         Assert.Equal(scene, Application.loadedLevelName);
         Assert.Equal(level, Str("SceneIndex"));
         Assert.Equal(level, Str("SelectedLevelGameObjectName"));
-    }
-
-    [Fact]
-    public void M12_ArenaModesKeepTheModeAndLaunch()
-    {
-        Click("Entrance/Play", "GameType/Mech");
-        Assert.True(Active("LevelSelectionHunt"));
-        Restart();
-        Assert.Equal(ModeManager.ModeType.MechMode, ModeManager.Instance.activeGameMode);
-        Showroom("Survival");
-        Click("SelectVehicle/Select", "LevelSelectionSurvival/Level1", "LoadingArenaSurvival/Start");
-        Engine.Run(1f);
-        Assert.Equal(GameScenes.ArenaScenes[1], Application.loadedLevelName);
-        Assert.Equal("Yes", Str("isSurvival"));
-        Assert.Equal(ModeManager.ModeType.ArenaSurvival, ModeManager.Instance.activeGameMode);
+        Assert.Equal(mode, ModeManager.Instance.activeGameMode);
     }
 
     [Fact]

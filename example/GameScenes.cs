@@ -327,7 +327,7 @@ public static class GameScenes
         Build.Add<ParkingSpot>(spot, p => p.timerText = timer);
         GameObject spawns = Build.Go("AISpawns", level);
         for (int i = 1; i <= 4; i++) At(Build.Go("Spawn" + i, spawns), i * 20 - 50, 0, 60);
-        Build.Add<CheckpointManager>(level, c => { c.LevelCheckpoints = cps.transform; c.leaderboardID = "lb_" + name.Replace(" ", ""); });
+        Build.Add<CheckpointManager>(level, c => { c.LevelCheckpoints = cps.transform; c.leaderboardID = "lb_level_" + name.Substring(name.LastIndexOf(' ') + 1); });
         Build.Add<LevelScore>(level, s => { s.winScore = 1000; s.leaderboardID = "lb_crash"; });
         Build.Add<PositionManager>(level, p => { p.names = new List<string> { "Player", "NaN" }; p.times = new List<string> { "01:05", "01:12" }; });
         return level;

@@ -92,6 +92,8 @@ public static class Host
                 }
                 if (a == null || b == null)
                     return end > 2 ? "no object at " + (Engine.Find(pathA) == null ? pathA : pathB) : "usage: " + parts[0] + " PATH_A PATH_B" + (parts[0] == "hit" ? " SPEED" : "");
+                if (parts[0] == "hit" && Time.timeScale == 0f)
+                    return "no contact: time is stopped";
                 if (parts[0] == "touch")
                     Engine.Trigger(a, b);
                 else if (float.TryParse(parts[end], NumberStyles.Float, CultureInfo.InvariantCulture, out number))

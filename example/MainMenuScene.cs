@@ -201,7 +201,8 @@ public static class MainMenuScene
         CarMode(menu, mode, tankRun, "BigVsSmall", ModeManager.ModeType.BigVsSmallMode, selEndless, bigSelect, true, notLogged);
         CarMode(menu, mode, tankRun, "BigVehicle", ModeManager.ModeType.BigVehicleMode, selEndless, bigSelect, true, notLogged);
         B.Button("Tank", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.TankMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.EnableMenu(tankSelect); menu.TankSelectMenu(); });
-        B.Button("TankRun", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.TankRunMode); tankRun.SetTankRunMode(true); menu.SetSelectedLevelType(selHunt); menu.EnableMenu(tankSelect); menu.TankSelectMenu(); });
+        // Tank run is driven in a car, away from the AI tank.
+        CarMode(menu, mode, tankRun, "TankRun", ModeManager.ModeType.TankRunMode, selHunt, carSelect, false, notLogged).onClick.AddListener(() => tankRun.SetTankRunMode(true));
         B.Button("Mech", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MechMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.LoadSelectedLevelType(); showroom.SpawnTank(); });
         B.Button("Multiplayer", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode); gpgs.QuickSceneMatch("1"); }).onClick.AddListener(gpgs.StartQuickMatch);
         Button quick = B.Button("QuickMatch", types, ads.DisplayInterstitial);
@@ -372,12 +373,13 @@ public static class MainMenuScene
         B.Button("Back", buy, tuning.BackFromTuningBuy);
     }
 
-    static void CarMode(MenuHandlerMainMenu menu, ModeManager mode, TankRunManager tankRun, string name, ModeManager.ModeType modeType, GameObject levels, GameObject showroomMenu, bool big, GameObject notLogged)
+    static Button CarMode(MenuHandlerMainMenu menu, ModeManager mode, TankRunManager tankRun, string name, ModeManager.ModeType modeType, GameObject levels, GameObject showroomMenu, bool big, GameObject notLogged)
     {
         GameObject types = menu.gameTypeMenu;
         Button button = B.Button(name, types);
         CheckLoggedUI check = B.Add<CheckLoggedUI>(button.gameObject, c => { c.currentMenu = types; c.nextMenu = showroomMenu; c.notLoggedMenu = notLogged; c.showShowroom = !big; c.showBigShowroom = big; });
         button.onClick.AddListener(() => { mode.SetActiveModeByIndex((int)modeType); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(levels); check.CheckSignStatusAndLoadMenu(); });
+        return button;
     }
 
     static void LevelButtons(MenuHandlerMainMenu menu, GameObject selection, GameObject loading, PlayerStats stats, GameObject types)

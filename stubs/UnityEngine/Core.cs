@@ -90,7 +90,7 @@ public static class Input {
 public static class QualitySettings {
     static int level = 0;
     public static int GetQualityLevel() { return level; }
-    public static void SetQualityLevel(int index) { level = index; }
+    public static void SetQualityLevel(int index) { level = index; Console.WriteLine("Quality level: " + index); }
 }
 
 public static class Debug {

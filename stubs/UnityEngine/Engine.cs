@@ -88,7 +88,7 @@ public static class Engine {
 
     /// <summary>OnCollisionEnter(Collision) on the scripts of a (about b) and of b (about a), and of their Rigidbody's objects.</summary>
     public static void Collide(GameObject a, GameObject b, float relativeSpeed) {
-        if (!a || !b) return;
+        if (!a || !b || Time.timeScale == 0f) return; // physics stands still while time is stopped
         Vector3 d = (a.transform.position - b.transform.position).normalized;
         if (d.sqrMagnitude == 0f) d = Vector3.forward;
         Collision forA = new Collision(b, b.GetComponent<Collider>(), d * relativeSpeed);

@@ -1,9 +1,7 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// The career levels shown in the menu. Level i (from 0) can be picked once unlockedLevelCount is
-/// at least i, so the first level is always open.
+/// The career levels shown in the menu, and how many of them the player has unlocked.
 /// </summary>
 public class MenuLevelManager : ALRORIOSingleton<MenuLevelManager>
 {
@@ -13,13 +11,5 @@ public class MenuLevelManager : ALRORIOSingleton<MenuLevelManager>
     void Start()
     {
         unlockedLevelCount = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "unlockedLevelCount");
-
-        for (int i = 0; i < menuLevels.Length; i++)
-        {
-            if (menuLevels[i].GetComponent<Button>())
-            {
-                menuLevels[i].GetComponent<Button>().interactable = i <= unlockedLevelCount;
-            }
-        }
     }
 }

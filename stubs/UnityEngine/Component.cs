@@ -4,7 +4,6 @@ using System.Collections;
 namespace UnityEngine {
 public class Component : Object {
     internal GameObject go;
-    internal long order;
     internal bool awoken, onEnabledCalled, started;
     public GameObject gameObject { get { return go; } }
     public Transform transform { get { return go == null ? null : go.transform; } }
@@ -12,17 +11,13 @@ public class Component : Object {
     public string tag { get { return go.tag; } set { go.tag = value; } }
     internal virtual bool EnabledForLifecycle { get { return true; } }
 
-    public Component GetComponent(Type type) { return go.GetComponent(type); }
     public T GetComponent<T>() { return go.GetComponent<T>(); }
     public Component GetComponent(string type) { return go.GetComponent(type); }
     public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 
-    public void SendMessage(string methodName) { go.SendMessage(methodName); }
-    public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
     public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-    public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
     public void SendMessageUpwards(string methodName, SendMessageOptions options) { go.SendMessageUpwards(methodName, options); }
 }
 
@@ -34,10 +29,10 @@ public class Behaviour : Component {
 }
 
 public class MonoBehaviour : Behaviour {
-    public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
+    public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     public Coroutine StartCoroutine(string methodName) {
         object r = Engine.CallByName(this, methodName);
-        if (r is IEnumerator) return Engine.StartCoroutine(this, (IEnumerator)r, methodName);
+        if (r is IEnumerator) return Engine.StartCoroutine(this, (IEnumerator)r);
         Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
         return null;
     }

@@ -81,7 +81,7 @@ public static class Application {
     public static void Quit() { Engine.QuitRequested = true; }
 }
 
-public enum KeyCode { None = 0, Escape = 27, G = 103 }
+public enum KeyCode { Escape = 27, G = 103 }
 
 public static class Input {
     public static bool GetKeyDown(KeyCode key) { return Engine.keysThisFrame.Contains(key); }
@@ -108,7 +108,6 @@ public sealed class WaitForEndOfFrame : YieldInstruction { }
 public sealed class Coroutine : YieldInstruction {
     internal MonoBehaviour owner;
     internal System.Collections.IEnumerator routine;
-    internal string methodName;
     internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
     internal bool done, endOfFrame;
     internal int frame;
@@ -118,7 +117,7 @@ public sealed class Coroutine : YieldInstruction {
 }
 
 [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 public sealed class SerializeField : Attribute { }
 }

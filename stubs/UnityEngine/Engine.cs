@@ -19,7 +19,6 @@ public static class Engine {
     internal static float levelLoadTime;
     internal static HashSet<KeyCode> keysThisFrame = new HashSet<KeyCode>();
     static HashSet<KeyCode> keysNext = new HashSet<KeyCode>();
-    static long orderCounter;
     static int frameCount;
     static bool inFrame, loading;
     static string pendingScene;
@@ -32,8 +31,6 @@ public static class Engine {
     const float Eps = 1e-4f;
 
     class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; public bool cancelled; }
-
-    internal static long NextOrder() { return ++orderCounter; }
 
     // ================= host API =================
     /// <summary>Registers a scene builder; the build index is the registration order.</summary>
@@ -263,14 +260,14 @@ public static class Engine {
     }
 
     // ================= coroutines =================
-    internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName) {
+    internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
         if (routine == null) { Debug.LogError("Coroutine continue failure: routine is null"); return null; }
         if (owner.destroyed || owner.go == null) return null;
         if (!owner.go.activeInHierarchy) {
             Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
             return null;
         }
-        Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+        Coroutine co = new Coroutine { owner = owner, routine = routine };
         co.stack.Push(routine);
         coroutines.Add(co);
         Advance(co);
@@ -321,10 +318,6 @@ public static class Engine {
         foreach (Invocation i in invokes) if (i.owner == (object)owner && (method == null || i.method == method)) i.cancelled = true;
         invokes.RemoveAll(i => i.cancelled);
     }
-    internal static bool IsInvoking(MonoBehaviour owner, string method) {
-        foreach (Invocation i in invokes) if (!i.cancelled && i.owner == (object)owner && (method == null || i.method == method)) return true;
-        return false;
-    }
     static void TickInvokes() {
         foreach (Invocation i in invokes.ToArray()) {
             int guard = 0;
@@ -372,7 +365,7 @@ public static class Engine {
         try { r = m.Invoke(c, args); }
         catch (TargetInvocationException e) { Report(c.GetType().Name, m.Name, e.InnerException ?? e); return null; }
         catch (Exception e) { Report(c.GetType().Name, m.Name, e); return null; }
-        if (r is IEnumerator && c is MonoBehaviour && m.ReturnType == typeof(IEnumerator)) return StartCoroutine((MonoBehaviour)c, (IEnumerator)r, m.Name);
+        if (r is IEnumerator && c is MonoBehaviour && m.ReturnType == typeof(IEnumerator)) return StartCoroutine((MonoBehaviour)c, (IEnumerator)r);
         return r;
     }
     static void Call(Component c, string message) {

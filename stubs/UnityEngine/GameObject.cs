@@ -5,11 +5,9 @@ namespace UnityEngine {
 public sealed class GameObject : Object {
     internal readonly List<Component> components = new List<Component>();
     internal bool activeSelfFlag = true, asset, dontDestroy;
-    internal readonly long order;
     Transform tr;
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name, params Type[] components) {
-        this.name = name; order = Engine.NextOrder();
+        this.name = name;
         asset = Engine.creatingAsset;
         tr = new Transform(); Attach(tr);
         Engine.objects.Add(this);
@@ -29,7 +27,7 @@ public sealed class GameObject : Object {
         Engine.Refresh(this);
     }
 
-    internal void Attach(Component c) { c.go = this; c.order = Engine.NextOrder(); components.Add(c); Engine.comps.Add(c); }
+    internal void Attach(Component c) { c.go = this; components.Add(c); Engine.comps.Add(c); }
     public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
     public Component AddComponent(Type type) {
         if (type == typeof(Transform)) return tr;
@@ -60,10 +58,8 @@ public sealed class GameObject : Object {
     }
 
     public void SendMessage(string methodName) { Engine.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, object value) { Engine.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, SendMessageOptions options) { Engine.Send(this, methodName, null, false, options); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.Send(this, methodName, value, true, options); }
-    public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Engine.SendUpwards(this, methodName, value, value != null, options); }
     public void SendMessageUpwards(string methodName, SendMessageOptions options) { Engine.SendUpwards(this, methodName, null, false, options); }
 
     // ---- static look-ups over active scene objects ----

@@ -16,13 +16,11 @@ public struct Vector3 {
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
     public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-    public static Vector3 operator *(float d, Vector3 a) { return a * d; }
     public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
     public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
     public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
     public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
     public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
     public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
@@ -39,16 +37,13 @@ public struct Vector2 {
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero { get { return new Vector2(0, 0); } }
     public float sqrMagnitude { get { return x * x + y * y; } }
-    public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
     public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-    public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
     public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
     public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
     public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y); }
 }
 
 public struct Quaternion {
@@ -69,7 +64,6 @@ public struct Quaternion {
     public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
     public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
     public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
     static Quaternion Norm(Quaternion q) { float m = (float)Math.Sqrt(Dot(q, q)); return m < 1e-8f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m); }
     public Quaternion normalized { get { return Norm(this); } }
@@ -127,14 +121,12 @@ public struct Quaternion {
 }
 
 public static class Mathf {
-    public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
+    public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity;
     public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon;
     public static float Min(float a, float b) { return a < b ? a : b; }
-    public static int Min(int a, int b) { return a < b ? a : b; }
     public static float Max(float a, float b) { return a > b ? a : b; }
     public static int Max(int a, int b) { return a > b ? a : b; }
     public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-    public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
     public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
     public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     public static float Floor(float f) { return (float)Math.Floor(f); }
@@ -143,7 +135,6 @@ public static class Mathf {
     public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-    public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
     public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
     public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f); }
 }
@@ -159,7 +150,6 @@ public struct Color {
     public static bool operator !=(Color x, Color y) { return !(x == y); }
     public override bool Equals(object o) { return o is Color && this == (Color)o; }
     public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
-    public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 }
 
 public static class Random {

@@ -24,17 +24,14 @@ public class Object {
         if (go) go.transform.root.gameObject.dontDestroy = true;
     }
 
-    public static Object Instantiate(Object original) { return Clone(original, null, false, Vector3.zero, Quaternion.identity); }
-    public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Clone(original, parent, true, position, rotation); }
+    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
 
     public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     public static T[] FindObjectsOfType<T>() where T : Object { List<T> r = new List<T>(); foreach (Object o in Engine.SceneObjectsOfType(typeof(T))) r.Add((T)o); return r.ToArray(); }
     public static Object FindObjectOfType(Type type) { foreach (Object o in Engine.SceneObjectsOfType(type)) return o; return null; }
 
     // ---- Instantiate: deep copy of the hierarchy; references inside the copy point at the copies ----
-    static Object Clone(Object original, Transform parent, bool placed, Vector3 position, Quaternion rotation) {
+    static Object Clone(Object original, Vector3 position, Quaternion rotation) {
         if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
         GameObject srcRoot = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
         if (srcRoot == null) return original;
@@ -47,8 +44,7 @@ public class Object {
             foreach (KeyValuePair<object, object> kv in new List<KeyValuePair<object, object>>(map))
                 if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map, kv.Key.GetType().Assembly == typeof(Object).Assembly);
             Transform ct = copy.transform;
-            if (parent != null) ct.SetParent(parent, false);
-            if (placed) { ct.position = position; ct.rotation = rotation; }
+            ct.position = position; ct.rotation = rotation;
         } finally { Engine.deferDepth--; }
         Engine.Refresh(copy);
         return map.ContainsKey(original) ? (Object)map[original] : copy;

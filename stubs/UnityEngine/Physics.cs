@@ -8,8 +8,7 @@ namespace UnityEngine
     [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
-        FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8
     }
 
     public class Rigidbody : Component
@@ -94,7 +93,6 @@ namespace UnityEngine
         static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
 
         public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int bits) { return new LayerMask { value = bits }; }
 
         // Built-in layers as Unity's; the project's own layer names (no settings file here) get the
         // next free user layer, 8 and up, the first time they are named.

@@ -30,8 +30,6 @@ namespace UnityEngine
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
 
         public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
-
-        public Vector2 GetTextureOffset(string propertyName) { Vector2 o; return offsets.TryGetValue(propertyName, out o) ? o : Vector2.zero; }
     }
 
     public class Sprite : Object { }

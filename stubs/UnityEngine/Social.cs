@@ -8,9 +8,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -22,8 +19,6 @@ namespace UnityEngine
         class LocalUser : ILocalUser
         {
             public bool authenticated { get; set; }
-            public string userName { get { return authenticated ? "LocalPlayer" : ""; } }
-            public string id { get { return authenticated ? "1000" : "0"; } }
             public void Authenticate(Action<bool> callback) { authenticated = true; if (callback != null) callback(true); }
         }
 
@@ -66,12 +61,6 @@ namespace UnityEngine
         {
             Debug.Log("[Social] leaderboards:" + (boards.Count == 0 ? " none" : ""));
             foreach (var b in boards) Debug.Log("  " + b.Key + ": " + b.Value);
-        }
-
-        public static void ShowAchievementsUI()
-        {
-            Debug.Log("[Social] achievements:" + (achievements.Count == 0 ? " none" : ""));
-            foreach (var a in achievements) Debug.Log("  " + a.Key + ": " + a.Value + "%");
         }
 
         internal static void Reset() { user = new LocalUser(); boards.Clear(); achievements.Clear(); }

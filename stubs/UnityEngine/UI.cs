@@ -39,18 +39,17 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        float min, max = 1, val;
+        float max = 1, val;
         bool whole;
 
-        public float minValue { get { return min; } set { min = value; this.value = val; } }
         public float maxValue { get { return max; } set { max = value; this.value = val; } }
         public bool wholeNumbers { get { return whole; } set { whole = value; this.value = val; } }
 
-        // As Unity: clamped to [minValue, maxValue], rounded when wholeNumbers.
+        // As Unity: clamped to [0, maxValue], rounded when wholeNumbers.
         public float value
         {
             get { return whole ? Mathf.Round(val) : val; }
-            set { float v = Mathf.Clamp(value, min, max); val = whole ? Mathf.Round(v) : v; }
+            set { float v = Mathf.Clamp(value, 0f, max); val = whole ? Mathf.Round(v) : v; }
         }
     }
 }

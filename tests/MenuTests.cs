@@ -320,16 +320,20 @@ public class MenuTests : SceneTest
         Assert.Equal(label, Text("Reward/Watch/Label"));
     }
 
-    [Fact]
-    public void Reward_SkippedVideoPaysNothing()
+    [Theory]
+    [InlineData(false, ShowResult.Skipped, 0)]
+    [InlineData(true, ShowResult.Skipped, 0)]
+    [InlineData(true, ShowResult.Finished, 500)]
+    public void Reward_EachAdPathPaysOnlyAFinishedVideoOnce(bool useUnity, ShowResult result, int paid)
     {
-        Advertisement.NextResult = ShowResult.Skipped;
+        RewardsHandler.Instance.useUnity = useUnity;
+        Advertisement.NextResult = result;
         Click("Entrance/GetCoins");
         Engine.Run(5f);
         Click("Reward/Watch");
-        Assert.Equal(0, Int("PlayerCoins"));
-        Assert.False(PlayerPrefs.HasKey(P("RewardVideoTime")));
-        Assert.False(Active("RewardDone"));
+        Assert.Equal(paid, Int("PlayerCoins"));
+        Assert.Equal(paid > 0, PlayerPrefs.HasKey(P("RewardVideoTime")));
+        Assert.Equal(paid > 0, Active("RewardDone"));
     }
 
     [Theory]

@@ -30,8 +30,6 @@ public static class MainMenuScene
         return car;
     }
 
-    static Text Label(string name, GameObject parent) { return B.Label(name, parent); }
-
     static GameObject Panel(string name, GameObject parent, bool active = false) { return B.Go(name, parent, active); }
 
     public static void Build()
@@ -105,7 +103,7 @@ public static class MainMenuScene
         });
 
         // ---- the menu handler's own references
-        menu.coinsLabel = Label("Coins", root);
+        menu.coinsLabel = B.Label("Coins", root);
         menu.logoTitle = B.Go("Logo", root);
         menu.backgroundMenu = B.Go("Background", root);
         menu.restoreButton = B.Button("Restore", root).gameObject;
@@ -122,14 +120,14 @@ public static class MainMenuScene
         // Rewards: the start screen with the watch button, the done screen
         GameObject reward = Panel("Reward", root);
         B.Add<CashStartScreen>(reward);
-        Label("Title", reward).text = "Watch a video for free coins";
+        B.Label("Title", reward).text = "Watch a video for free coins";
         Button watch = B.Button("Watch", reward);
-        Text watchLabel = Label("Label", watch.gameObject);
+        Text watchLabel = B.Label("Label", watch.gameObject);
         B.Add<CashWatchButton>(watch.gameObject, w => w.timerLabel = watchLabel);
         B.Add<CashBackButton>(B.Button("Back", reward).gameObject);
         GameObject rewardDone = Panel("RewardDone", root);
         B.Add<CashScreen>(rewardDone);
-        Label("Title", rewardDone).text = "Coins added!";
+        B.Label("Title", rewardDone).text = "Coins added!";
         B.Add<CashNextButton>(B.Button("Next", rewardDone).gameObject);
         RewardsHandler rewards = B.Add<RewardsHandler>("RewardsHandler", root, r =>
         {
@@ -169,7 +167,7 @@ public static class MainMenuScene
         B.Button("High", graphics, menu.HighGraphics);
         B.Button("Back", graphics, menu.GraphicsMenu);
         GameObject exit = menu.exitMenu = Panel("ExitPrompt", root);
-        Label("Question", exit).text = "Leave the game?";
+        B.Label("Question", exit).text = "Leave the game?";
         B.Button("Yes", exit, menu.Exit);
         // Escape opens the prompt through EnableMenu, leaving exitMenuOn false: then No must not toggle it.
         B.Button("No", exit, () => { if (menu.exitMenuOn) menu.ExitMenu(); menu.EnableMenu(menu.entranceMenu); });
@@ -191,7 +189,7 @@ public static class MainMenuScene
         GameObject bigSelect = menu.bigSelectMenu = Panel("BigSelect", root);
         GameObject tankSelect = menu.tankSelectMenu = Panel("TankSelect", root);
         GameObject notLogged = Panel("NotLoggedIn", root);
-        Label("Message", notLogged).text = "Sign in to continue";
+        B.Label("Message", notLogged).text = "Sign in to continue";
         B.Add<NotLoggedInUI>(notLogged, n => n.lastMenu = types);
         GameObject selEndless = menu.levelSelectionEndless = Panel("LevelSelectionEndless", root);
         GameObject selSurvival = menu.levelSelectionSurvival = Panel("LevelSelectionSurvival", root);
@@ -240,15 +238,15 @@ public static class MainMenuScene
         GameObject loadEndless = menu.loadingArenaEndless = Panel("LoadingArenaEndless", root);
         GameObject loadSurvival = menu.loadingArenaSurvival = Panel("LoadingArenaSurvival", root);
         GameObject loadHunt = menu.loadingArenaHunt = Panel("LoadingArenaHunt", root);
-        menu.selectedLevelTitle = Label("Title", loadEndless);
-        menu.playerStatsHeader = Label("StatsHeader", loadEndless);
+        menu.selectedLevelTitle = B.Label("Title", loadEndless);
+        menu.playerStatsHeader = B.Label("StatsHeader", loadEndless);
         PlayerStats stats = B.Add<PlayerStats>(loadEndless, s =>
         {
-            s.statsLabel = Label("Stats", loadEndless);
-            s.labelPlayed = Label("Played", loadEndless);
-            s.labelWon = Label("Won", loadEndless);
-            s.labelLost = Label("Lost", loadEndless);
-            s.labelTime = Label("BestTime", loadEndless);
+            s.statsLabel = B.Label("Stats", loadEndless);
+            s.labelPlayed = B.Label("Played", loadEndless);
+            s.labelWon = B.Label("Won", loadEndless);
+            s.labelLost = B.Label("Lost", loadEndless);
+            s.labelTime = B.Label("BestTime", loadEndless);
         });
         LevelButtons(menu, selEndless, loadEndless, stats, types);
         LevelButtons(menu, selSurvival, loadSurvival, stats, types);
@@ -324,7 +322,7 @@ public static class MainMenuScene
         UpgradeShop(upgrade, "Speed", upg.UpgradeTopSpeed, out upg.speedSlider, out upg.speedPriceLabel, out upg.speedBuyImage);
         UpgradeShop(upgrade, "Force", upg.UpgradeDriveForce, out upg.forceSlider, out upg.forcePriceLabel, out upg.forceBuyImage);
         UpgradeShop(upgrade, "Resistance", upg.UpgradeResistance, out upg.resistanceSlider, out upg.resistancePriceLabel, out upg.resistBuyImage);
-        upg.hintLabel = Label("Hint", upgrade);
+        upg.hintLabel = B.Label("Hint", upgrade);
         upg.maxOutImage = new Sprite(); upg.noBuyImage = new Sprite(); upg.buyImage = new Sprite();
         upg.maxTopSpeed = 250; upg.maxDriveForce = 4000; upg.maxResistance = 1f; upg.maxUpgrades = 5;
         upg.startingTopSpeeds = new[] { 120f, 140f, 170f }; upg.startingDriveForces = new[] { 2000f, 2400f, 3000f }; upg.startingResistances = new[] { 0.4f, 0.5f, 0.6f };
@@ -338,7 +336,7 @@ public static class MainMenuScene
         UpgradeShop(bigUpgrade, "Speed", bupg.UpgradeTopSpeed, out bupg.speedSlider, out bupg.speedPriceLabel, out bupg.speedBuyImage);
         UpgradeShop(bigUpgrade, "Force", bupg.UpgradeDriveForce, out bupg.forceSlider, out bupg.forcePriceLabel, out bupg.forceBuyImage);
         UpgradeShop(bigUpgrade, "Resistance", bupg.UpgradeResistance, out bupg.resistanceSlider, out bupg.resistancePriceLabel, out bupg.resistBuyImage);
-        bupg.hintLabel = Label("Hint", bigUpgrade);
+        bupg.hintLabel = B.Label("Hint", bigUpgrade);
         bupg.maxOutImage = new Sprite(); bupg.noBuyImage = new Sprite(); bupg.buyImage = new Sprite();
         bupg.maxTopSpeed = 200; bupg.maxDriveForce = 6000; bupg.maxResistance = 1f; bupg.maxUpgrades = 5;
         bupg.startingTopSpeeds = new[] { 100f, 120f }; bupg.startingDriveForces = new[] { 3500f, 4000f }; bupg.startingResistances = new[] { 0.6f, 0.7f };
@@ -369,7 +367,7 @@ public static class MainMenuScene
         B.Button("Next", buy, tuning.NextPart);
         B.Button("Prev", buy, tuning.PrevPart);
         tuning.buyButton = B.Button("BuyPart", buy, tuning.BuySelectedPart).gameObject;
-        tuning.priceLabel = Label("Price", B.Go("Frame", B.Go("PricePanel", buy)));
+        tuning.priceLabel = B.Label("Price", B.Go("Frame", B.Go("PricePanel", buy)));
         B.Button("Back", buy, tuning.BackFromTuningBuy);
     }
 
@@ -397,14 +395,14 @@ public static class MainMenuScene
         GameObject row = B.Go(name, panel);
         B.Button("Minus", row, () => change(false));
         B.Button("Plus", row, () => change(true));
-        return Label("Value", row);
+        return B.Label("Value", row);
     }
 
     static void UpgradeShop(GameObject panel, string name, UnityEngine.Events.UnityAction upgrade, out Slider slider, out Text price, out Image buyImage)
     {
         GameObject row = B.Go(name, panel);
         slider = B.Slider("Level", row);
-        price = Label("Price", row);
+        price = B.Label("Price", row);
         buyImage = B.Button("Buy", row, upgrade).GetComponent<Image>();
     }
 
@@ -428,11 +426,11 @@ public static class MainMenuScene
         w.select = B.Button("Select", panel, select).gameObject;
         w.cantSelect = B.Go("CantSelect", panel, false);
         w.notEnough = B.Go("NotEnoughCoins", panel, false);
-        Label("Message", w.notEnough);
+        B.Label("Message", w.notEnough);
         w.infoBg = B.Go("InfoBg", panel);
         w.price = B.Label("Price", panel, "Price: ${0}");
         w.args = B.Add<LeanLocalizedTextArgs>(w.price.gameObject);
-        w.info = Label("Info", panel);
+        w.info = B.Label("Info", panel);
         w.stats = B.Go("Stats", panel);
         w.topSpeed = B.Slider("TopSpeed", w.stats);
         w.accel = B.Slider("Acceleration", w.stats);

@@ -787,28 +787,26 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void AddCashUponHit(int partValue)
     {
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {
-            if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
-            {
-                roundScore += (int)(partValue / 10 * rewardFactorIncrease);
-            }
-            else
-            {
-                // Integer division again: a hit worth 15 or less earns 0 in the regular modes.
-                roundScore += (int)(partValue / 16 * rewardFactorIncrease);
-            }
+            roundScore += (int)(partValue / 10 * rewardFactorIncrease);
+        }
+        else
+        {
+            // Integer division again: a hit worth 15 or less earns 0 in the regular modes.
+            roundScore += (int)(partValue / 16 * rewardFactorIncrease);
+        }
 
-            if (ALRORIOSingleton<GameManager>.I.isTestDrive)
-            {
-                dmgCounterLabel.color = scoreIncreaseColor;
-                dmgCounterLabel.text = "TEST DRIVE";
-            }
-            else
-            {
-                dmgCounterLabel.text = "Cash Earned: $" + roundScore.ToString();
+        if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+        {
+            dmgCounterLabel.color = scoreIncreaseColor;
+            dmgCounterLabel.text = "TEST DRIVE";
+        }
+        else
+        {
+            dmgCounterLabel.text = "Cash Earned: $" + roundScore.ToString();
 
-                StartCoroutine(BlinkScore());
-            }
+            StartCoroutine(BlinkScore());
         }
     }
 

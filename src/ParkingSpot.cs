@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The round's finish, on the object tagged ParkingSpot: the player entering its trigger wins the
-/// round once, with the round time from TimeManager.
+/// round once (EndGame takes the round time from TimeManager).
 /// </summary>
 public class ParkingSpot : MonoBehaviour
 {
@@ -30,7 +30,6 @@ public class ParkingSpot : MonoBehaviour
         if (gm.playerFinished || !gm.inGame)
             return;
 
-        gm.playerTime = TimeManager.I.getTimePassed();
         gm.playerFinished = true;
         gm.EndGame("Win");
     }

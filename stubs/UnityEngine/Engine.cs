@@ -407,10 +407,9 @@ public static class Engine {
         if (g.destroyed || !g.activeInHierarchy) return;
         // The body's object is picked before any callback runs (a part may detach in its own handler).
         GameObject body = null;
-        Type rb = typeof(Object).Assembly.GetType("UnityEngine.Rigidbody");
-        if (rb != null && g.GetComponent(rb) == null)
+        if (g.GetComponent<Rigidbody>() == null)
             for (Transform t = g.transform.parentTr; t != null && body == null; t = t.parentTr)
-                if (t.gameObject.GetComponent(rb) != null) body = t.gameObject;
+                if (t.gameObject.GetComponent<Rigidbody>() != null) body = t.gameObject;
         Deliver(g, name, arg, true);
         if (body != null) Deliver(body, name, arg, true);
     }

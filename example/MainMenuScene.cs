@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Lean.Localization;
+using Store;
 using UnityEngine;
 using UnityEngine.UI;
 using B = Build;
@@ -152,9 +153,9 @@ public static class MainMenuScene
         B.Button("ShowBackground", entrance, menu.EnableBackground);
         B.Add<CashStartButton>(B.Button("GetCoins", entrance).gameObject);
         GameObject shop = B.Go("Shop", entrance);
-        B.Button("Coins1500", shop, () => menu.EarnVirtualItem(true));
-        B.Button("CashBundle", shop, () => menu.AddBunchOfCash(5000));
-        B.Button("CashPack", shop, () => rewards.TriggerRewardAfterPurchase(10000));
+        B.Button("Coins1500", shop, () => AppStore.Buy("coins1500", () => menu.EarnVirtualItem(true), () => menu.EarnVirtualItem(false)));
+        B.Button("CashBundle", shop, () => AppStore.Buy("cashbundle", () => menu.AddBunchOfCash(5000), null));
+        B.Button("CashPack", shop, () => AppStore.Buy("cashpack", () => rewards.TriggerRewardAfterPurchase(10000), null));
 
         // Options, graphics, exit prompt
         GameObject options = menu.optionsMenu = Panel("Options", root);

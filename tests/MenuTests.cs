@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using Store;
 using UnityEngine.UI;
 using Xunit;
 
@@ -92,6 +93,7 @@ public class MenuTests : SceneTest
     {
         Coins(200);
         Assert.Equal("000200", Text("Coins"));
+        AppStore.Paid = true;
         Click("Entrance/Shop/Coins1500");
         Assert.Equal("001700", Text("Coins"));
         Click("Entrance/Shop/CashBundle");
@@ -102,9 +104,19 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Wallet_UnpaidPurchasesGiveNothing()
+    {
+        Coins(200);
+        Click("Entrance/Shop/Coins1500", "Entrance/Shop/CashBundle", "Entrance/Shop/CashPack");
+        Assert.Equal(200, MenuHandlerMainMenu.Instance.playerCoins);
+        Assert.Equal(200, Int("PlayerCoins"));
+    }
+
+    [Fact]
     public void Wallet_EarnedCoinsSurviveTheNextPurchase()
     {
         Coins(200);
+        AppStore.Paid = true;
         Click("Entrance/Shop/Coins1500");
         Showroom("Endless");
         Click("SelectVehicle/Next", "SelectVehicle/Buy");

@@ -130,6 +130,7 @@ public static class Engine {
         QuitRequested = false; sceneName = ""; sceneIndex = -1;
         QualitySettings.SetQualityLevel(0);
         UnityEngine.Advertisements.Advertisement.Reset();
+        Store.AppStore.Reset();
         Social.Reset();
         PlayerPrefs.Load();
     }

@@ -28,7 +28,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void ShowLeaderboard(string leaderboardID)
     {
-        Social.ShowLeaderboardUI();
+        Social.ShowLeaderboardUI(leaderboardID);
     }
 
     public void LoadScoresForLeaderboard(string lead_ID)

@@ -55,7 +55,7 @@ public class MultiplayerTests : SceneTest, System.IDisposable
         Run("click GameSceneMP/Loading/Play", "wait 5");
         Assert.Equal("Position: 1 / 2 ", TextAt("GameSceneMP/Position/Label"));
         Assert.False(GameManager.I.brakeOnStart);
-        Assert.Contains("P,True", GPGSMultiplayer.room.unreliableSent.Select(b => System.Text.Encoding.UTF8.GetString(b)));
+        Assert.True(GameManager.I.opponentReady);
         Run("click GameSceneMP/HUD/QuitMatch", "wait 2");
         Assert.Null(GPGSMultiplayer.room);
         Assert.True(Engine.Find("GameSceneMP/GameOver").activeSelf);

@@ -18,7 +18,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool playOnAwake = true;
         float vol = 1f, blend;
         float playEnd = float.NegativeInfinity, shotEnd = float.NegativeInfinity;
 
@@ -28,20 +27,20 @@ namespace UnityEngine
         // True until the clip's length has passed in game time since Play (or a PlayOneShot's clip).
         public bool isPlaying { get { return isActiveAndEnabled && Time.time < Mathf.Max(playEnd, shotEnd); } }
 
-        // As Unity, a disabled source does not play.
+        // A disabled source does not play.
         public void Play()
         {
-            if (!isActiveAndEnabled) { Debug.Log("Can not play a disabled audio source"); return; }
+            if (!isActiveAndEnabled) { Debug.Log("AudioSource is off: no sound"); return; }
             playEnd = clip == null ? float.NegativeInfinity : Time.time + clip.length;
         }
 
-        // As Unity, a source starts its clip when it becomes enabled (playOnAwake) and stops when disabled.
-        void OnEnable() { if (playOnAwake && clip != null) Play(); }
+        // A source with a clip starts it when it becomes enabled (the Inspector's default) and stops when disabled.
+        void OnEnable() { if (clip != null) Play(); }
         void OnDisable() { playEnd = shotEnd = float.NegativeInfinity; }
 
         public void PlayOneShot(AudioClip oneShot)
         {
-            if (!isActiveAndEnabled) { Debug.Log("Can not play a disabled audio source"); return; }
+            if (!isActiveAndEnabled) { Debug.Log("AudioSource is off: no sound"); return; }
             if (oneShot != null) shotEnd = Mathf.Max(shotEnd, Time.time + oneShot.length);
         }
     }

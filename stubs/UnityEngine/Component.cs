@@ -33,12 +33,11 @@ public class MonoBehaviour : Behaviour {
     public Coroutine StartCoroutine(string methodName) {
         object r = Engine.CallByName(this, methodName);
         if (r is IEnumerator) return Engine.StartCoroutine(this, (IEnumerator)r);
-        Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+        Debug.LogError("No coroutine method " + methodName);
         return null;
     }
     public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
 
-    public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
     public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 }
 }

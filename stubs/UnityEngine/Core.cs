@@ -12,7 +12,7 @@ public static class Time {
     public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
     public static float timeScale {
         get { return scale; }
-        set { if (value < 0f) { Debug.LogError("Time.timeScale is out of range. The value cannot be negative."); return; } scale = value; }
+        set { if (value < 0f) { Debug.LogError("timeScale can't go below 0"); return; } scale = value; }
     }
 }
 
@@ -61,12 +61,9 @@ public static class PlayerPrefs {
     public static void SetInt(string key, int value) { Set(key, value); }
     public static void SetFloat(string key, float value) { Set(key, value); }
     public static void SetString(string key, string value) { Set(key, value ?? ""); }
-    public static int GetInt(string key) { return GetInt(key, 0); }
-    public static int GetInt(string key, int defaultValue) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-    public static float GetFloat(string key) { return GetFloat(key, 0f); }
-    public static float GetFloat(string key, float defaultValue) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
-    public static string GetString(string key) { return GetString(key, ""); }
-    public static string GetString(string key, string defaultValue) { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
+    public static int GetInt(string key) { object v; return Data.TryGetValue(key, out v) && v is int ? (int)v : 0; }
+    public static float GetFloat(string key) { object v; return Data.TryGetValue(key, out v) && v is float ? (float)v : 0f; }
+    public static string GetString(string key) { object v; return Data.TryGetValue(key, out v) && v is string ? (string)v : ""; }
     public static bool HasKey(string key) { return Data.ContainsKey(key); }
     public static void DeleteKey(string key) { if (Data.Remove(key)) Write(); }
 }
@@ -112,7 +109,6 @@ public sealed class Coroutine : YieldInstruction {
     internal bool done, endOfFrame;
     internal int frame;
     internal float resumeAt;
-    internal Coroutine waitFor;
     internal Coroutine() { }
 }
 

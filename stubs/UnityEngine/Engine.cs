@@ -42,14 +42,14 @@ public static class Engine {
     /// <summary>Loads a scene at the end of the current frame, or now when no frame is running.</summary>
     public static void LoadScene(string name) {
         if (name == null || !builders.ContainsKey(name)) {
-            Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings.");
+            Debug.LogError("No scene named '" + name + "'");
             return;
         }
         pendingScene = name;
         if (!inFrame && !loading) LoadPending();
     }
     internal static void LoadScene(int index) {
-        if (index < 0 || index >= sceneNames.Count) { Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings."); return; }
+        if (index < 0 || index >= sceneNames.Count) { Debug.LogError("No scene number " + index); return; }
         LoadScene(sceneNames[index]);
     }
 
@@ -86,10 +86,12 @@ public static class Engine {
     /// <summary>OnCollisionEnter(Collision) on the scripts of a (about b) and of b (about a), and of their Rigidbody's objects.</summary>
     public static void Collide(GameObject a, GameObject b, float relativeSpeed) {
         if (!a || !b || Time.timeScale == 0f) return; // physics stands still while time is stopped
+        RunStarts();
+        if (!CanTouch(a) || !CanTouch(b)) return;
         Vector3 d = (a.transform.position - b.transform.position).normalized;
         if (d.sqrMagnitude == 0f) d = Vector3.forward;
-        Collision forA = new Collision(b, b.GetComponent<Collider>(), d * relativeSpeed);
-        Collision forB = new Collision(a, a.GetComponent<Collider>(), -d * relativeSpeed);
+        Collision forA = new Collision(b, d * relativeSpeed);
+        Collision forB = new Collision(a, -d * relativeSpeed);
         Contact(a, "OnCollisionEnter", forA);
         Contact(b, "OnCollisionEnter", forB);
     }
@@ -97,6 +99,8 @@ public static class Engine {
     /// <summary>a enters b's trigger: OnTriggerEnter then OnTriggerStay on both sides (a Collider is added where missing).</summary>
     public static void Trigger(GameObject a, GameObject b) {
         if (!a || !b) return;
+        RunStarts();
+        if (!CanTouch(a) || !CanTouch(b)) return;
         Collider ca = a.GetComponent<Collider>() ?? a.AddComponent<Collider>();
         Collider cb = b.GetComponent<Collider>() ?? b.AddComponent<Collider>();
         cb.isTrigger = true;
@@ -120,7 +124,7 @@ public static class Engine {
     }
     public static GameObject FindPrefab(string name) { GameObject g; return prefabs.TryGetValue(name, out g) && g ? g : null; }
 
-    /// <summary>Everything in the scene destroyed (DontDestroyOnLoad too), time 0, timeScale 1, keys cleared, PlayerPrefs reloaded.</summary>
+    /// <summary>Everything in the scene destroyed, time 0, timeScale 1, keys cleared, PlayerPrefs reloaded.</summary>
     public static void Reset() {
         pendingScene = null;
         foreach (GameObject r in new List<GameObject>(SceneRoots())) if (!r.destroyed) DestroyNow(r);
@@ -134,7 +138,7 @@ public static class Engine {
         PlayerPrefs.Load();
     }
 
-    /// <summary>Scene roots, DontDestroyOnLoad ones included.</summary>
+    /// <summary>Scene roots.</summary>
     public static IEnumerable<GameObject> Roots { get { return new List<GameObject>(SceneRoots()); } }
 
     /// <summary>Every PlayerPrefs key and its value as text, sorted by key.</summary>
@@ -174,7 +178,7 @@ public static class Engine {
             int guard = 0;
             while (pendingScene != null && guard++ < 100) {
                 string name = pendingScene; pendingScene = null;
-                foreach (GameObject r in new List<GameObject>(SceneRoots())) if (!r.destroyed && !r.dontDestroy) DestroyNow(r);
+                foreach (GameObject r in new List<GameObject>(SceneRoots())) if (!r.destroyed) DestroyNow(r);
                 sceneName = name; sceneIndex = sceneNames.IndexOf(name); levelLoadTime = Time.time;
                 deferDepth++;
                 try { builders[name](); }
@@ -230,7 +234,7 @@ public static class Engine {
     }
     internal static void DestroyNow(Object obj) {
         if (obj.destroyed) return;
-        if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
+        if (obj is Transform) { Debug.LogError("A Transform goes only with its GameObject"); return; }
         GameObject g = obj as GameObject;
         if (g != null) {
             List<GameObject> tree = new List<GameObject>();
@@ -261,10 +265,10 @@ public static class Engine {
 
     // ================= coroutines =================
     internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {
-        if (routine == null) { Debug.LogError("Coroutine continue failure: routine is null"); return null; }
+        if (routine == null) { Debug.LogError("StartCoroutine got no routine"); return null; }
         if (owner.destroyed || owner.go == null) return null;
         if (!owner.go.activeInHierarchy) {
-            Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+            Debug.LogError("No coroutine on '" + owner.name + "': it is inactive");
             return null;
         }
         Coroutine co = new Coroutine { owner = owner, routine = routine };
@@ -278,7 +282,7 @@ public static class Engine {
         coroutines.RemoveAll(co => co.done);
     }
     static void Advance(Coroutine co) {
-        co.endOfFrame = false; co.resumeAt = -1f; co.waitFor = null; co.frame = frameCount;
+        co.endOfFrame = false; co.resumeAt = -1f; co.frame = frameCount;
         while (!co.done) {
             IEnumerator top = co.stack.Peek();
             bool more;
@@ -290,7 +294,6 @@ public static class Engine {
             if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
             if (y is WaitForSeconds) co.resumeAt = Time.time + ((WaitForSeconds)y).seconds;
             else if (y is WaitForEndOfFrame) co.endOfFrame = true;
-            else if (y is Coroutine) co.waitFor = (Coroutine)y;
             break;
         }
     }
@@ -298,7 +301,6 @@ public static class Engine {
         foreach (Coroutine co in coroutines.ToArray()) {
             if (co.done || co.owner.destroyed || co.endOfFrame != endOfFrame) continue;
             if (!endOfFrame && co.frame == frameCount) continue;
-            if (co.waitFor != null && !co.waitFor.done) continue;
             if (co.resumeAt >= 0f && Time.time + Eps < co.resumeAt) continue;
             Advance(co);
         }
@@ -324,7 +326,7 @@ public static class Engine {
             while (!i.cancelled && !i.owner.destroyed && i.at <= Time.time + Eps && guard++ < 1000) {
                 if (i.repeat > 0f) i.at += i.repeat; else i.cancelled = true;
                 MethodInfo m = Method(i.owner.GetType(), i.method, 0);
-                if (m == null) { Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called."); i.cancelled = true; break; }
+                if (m == null) { Debug.LogError("No method " + i.owner.GetType().Name + "." + i.method + " to invoke"); i.cancelled = true; break; }
                 Invoke(i.owner, m, null);
             }
         }
@@ -391,7 +393,7 @@ public static class Engine {
         return received;
     }
     static void NoReceiver(string name, SendMessageOptions options) {
-        if (options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + name + " has no receiver!");
+        if (options == SendMessageOptions.RequireReceiver) Debug.LogError("No script took message " + name);
     }
     internal static void Send(GameObject g, string name, object value, bool hasValue, SendMessageOptions options) {
         if (g.destroyed || !g.activeInHierarchy) return;
@@ -401,6 +403,17 @@ public static class Engine {
         bool any = false;
         for (Transform t = g.transform; t != null; t = t.parentTr) if (t.gameObject.activeInHierarchy) any |= Deliver(t.gameObject, name, value, hasValue);
         if (!any) NoReceiver(name, options);
+    }
+    // The engine makes no contact for an inactive object, a disabled collider or a body that detects no collisions.
+    static bool CanTouch(GameObject g) {
+        if (g.destroyed || !g.activeInHierarchy) return false;
+        Collider c = g.GetComponent<Collider>();
+        if (c != null && !c.enabled) return false;
+        for (Transform t = g.transform; t != null; t = t.parentTr) {
+            Rigidbody rb = t.gameObject.GetComponent<Rigidbody>();
+            if (rb != null) return rb.detectCollisions;
+        }
+        return true;
     }
     // A contact goes to the scripts of the object and of the object carrying its Rigidbody (disabled scripts too).
     static void Contact(GameObject g, string name, object arg) {

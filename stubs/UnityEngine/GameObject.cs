@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine {
 public sealed class GameObject : Object {
     internal readonly List<Component> components = new List<Component>();
-    internal bool activeSelfFlag = true, asset, dontDestroy;
+    internal bool activeSelfFlag = true, asset;
     Transform tr;
     public GameObject(string name, params Type[] components) {
         this.name = name;
@@ -64,15 +64,6 @@ public sealed class GameObject : Object {
 
     // ---- static look-ups over active scene objects ----
     public static GameObject Find(string name) {
-        if (name.Contains("/")) {
-            string path = name.TrimStart('/');
-            foreach (GameObject r in Engine.SceneRoots()) {
-                if (!r.activeSelfFlag) continue;
-                GameObject g = Engine.FindPath(r, path, false);
-                if (g != null) return g;
-            }
-            return null;
-        }
         foreach (GameObject g in Engine.SceneObjects()) if (g.name == name && g.activeInHierarchy) return g;
         return null;
     }

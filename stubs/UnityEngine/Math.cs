@@ -17,10 +17,6 @@ public struct Vector3 {
     public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-    public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-    public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-    public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
-    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
     public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
     public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
     public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
@@ -36,14 +32,8 @@ public struct Vector2 {
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero { get { return new Vector2(0, 0); } }
-    public float sqrMagnitude { get { return x * x + y * y; } }
     public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-    public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
     public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-    public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-    public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-    public override bool Equals(object o) { return o is Vector2 && this == (Vector2)o; }
-    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 }
 
 public struct Quaternion {
@@ -60,10 +50,11 @@ public struct Quaternion {
         return new Vector3((1 - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z, (xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
             (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
     }
-    public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+    // The same rotation but for float rounding (q and -q turn alike).
+    public static bool operator ==(Quaternion a, Quaternion b) { return Angle(a, b) < 1e-3f; }
     public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
     public override bool Equals(object o) { return o is Quaternion && this == (Quaternion)o; }
-    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+    public override int GetHashCode() { return 0; } // nearly equal rotations must share a hash, so all do
     public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
     static Quaternion Norm(Quaternion q) { float m = (float)Math.Sqrt(Dot(q, q)); return m < 1e-8f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m); }
     public Quaternion normalized { get { return Norm(this); } }
@@ -88,10 +79,12 @@ public struct Quaternion {
                 ey = (float)Math.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
                 ez = (float)Math.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
             }
-            return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+            return new Vector3(Turn(ex), Turn(ey), Turn(ez));
         }
         set { this = Euler(value); }
     }
+    // An angle in degrees as 0 up to (not including) 360.
+    static float Turn(float deg) { deg %= 360f; if (deg < 0f) deg += 360f; return deg >= 360f ? 0f : deg; }
     public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
     public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
         Vector3 f = forward.normalized; if (f.sqrMagnitude == 0f) return identity;
@@ -106,17 +99,21 @@ public struct Quaternion {
         else { float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f; q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s); }
         return Norm(q);
     }
-    public static float Angle(Quaternion a, Quaternion b) { float d = Math.Min(Math.Abs(Dot(Norm(a), Norm(b))), 1f); return d > 0.999999f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg; }
-    static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
-        a = Norm(a); b = Norm(b); float d = Dot(a, b);
-        if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-        if (d > 0.9995f) return Norm(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-        double th = Math.Acos(d), s = Math.Sin(th); float wa = (float)(Math.Sin((1 - t) * th) / s), wb = (float)(Math.Sin(t * th) / s);
-        return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+    // The turn that takes a to b, in a's own frame.
+    static Quaternion Between(Quaternion a, Quaternion b) { return Inverse(Norm(a)) * Norm(b); }
+    // Degrees of the smallest turn from a to b: twice the half-angle held in the turn between them.
+    public static float Angle(Quaternion a, Quaternion b) {
+        Quaternion d = Between(a, b);
+        double side = Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
+        return (float)(2.0 * Math.Atan2(side, Math.Abs(d.w))) * Mathf.Rad2Deg;
     }
+    // Turns from toward to by at most maxDegreesDelta, about the axis of the turn between them.
     public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-        float angle = Angle(from, to); if (angle == 0f) return to;
-        return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+        float angle = Angle(from, to);
+        if (angle <= maxDegreesDelta) return to;
+        Quaternion d = Between(from, to);
+        Vector3 axis = d.w < 0f ? new Vector3(-d.x, -d.y, -d.z) : new Vector3(d.x, d.y, d.z);
+        return Norm(from) * AngleAxis(maxDegreesDelta, axis);
     }
 }
 
@@ -135,8 +132,8 @@ public static class Mathf {
     public static int FloorToInt(float f) { return (int)Math.Floor(f); }
     public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
     public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-    public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
-    public static bool Approximately(float a, float b) { return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f); }
+    // Equal but for float rounding (the callers compare whole numbers).
+    public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
 }
 
 public struct Color {
@@ -146,10 +143,6 @@ public struct Color {
     public static Color white { get { return new Color(1, 1, 1, 1); } }
     public static Color red { get { return new Color(1, 0, 0, 1); } }
     public static Color green { get { return new Color(0, 1, 0, 1); } }
-    public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) < 1e-5f && Math.Abs(x.g - y.g) < 1e-5f && Math.Abs(x.b - y.b) < 1e-5f && Math.Abs(x.a - y.a) < 1e-5f; }
-    public static bool operator !=(Color x, Color y) { return !(x == y); }
-    public override bool Equals(object o) { return o is Color && this == (Color)o; }
-    public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
 }
 
 public static class Random {

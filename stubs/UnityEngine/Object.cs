@@ -19,10 +19,6 @@ public class Object {
 
     public static void Destroy(Object obj) { Destroy(obj, 0f); }
     public static void Destroy(Object obj, float t) { if (!Dead(obj)) Engine.ScheduleDestroy(obj, t); }
-    public static void DontDestroyOnLoad(Object obj) {
-        GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
-        if (go) go.transform.root.gameObject.dontDestroy = true;
-    }
 
     public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, position, rotation); }
 
@@ -32,7 +28,7 @@ public class Object {
 
     // ---- Instantiate: deep copy of the hierarchy; references inside the copy point at the copies ----
     static Object Clone(Object original, Vector3 position, Quaternion rotation) {
-        if (Dead(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+        if (Dead(original)) throw new ArgumentException("Instantiate got nothing to copy");
         GameObject srcRoot = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
         if (srcRoot == null) return original;
         Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -5,10 +5,9 @@ namespace UnityEngine
 {
     public enum ForceMode { Impulse = 1, VelocityChange = 2 }
 
-    [System.Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8
+        None = 0
     }
 
     public class Rigidbody : Component
@@ -18,14 +17,11 @@ namespace UnityEngine
         public bool isKinematic, detectCollisions = true;
         public RigidbodyConstraints constraints;
 
-        // A kinematic body ignores forces; frozen position axes keep their velocity.
+        // A kinematic body ignores forces.
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
             velocity += mode == ForceMode.Impulse ? force / mass : force;
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
         }
 
         public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }

@@ -7,9 +7,8 @@ public class Collider : Component {
 }
 
 public class Collision {
-    internal Collision(GameObject gameObject, Collider collider, Vector3 relativeVelocity) { this.gameObject = gameObject; this.collider = collider; this.relativeVelocity = relativeVelocity; }
+    internal Collision(GameObject gameObject, Vector3 relativeVelocity) { this.gameObject = gameObject; this.relativeVelocity = relativeVelocity; }
     public GameObject gameObject { get; private set; }
-    public Collider collider { get; private set; }
     public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
     public Vector3 relativeVelocity { get; private set; }
 }

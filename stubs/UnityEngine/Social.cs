@@ -63,6 +63,13 @@ namespace UnityEngine
             foreach (var b in boards) Debug.Log("  " + b.Key + ": " + b.Value);
         }
 
+        // One named board, as the Play Games platform shows it.
+        public static void ShowLeaderboardUI(string board)
+        {
+            long best;
+            Debug.Log("[Social] leaderboard " + board + ": " + (boards.TryGetValue(board, out best) ? best.ToString() : "no score yet"));
+        }
+
         internal static void Reset() { user = new LocalUser(); boards.Clear(); achievements.Clear(); }
     }
 }

@@ -43,7 +43,7 @@ public class Transform : Component, IEnumerable {
     public Transform root { get { Transform t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
     public int childCount { get { return children.Count; } }
     public Transform GetChild(int index) {
-        if (index < 0 || index >= children.Count) throw new System.ArgumentOutOfRangeException("index", "Transform child out of bounds");
+        if (index < 0 || index >= children.Count) throw new System.ArgumentOutOfRangeException("index", "No child " + index + " under " + name);
         return children[index];
     }
     public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
@@ -60,8 +60,7 @@ public class Transform : Component, IEnumerable {
 
     public void SetParent(Transform p) { SetParent(p, true); }
     public void SetParent(Transform p, bool worldPositionStays) {
-        if (p == null) p = null;
-        for (Transform t = p; t != null; t = t.parentTr) if (t == this) { Debug.LogError("Cannot parent a transform to itself or its child"); return; }
+        for (Transform t = p; t != null; t = t.parentTr) if (t == this) { Debug.LogError(name + " can't go under itself or its own child"); return; }
         Vector3 wp = position; Quaternion wr = rotation;
         AttachTo(p);
         if (worldPositionStays) { position = wp; rotation = wr; }

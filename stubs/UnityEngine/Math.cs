@@ -119,7 +119,7 @@ public struct Quaternion {
 
 public static class Mathf {
     public const float PI = (float)Math.PI, Infinity = float.PositiveInfinity;
-    public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Epsilon = float.Epsilon;
+    public const float Deg2Rad = PI / 180f, Rad2Deg = 180f / PI;
     public static float Min(float a, float b) { return a < b ? a : b; }
     public static float Max(float a, float b) { return a > b ? a : b; }
     public static int Max(int a, int b) { return a > b ? a : b; }

@@ -86,17 +86,16 @@ namespace UnityEngine
     {
         public int value;
 
-        static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+        static readonly List<string> layers = new List<string> { "Default" };
 
         public static implicit operator int(LayerMask mask) { return mask.value; }
 
-        // Built-in layers as Unity's; the project's own layer names (no settings file here) get the
-        // next free user layer, 8 and up, the first time they are named.
+        // No layer settings here: a name gets the next number the first time it is named (0, where
+        // every object starts, is "Default").
         public static int NameToLayer(string layerName)
         {
             int i = layers.IndexOf(layerName);
             if (i >= 0) return i;
-            if (layers.Count == 32) return -1;
             layers.Add(layerName);
             return layers.Count - 1;
         }

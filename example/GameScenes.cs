@@ -14,7 +14,7 @@ public static class GameScenes
 
     public static void Register()
     {
-        Engine.RegisterScene("GameScene", () => BuildRound("GameScene", r => Gm(r).collectCoinsForWin = true));
+        Engine.RegisterScene("GameScene", () => BuildRound("GameScene", r => { Gm(r).collectCoinsForWin = true; Gm(r).passRingsForWin = true; }));
         Engine.RegisterScene("FreeDrive", () => BuildRound("FreeDrive", r => Gm(r).isFreeDrive = true));
         Engine.RegisterScene("GameSceneSP", () => BuildRound("GameSceneSP", r =>
         {
@@ -74,12 +74,12 @@ public static class GameScenes
         Build.Add<MissionManager>("Missions", root, m => m.allMissions = Missions());
         Build.Add<Soundtracks>(Build.Add<AudioSource>("Soundtracks", root).gameObject, s => s.clips = new[] { Clip("Soundtrack", 120) });
 
-        // Levels: "FreeDrive" for LoadFreeDrive, else "Level 1" and "Level 2" (NextLevel, QuickSceneMatch).
+        // Levels: "FreeDrive" for LoadFreeDrive, else "Level 1" to "Level 3" (the menu's three, NextLevel, QuickSceneMatch).
         GameObject levelsGo = Build.Go("Levels", root);
-        string[] levelNames = sceneName == "FreeDrive" ? new[] { "FreeDrive" } : arena || threeArena ? new[] { "Level 1" } : new[] { "Level 1", "Level 2" };
+        string[] levelNames = sceneName == "FreeDrive" ? new[] { "FreeDrive" } : arena || threeArena ? new[] { "Level 1" } : new[] { "Level 1", "Level 2", "Level 3" };
         List<GameObject> levels = new List<GameObject>();
         foreach (string ln in levelNames)
-            levels.Add(Level(ln, levelsGo));
+            levels.Add(Level(ln, levelsGo, sceneName));
         Build.Add<SimpleLevelManager>(levelsGo, s => s.levels = levels.ToArray());
         Build.Add<TimeManager>("TimeManager", root);
         GameObject sim = Build.Go("SimulatorManager", root);
@@ -155,8 +155,9 @@ public static class GameScenes
         Text loadingHowTo = Build.Label("HowTo", loading, "Press Play to start.");
 
         Image soundSprite = Build.Image("SoundIcon", options);
-        // Resume leaves the panel the way it was opened: the pause button's pause, or the options button's menu.
-        Build.Button("Resume", options, () => { if (menu.gamePaused) menu.PauseGame(); else { menu.OptionsMenu(); menu.EnableMenu(menu.gameplayCanvas); } });
+        // Resume ends the pause button's pause; Back closes the options button's menu.
+        Build.Button("Resume", options, menu.PauseGame);
+        Build.Button("Back", options, menu.OptionsMenu).onClick.AddListener(() => menu.EnableMenu(menu.gameplayCanvas));
         Build.Button("Sound", options, menu.EnableSound);
         Build.Button("ResetCar", options, menu.ResetCar);
         // The options panel is also the pause panel: leaving it first restores the time its waits run on.
@@ -194,7 +195,7 @@ public static class GameScenes
         RewardButton("RefillHealth", refill, "REPAIR", c => c.refillHealth = true);
         RewardButton("NoThanks", refill, "NO THANKS", c => c.noThanks = true);
 
-        Build.Button("Play", loading, () => { Gm(root).SetPlayerReady(); menu.EnableMenu(menu.gameplayCanvas); });
+        Build.Button("Play", loading, () => { Gm(root).SetPlayerReady(); menu.DisableMenu(loading); });
 
         menu.totalEnergyBar = Build.Slider("Energy", hud); menu.totalHPBar = Build.Slider("HP", hud);
         menu.totalPointsLabel = Build.Label("Points", hud);
@@ -288,12 +289,12 @@ public static class GameScenes
         for (int i = 1; i <= 6; i++) At(Build.Go("Spot" + i, coinSpots), -i * 15, 0, 20);
         List<GameObject> powerUps = new List<GameObject>(), coins = new List<GameObject>();
         if (arena)
-        {
             foreach (PowerUp.Effect t in new[] { PowerUp.Effect.Repair, PowerUp.Effect.Boost, PowerUp.Effect.Explosion, PowerUp.Effect.Strength })
                 powerUps.Add(PickUp(t.ToString(), root, t, 0));
+        // Survival coins only in the scene that survival and tank run play (ArenaEndlessManager spawns them there).
+        if (sceneName == ArenaScenes[1])
             foreach (int value in new[] { 25, 50, 100 })
                 coins.Add(PickUp("Coin" + value, root, PowerUp.Effect.Coin, value));
-        }
         Build.Add<PowerUpManager>(sim, p =>
         {
             p.spawnDelay = 5; p.powerUpLabel = powerUpLabel; p.medKit = PickUpPrefab("MedKit", PowerUp.Effect.Repair);
@@ -313,8 +314,8 @@ public static class GameScenes
         return root;
     }
 
-    // One level: start point, checkpoints, finish (parking spot), AI spawn points and its rules.
-    static GameObject Level(string name, GameObject parent)
+    // One level: start point, checkpoints, finish (parking spot), AI spawn points and its rules; its boards are its scene's own.
+    static GameObject Level(string name, GameObject parent, string sceneName)
     {
         GameObject level = Build.Go(name, parent);
         Build.Go("StartingPosition", Build.Go("Start", level));
@@ -327,8 +328,8 @@ public static class GameScenes
         Build.Add<ParkingSpot>(spot, p => p.timerText = timer);
         GameObject spawns = Build.Go("AISpawns", level);
         for (int i = 1; i <= 4; i++) At(Build.Go("Spawn" + i, spawns), i * 20 - 50, 0, 60);
-        Build.Add<CheckpointManager>(level, c => { c.LevelCheckpoints = cps.transform; c.leaderboardID = "lb_level_" + name.Substring(name.LastIndexOf(' ') + 1); });
-        Build.Add<LevelScore>(level, s => { s.winScore = 1000; s.leaderboardID = "lb_crash"; });
+        Build.Add<CheckpointManager>(level, c => { c.LevelCheckpoints = cps.transform; c.leaderboardID = "lb_" + sceneName + "_level_" + name.Substring(name.LastIndexOf(' ') + 1); });
+        Build.Add<LevelScore>(level, s => { s.winScore = 1000; s.leaderboardID = "lb_" + sceneName + "_score"; });
         Build.Add<PositionManager>(level, p => { p.names = new List<string> { "Player", "NaN" }; p.times = new List<string> { "01:05", "01:12" }; });
         return level;
     }
@@ -414,9 +415,10 @@ public static class GameScenes
     static GameObject PlayerMech(string name)
     {
         GameObject mech = Vehicle(name, "Player", 2, 3000);
-        GameObject gun = Build.Go("Gun", mech);
+        GameObject turret = Build.Go("Turret", mech);
+        GameObject gun = Build.Go("Gun", turret);
         Transform launcher = At(Build.Go("Launcher", gun), 0, 0, 2).transform;
-        Turret_CS tcs = Build.Add<Turret_CS>(gun, t => t.gun = gun.transform);
+        Turret_CS tcs = Build.Add<Turret_CS>(turret, t => t.gun = gun.transform);
         TankShellFire tsf = Build.Add<TankShellFire>(mech, f => Shooter(f, launcher));
         Build.Add<RobotController>(mech, r => { r.tsf = tsf; r.turret = tcs; });
         Build.Add<PlayerHandler>(mech, p => p.tsf = tsf);
@@ -460,16 +462,20 @@ public static class GameScenes
         return car;
     }
 
-    // An AI opponent: a prefab (parent null) or a car placed in the scene; its health bar faces the camera.
-    static GameObject AiCar(string name, GameObject parent, int parts, bool billboard)
+    // An AI opponent: a prefab (parent null) with the endless arena's health bar facing the camera, or a
+    // car placed in the three-opponent arena, whose sliders are ArenaManager's.
+    static GameObject AiCar(string name, GameObject parent, int parts, bool healthBar)
     {
         GameObject car = Vehicle(name, "OtherPlayerCar", parts, 300, parent);
         Build.Add<SAICSmartAICar>(car);
         Build.Add<VehicleBotInput>(car);
-        GameObject bar = Build.Go("HealthBar", car);
-        Slider slider = Build.Slider("Slider", bar);
-        Build.Add<HealthBar_AI>(bar, h => h.aislider = slider);
-        if (billboard) Build.Add<Billboard>(bar);
+        if (healthBar)
+        {
+            GameObject bar = Build.Go("HealthBar", car);
+            Slider slider = Build.Slider("Slider", bar);
+            Build.Add<HealthBar_AI>(bar, h => h.aislider = slider);
+            Build.Add<Billboard>(bar);
+        }
         Build.Add<AINameTag>(Build.Label("NameTag", car, name).gameObject);
         return car;
     }

@@ -50,7 +50,7 @@ public static class MainMenuScene
         GameObject levels = B.Go("Levels", root, false);
         GameObject[] levelObjects = { B.Go("Level 1", levels), B.Go("Level 2", levels), B.Go("Level 3", levels) };
         B.Add<MenuLevelManager>("MenuLevelManager", root, m => m.menuLevels = levelObjects);
-        MPLevelManager mp = B.Add<MPLevelManager>("MPLevelManager", root, m => { m.mpLevels = levelObjects; m.leaderboardIds = new[] { "lb_level_1", "lb_level_2", "lb_level_3" }; });
+        MPLevelManager mp = B.Add<MPLevelManager>("MPLevelManager", root, m => { m.mpLevels = levelObjects; m.leaderboardIds = new[] { "lb_GameSceneMP_level_1", "lb_GameSceneMP_level_2", "lb_GameSceneMP_level_3" }; });
         GPGSActions gpgs = B.Add<GPGSActions>("GPGSActions", root, g => g.lead_ID = "lb_endless");
         AdManager ads = B.Add<AdManager>("AdManager", root);
         B.Add<SubscriptionManager>("SubscriptionManager", root, s => { s.unlockedCars = 2; s.unlockedTanks = 2; });
@@ -169,8 +169,7 @@ public static class MainMenuScene
         GameObject exit = menu.exitMenu = Panel("ExitPrompt", root);
         B.Label("Question", exit).text = "Leave the game?";
         B.Button("Yes", exit, menu.Exit);
-        // Escape opens the prompt through EnableMenu, leaving exitMenuOn false: then No must not toggle it.
-        B.Button("No", exit, () => { if (menu.exitMenuOn) menu.ExitMenu(); menu.EnableMenu(menu.entranceMenu); });
+        B.Button("No", exit, menu.ExitMenu).onClick.AddListener(() => menu.EnableMenu(menu.entranceMenu));
         menu.creditsMenu = Panel("Credits", root);
         B.Button("Back", menu.creditsMenu, () => menu.EnableMenu(menu.entranceMenu));
         menu.achievementsMenu = Panel("Achievements", root);
@@ -200,22 +199,25 @@ public static class MainMenuScene
         CarMode(menu, mode, tankRun, "BigVehicle", ModeManager.ModeType.BigVehicleMode, selEndless, bigSelect, true, notLogged);
         B.Button("Tank", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.TankMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.EnableMenu(tankSelect); menu.TankSelectMenu(); });
         // Tank run is driven in a car, away from the AI tank.
-        CarMode(menu, mode, tankRun, "TankRun", ModeManager.ModeType.TankRunMode, selHunt, carSelect, false, notLogged).onClick.AddListener(() => tankRun.SetTankRunMode(true));
+        // Tank run is a survival round (ArenaEndlessManager): its panel edits the survival settings.
+        CarMode(menu, mode, tankRun, "TankRun", ModeManager.ModeType.TankRunMode, selSurvival, carSelect, false, notLogged).onClick.AddListener(() => tankRun.SetTankRunMode(true));
         B.Button("Mech", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MechMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.LoadSelectedLevelType(); showroom.SpawnTank(); });
         B.Button("Multiplayer", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode); gpgs.QuickSceneMatch("1"); }).onClick.AddListener(gpgs.StartQuickMatch);
         Button quick = B.Button("QuickMatch", types, ads.DisplayInterstitial);
         quick.onClick.AddListener(() => gpgs.QuickSceneMatchSingle("1"));
-        B.Button("Career", types, menu.MenuNextLevel);
-        B.Button("FreeRide", types, () => menu.EnableMenu(menu.freeRideStagesMenu));
-        B.Button("Parking", types, () => menu.EnableMenu(menu.parkingStagesMenu));
-        B.Button("TimeTrial", types, mp.StartTimeTrialForSelectedLevelIndex);
-        B.Button("TimeTrialEndless", types, mp.StartTimeTrialEndlessForSelectedLevelIndex);
-        B.Button("Free", types, mp.StartFreeForSelectedLevelIndex);
-        B.Button("Race", types, mp.StartRaceForSelectedLevelIndex);
-        B.Button("Speed", types, mp.StartSpeedForSelectedLevelIndex);
-        B.Button("Crash", types, mp.StartCrashForSelectedLevelIndex);
-        B.Button("Arena", types, mp.StartArenaForSelectedLevelIndex);
-        B.Button("MultiplayerLevel", types, mp.StartMuliplayerForSelectedLevelIndex);
+        // The races are driven in a car: each launch sets the car mode as the arena buttons do.
+        UnityEngine.Events.UnityAction carMode = () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.ArenaEndless); tankRun.SetTankRunMode(false); };
+        B.Button("Career", types, carMode).onClick.AddListener(menu.MenuNextLevel);
+        B.Button("FreeRide", types, carMode).onClick.AddListener(() => menu.EnableMenu(menu.freeRideStagesMenu));
+        B.Button("Parking", types, carMode).onClick.AddListener(() => menu.EnableMenu(menu.parkingStagesMenu));
+        B.Button("TimeTrial", types, carMode).onClick.AddListener(mp.StartTimeTrialForSelectedLevelIndex);
+        B.Button("TimeTrialEndless", types, carMode).onClick.AddListener(mp.StartTimeTrialEndlessForSelectedLevelIndex);
+        B.Button("Free", types, carMode).onClick.AddListener(mp.StartFreeForSelectedLevelIndex);
+        B.Button("Race", types, carMode).onClick.AddListener(mp.StartRaceForSelectedLevelIndex);
+        B.Button("Speed", types, carMode).onClick.AddListener(mp.StartSpeedForSelectedLevelIndex);
+        B.Button("Crash", types, carMode).onClick.AddListener(mp.StartCrashForSelectedLevelIndex);
+        B.Button("Arena", types, carMode).onClick.AddListener(mp.StartArenaForSelectedLevelIndex);
+        B.Button("MultiplayerLevel", types, () => mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode)).onClick.AddListener(mp.StartMuliplayerForSelectedLevelIndex);
         B.Button("Back", types, () => menu.EnableMenu(menu.entranceMenu));
         GameObject boards = B.Go("Leaderboards", root);
         B.Button("Level", boards, mp.ShowLeaderboardForSelectedLevelIndex);
@@ -297,7 +299,7 @@ public static class MainMenuScene
             () => { selectBig.SelectedCar(); menu.LoadSelectedLevelType(); }, () => rewards.TestDriveVideo(true),
             b => { bigs.selectButton = b.select; bigs.cantSelectThisVehicle = b.cantSelect; bigs.buyThisVehicle = b.buy; bigs.notEnoughCoins = b.notEnough; bigs.priceLabel = b.price; bigs.infoLabel = b.info; bigs.infoLabelBg = b.infoBg; bigs.vehicleStats = b.stats; bigs.topSpeed = b.topSpeed; bigs.accel = b.accel; bigs.testDriveButton = b.testDrive; bigs.buyOn = b.on; bigs.buyOff = b.off; bigs.LocalizedTextArgs = b.args; });
         bigs.writeButton = B.Button("Write", bigSelect, () => menu.OpenURL("mailto:cars@crashcars.example")).gameObject;
-        B.Button("Upgrade", bigSelect, () => { menu.BigUpgradeMenu(); bupg.PullData(); });
+        B.Button("Upgrade", bigSelect, () => { menu.BigUpgradeMenu(); bupg.PullData(); menu.EnableMenu(menu.bigUpgraderoom); });
         B.Button("Back", bigSelect, () => { showroom.DestroyShowroomCar(); menu.BigShowroomMenu(); menu.EnableMenu(types); });
 
         // Tank showroom
@@ -331,7 +333,7 @@ public static class MainMenuScene
         upg.hints = new[] { "Resistance keeps your parts on longer.", "Speed hits harder." };
         B.Button("Back", upgrade, () => { upg.SaveDataForSelectedVehicle(); menu.UpgradeMenu(); menu.EnableMenu(carSelect); });
 
-        // Big-car upgrade shop (shown in its room over the big showroom)
+        // Big-car upgrade shop (shown in place of the big showroom, as the car shop)
         GameObject bigUpgrade = menu.bigUpgraderoom = Panel("BigUpgrade", root);
         UpgradeShop(bigUpgrade, "Speed", bupg.UpgradeTopSpeed, out bupg.speedSlider, out bupg.speedPriceLabel, out bupg.speedBuyImage);
         UpgradeShop(bigUpgrade, "Force", bupg.UpgradeDriveForce, out bupg.forceSlider, out bupg.forcePriceLabel, out bupg.forceBuyImage);
@@ -343,7 +345,7 @@ public static class MainMenuScene
         bupg.topSpeedUpgFactor = 8; bupg.driveForceUpgFactor = 300; bupg.resistanceUpgFactor = 0.05f;
         bupg.priceTopSpeed = new[] { 300, 400 }; bupg.priceDriveForce = new[] { 350, 450 }; bupg.priceResistance = new[] { 250, 350 };
         bupg.hints = new[] { "Big cars shrug off small ones." };
-        B.Button("Back", bigUpgrade, () => { bupg.SaveDataForSelectedVehicle(); menu.BigUpgradeMenu(); });
+        B.Button("Back", bigUpgrade, () => { bupg.SaveDataForSelectedVehicle(); menu.BigUpgradeMenu(); menu.EnableMenu(bigSelect); });
 
         // Tank upgrade shop
         GameObject tankUpgrade = menu.tankMenu = Panel("TankUpgrade", root);
@@ -351,9 +353,10 @@ public static class MainMenuScene
         UpgradeShop(tankUpgrade, "ShootForce", tupg.UpgradeShootForce, out tupg.forceSlider, out tupg.forcePriceLabel, out tupg.forceBuyImage);
         UpgradeShop(tankUpgrade, "AimSpeed", tupg.UpgradeAimSpeed, out tupg.aimSpeedSlider, out tupg.aimPriceLabel, out tupg.aimBuyImage);
         tupg.maxOutImage = new Sprite(); tupg.noBuyImage = new Sprite(); tupg.buyImage = new Sprite();
-        tupg.maxTopSpeed = 100; tupg.maxShootForce = 5000; tupg.maxAimSpeed = 5f; tupg.maxUpgrades = 5;
-        tupg.startingTopSpeeds = new[] { 40f, 35f }; tupg.startingShootForces = new[] { 2000f, 2600f }; tupg.startingAimSpeeds = new[] { 1.5f, 1.2f };
-        tupg.topSpeedUpgFactor = 4; tupg.shootForceUpgFactor = 250; tupg.aimSpeedUpgFactor = 0.25f;
+        // Aim speeds in degrees per second, as Turret_CS turns (its own default is 45).
+        tupg.maxTopSpeed = 100; tupg.maxShootForce = 5000; tupg.maxAimSpeed = 70f; tupg.maxUpgrades = 5;
+        tupg.startingTopSpeeds = new[] { 40f, 35f }; tupg.startingShootForces = new[] { 2000f, 2600f }; tupg.startingAimSpeeds = new[] { 45f, 40f };
+        tupg.topSpeedUpgFactor = 4; tupg.shootForceUpgFactor = 250; tupg.aimSpeedUpgFactor = 5f;
         tupg.priceTopSpeed = new[] { 300, 400 }; tupg.priceShootForce = new[] { 350, 450 }; tupg.priceAimSpeed = new[] { 250, 300 };
         B.Button("Back", tankUpgrade, () => { tupg.SaveDataForTank(); menu.TankMenu(); menu.EnableMenu(tankSelect); });
 

@@ -30,7 +30,7 @@ public static class MultiplayerScene
         roomUI.backButton = back.gameObject;
         roomUI.retryButton = Build.Button("Retry", room, roomUI.ResetTime).gameObject;
 
-        // Beside the HUD, which the loading screen's Play turns off and on (that would stop its coroutine).
+        // Beside the HUD, which the options panel hides (that would stop its coroutine).
         Build.Add<PositionUI>(Build.Go("Position", root), p => Build.Label("Label", p.gameObject));
 
         Button quit = Build.Button("QuitMatch", hud, gpgs.SendQuitUnreliable);
@@ -38,8 +38,8 @@ public static class MultiplayerScene
         quit.onClick.AddListener(gpgs.QuitMatch);
 
         MP_GameManager mp = root.GetComponentInChildren<MP_GameManager>(true);
-        string board = root.GetComponentInChildren<CheckpointManager>(true).leaderboardID;
-        Build.Button("Leaderboard", root.transform.Find("GameWin").gameObject, () => mp.ShowLeaderboardForEndless(board));
+        // The played level's board: SimulatorManager holds the level that the menu chose.
+        Build.Button("Leaderboard", root.transform.Find("GameWin").gameObject, () => mp.ShowLeaderboardForEndless(SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().leaderboardID));
 
         // The host's part: the matched peer, who can quit the match.
         Build.Button("PeerQuit", Build.Go("Peer", root), () => { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.PeerQuit(); });

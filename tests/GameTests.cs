@@ -118,7 +118,7 @@ public class GameTests : SceneTest
     public void G2_Payout_PerMode_AndNoneOnTestDrive()
     {
         Opponents("Survival", 1, 2);
-        Round("Arena1", ModeManager.ModeType.ArenaSurvival);
+        Round("Arena2", ModeManager.ModeType.ArenaSurvival);
         Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Coin100")), "wait 12");
         Run("hit " + PathOf(Player) + " " + PathOf(Ai().First()) + " 30");
         Assert.Equal(100, Aem.coinCashCollected);
@@ -336,7 +336,7 @@ public class GameTests : SceneTest
         Run("click GameScene/Options/Resume");
         Assert.Equal(1, Time.timeScale);
         int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
-        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound", "click GameScene/Options/Resume");
+        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound", "click GameScene/Options/Back");
         Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
         Assert.True(Engine.Find("GameScene/HUD").activeSelf && !MenuHandlerGameplay.Instance.gamePaused);
         Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");

@@ -74,16 +74,19 @@ public class MenuTests : SceneTest
         Showroom("Endless");
         Assert.True(Active("SelectVehicle"));
         Assert.False(Active("GameType"));
-        Click("SelectVehicle/Back", "GameType/Back");
+        Click("SelectVehicle/Back", "GameType/Back", "Entrance/Exit");
+        Assert.True(Active("ExitPrompt"));
+        Click("ExitPrompt/No");
+        Assert.False(Active("ExitPrompt"));
         Host.Execute("key Escape");
         Engine.Run(0.1f);
         Assert.True(Active("ExitPrompt"));
         Assert.False(Active("Entrance"));
-        Click("ExitPrompt/No", "Entrance/Exit");
-        Assert.True(Active("ExitPrompt"));
         Click("ExitPrompt/No");
-        Assert.False(Active("ExitPrompt"));
-        Click("Entrance/Exit", "ExitPrompt/Yes");
+        Assert.True(Active("Entrance") && !Active("ExitPrompt"));
+        Host.Execute("key Escape");
+        Engine.Run(0.1f);
+        Click("ExitPrompt/Yes");
         Assert.True(Engine.QuitRequested);
     }
 

@@ -43,5 +43,6 @@ public static class MultiplayerScene
 
         // The host's part: the matched peer, who can quit the match.
         Build.Button("PeerQuit", Build.Go("Peer", root), () => { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.PeerQuit(); });
+        Build.Button("PeerCheckpoint", root.transform.Find("Peer").gameObject, GPGSMultiplayer.PeerPassCheckpoint);
     }
 }

@@ -988,9 +988,9 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void WatchVideoForHealth()
     {
-        // Offered once per round to a player not yet wrecked (none in tank and mech hunts, where
-        // the player is indestructible); time holds until the refill or "no thanks" restores it.
-        if (offeredRefillOnce || specialMode || !ALRORIOSingleton<GameManager>.I.inGame || player.currentDamage >= player.maxDamage)
+        // Offered once per arena round (none where this manager is disabled) to a player not yet wrecked (none in tank
+        // and mech hunts, where the player is indestructible); time holds until the refill or "no thanks" restores it.
+        if (!enabled || offeredRefillOnce || specialMode || !ALRORIOSingleton<GameManager>.I.inGame || player.currentDamage >= player.maxDamage)
             return;
         offeredRefillOnce = true;
         MenuHandlerGameplay.Instance.refillPopup.SetActive(true);

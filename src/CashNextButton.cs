@@ -21,6 +21,7 @@ public class CashNextButton : MonoBehaviour
     {
         // The parent is the screen holding this button, so the button must sit directly under it.
         transform.parent.gameObject.SetActive(false);
+        MenuHandlerMainMenu.Instance.shopMenuOn = false;
         RewardsHandler.Instance.lastActiveView.SetActive(true);
     }
 

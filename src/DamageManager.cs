@@ -290,8 +290,8 @@ public class DamageManager : MonoBehaviour
             smokeParticle.SetActive(true);
         }
 
-        // Within 100 of maxDamage, the player gets the offer to watch a video for health, and the
-        // offer comes again on every later hit.
+        // Within 100 of maxDamage, the player gets the offer to watch a video for health, once per
+        // arena round.
         if (!isAI && currentDamage > maxDamage -100)
         {
             ArenaEndlessManager.Instance.WatchVideoForHealth();

@@ -161,8 +161,9 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     void Update()
     {
-        // Loads the match scene once while a match is in progress.
-        if (_isGameInProgress && !isSingle && Application.loadedLevelName != "GameSceneMP")
+        // Runs every frame while a match is in progress, so LoadLevel is called again and again
+        // until this object goes away or the flag clears.
+        if (_isGameInProgress && !isSingle)
         {
             Application.LoadLevel("GameSceneMP");
         }
@@ -211,6 +212,9 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
         // The peer's ready status lets the synced start go.
         if (msg == "P,True")
             ALRORIOSingleton<GameManager>.I.opponentReady = true;
+        // The peer's transform packet ends with its last checkpoint, which PositionUI compares.
+        if (msg.StartsWith("T,"))
+            ALRORIOSingleton<GameManager>.I.lastOpponentCheckpointIndex = int.Parse(msg.Substring(msg.LastIndexOf(',') + 1));
         // The peer's quit message marks the game over and flags the quit as a disconnect.
         if (msg == "PlayerQuit") {
             _isGameOver = true;

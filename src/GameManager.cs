@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using UnityEngine.SocialPlatforms;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using System.Collections.Generic;
@@ -435,6 +436,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 
 				// Win Data for this level
 				string keyTimesWon = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_bestTime";
+				PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed", PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed") + 1);
 				float bestTime = PlayerPrefs.GetFloat (keyTimesWon);
 				// A stored 0 means no best time yet. After that, only a strictly faster time
 				// replaces it.
@@ -463,6 +465,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 				int levelWin = PlayerPrefs.GetInt (keyTimesWon);
 				levelWin = levelWin + 1;
 				PlayerPrefs.SetInt (keyTimesWon, levelWin);
+				PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed", PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed") + 1);
 
 				GPGSActions.I.SubmitScoreForLeaderboard (SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager> ().leaderboardID, levelWin);
 			}
@@ -516,6 +519,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 			int timesLost = PlayerPrefs.GetInt (keyTimesLost);
 			timesLost = timesLost + 1;
 			PlayerPrefs.SetInt (keyTimesLost, timesLost);
+			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed", PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed") + 1);
 
 			// Chase Gameplay Mode - Update endless time score
 			if (sendScoreAtFail) 

@@ -71,13 +71,13 @@ public class MP_GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// After the opponent's quit, the notice counts down from disconnectNoticeTime; at
-    /// disconnectEndTime the match ends once.
+    /// After the opponent's quit, while the match is still played, the notice counts down from
+    /// disconnectNoticeTime; at disconnectEndTime the match ends once.
     /// </summary>
     void Update()
     {
         timeSinceStart += Time.deltaTime;
-        if (!disconnectQuit || firedQuit)
+        if (!disconnectQuit || firedQuit || !ALRORIOSingleton<GameManager>.I.inGame)
             return;
         disconnectNotice.SetActive(true);
         timer -= Time.deltaTime;

@@ -499,8 +499,9 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	}
 	public void TankSelectMenu()
 	{
-		// The car index is reset to 0 on every call, both when opening and when closing.
+		// The car index (and the car shop's) is reset to 0 on every call, both when opening and when closing.
 		Showroom.Instance.carIndex = 0;
+		Showroom.Instance.upg.selectedCarIndex = 0;
 		Instance.activeCarIndex = 0;
 		if (tankSelectMenuOn == false)
 		{

@@ -25,19 +25,22 @@ public class PlayerHandler : MonoBehaviour
             case "FiveHundredCoins": coinValue = 500; break;
         }
 
-        // Hidden first, so a coin or ring counts once; DeductCoins/DeductRings may end the round.
+        // Hidden first, so a coin or ring counts once; it counts toward the level's goal only while the
+        // round runs (DeductCoins/DeductRings may end the round).
         if (coinValue > 0)
         {
             go.SetActive(false);
             gm.AddScore(coinValue);
-            gm.DeductCoins();
+            if (gm.collectCoinsForWin && gm.inGame)
+                gm.DeductCoins();
             return;
         }
 
         if (go.tag == "Ring")
         {
             go.SetActive(false);
-            gm.DeductRings();
+            if (gm.passRingsForWin && gm.inGame)
+                gm.DeductRings();
             return;
         }
 
@@ -57,6 +60,10 @@ public class PlayerHandler : MonoBehaviour
             {
                 cm.UpdateCheckpointIndex();
                 gm.lastCheckpointSpawnPoint = cm.checkpoints[next];
+                // In a match, the car's transform packet tells the peer the checkpoint (its last field); no inputs are kept here.
+                Vector3 p = transform.position, r = transform.eulerAngles, v = GetComponent<Rigidbody>().velocity;
+                if (!gm.overrideMultiplayer)
+                    gm.mpObject.GetComponent<GPGSActions>().SendTransformUnreliable("T", p.x, p.y, p.z, r.x, r.y, r.z, v.x, v.y, v.z, 0f, 0f, 0f, true, cm.lastSpotPassedIndex);
                 return;
             }
         }

@@ -97,7 +97,7 @@ public class RewardsHandler : MonoBehaviour
         rewardOKView.SetActive(true);
         SoundEffects(rewardClip);
         MenuHandlerMainMenu.Instance.playerCoins += rewardAmount;
-        MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString("D6");
+        MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString();
         // SAVE
         PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins);
 
@@ -117,7 +117,8 @@ public class RewardsHandler : MonoBehaviour
     {
         SoundEffects(rewardClip);
         MenuHandlerMainMenu.Instance.playerCoins += amount;
-        // The label is zero-padded to six digits, for example 1234 becomes "001234".
+        // Unlike TriggerReward, the label is zero-padded here to six digits, for example 1234
+        // becomes "001234".
         MenuHandlerMainMenu.Instance.coinsLabel.text = MenuHandlerMainMenu.Instance.playerCoins.ToString("D6");
         // SAVE
         PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerCoins", MenuHandlerMainMenu.Instance.playerCoins); 

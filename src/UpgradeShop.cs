@@ -251,7 +251,8 @@ public class UpgradeShop : MonoBehaviour {
 
     /// <summary>
     /// Writes the final values, not levels, under the SpeedValue_, ForceValue_ and ResistValue_
-    /// keys; must run before the match loads for the upgrades to apply.
+    /// keys after KeyPrefix (BigSpeedValue_ and so on for big cars); must run before the match loads
+    /// for the upgrades to apply.
     /// </summary>
     public void SaveDataForSelectedVehicle() {
         //Speed

@@ -265,6 +265,14 @@ public class GameTests : SceneTest
     [Fact]
     public void G8_CoinLevel_WinPaysStarsAndUnlocksOnce()
     {
+        // A coin touched after the win (here at the parking spot) neither ends nor pays the round again.
+        Round("GameScene");
+        Run("wait 4");
+        Engine.Trigger(Player, GameManager.I.parkingSpot.gameObject);
+        foreach (string coin in new[] { "Coin25", "Coin50", "Coin100" })
+            Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find(coin)));
+        Run("wait 2");
+        Assert.Equal(3, Coins());
         for (int round = 0; round < 2; round++)
         {
             Round("GameScene");
@@ -279,6 +287,12 @@ public class GameTests : SceneTest
             Assert.Equal(3, PlayerPrefs.GetInt(P("Level 1_currentLevelStars")));
         }
         Assert.True(PlayerPrefs.GetFloat(P("_level_1_bestTime")) > 3);
+        // A race has no coin or ring goal: its coins and rings don't end it.
+        Round("GameSceneSP_Race");
+        Run("wait 4");
+        foreach (string pickup in new[] { "Coin25", "Coin50", "Coin100", "RingBig", "RingSmall" })
+            Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find(pickup)));
+        Assert.True(GameManager.I.inGame);
     }
 
     [Fact]

@@ -290,7 +290,7 @@ public class MenuTests : SceneTest
         Assert.Equal("FREE", Text("Reward/Watch/Label"));
         Click("Reward/Watch");
         Assert.Equal(500, Int("PlayerCoins"));
-        Assert.Equal("000500", Text("Coins"));
+        Assert.Equal("500", Text("Coins"));
         Assert.True(PlayerPrefs.HasKey(P("RewardVideoTime")));
         Click("RewardDone/Next");
         Assert.True(Active("Entrance"));

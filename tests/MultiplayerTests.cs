@@ -54,6 +54,10 @@ public class MultiplayerTests : SceneTest, System.IDisposable
         Assert.False(Engine.Find("GameSceneMP/RoomConnection/Retry").activeSelf);
         Run("click GameSceneMP/Loading/Play", "wait 5");
         Assert.Equal("Position: 1 / 2 ", TextAt("GameSceneMP/Position/Label"));
+        Run("click GameSceneMP/Peer/PeerCheckpoint", "wait 0.1");
+        Assert.Equal("Position: 2 / 2 ", TextAt("GameSceneMP/Position/Label"));
+        Run("touch " + PathOf(GameManager.I.playerObject) + " GameSceneMP/Levels/Level 1/Checkpoints/CP1", "wait 0.1");
+        Assert.Equal("Position: 1 / 2 ", TextAt("GameSceneMP/Position/Label"));
         Assert.False(GameManager.I.brakeOnStart);
         Assert.Contains("P,True", GPGSMultiplayer.room.unreliableSent.Select(b => System.Text.Encoding.UTF8.GetString(b)));
         Run("click GameSceneMP/HUD/QuitMatch", "wait 2");
@@ -62,7 +66,7 @@ public class MultiplayerTests : SceneTest, System.IDisposable
     }
 
     [Fact]
-    public void G12_PeerQuit_EndsTheMatchWithAWin()
+    public void G12_PeerQuit_WinsAMatchInPlay_NotALostOne()
     {
         QuickMatch();
         Run("click GameSceneMP/Loading/Play", "wait 5", "click GameSceneMP/Peer/PeerQuit", "wait 1");
@@ -72,5 +76,12 @@ public class MultiplayerTests : SceneTest, System.IDisposable
         Assert.True(Engine.Find("GameSceneMP/GameWin").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesWon")));
         Assert.Equal(1, Social.Boards[SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().leaderboardID]);
+
+        Engine.LoadScene("MainMenu");
+        QuickMatch();
+        Run("click GameSceneMP/Loading/Play", "wait 5", "key Escape", "wait 2", "click GameSceneMP/Peer/PeerQuit", "wait 12");
+        Assert.False(Engine.Find("GameSceneMP/GameWin").activeSelf);
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesWon")));
+        Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
     }
 }

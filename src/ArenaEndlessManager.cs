@@ -988,8 +988,8 @@ public class ArenaEndlessManager : MonoBehaviour
 
     public void WatchVideoForHealth()
     {
-        // Offered once per arena round (none where this manager is disabled) to a player not yet wrecked (none in tank
-        // and mech hunts, where the player is indestructible); time holds until the refill or "no thanks" restores it.
+        // Offered once per arena round to a player not yet wrecked (none in tank and mech hunts, where
+        // the player is indestructible); time holds until the refill or "no thanks" restores it.
         if (!enabled || offeredRefillOnce || specialMode || !ALRORIOSingleton<GameManager>.I.inGame || player.currentDamage >= player.maxDamage)
             return;
         offeredRefillOnce = true;

@@ -41,7 +41,9 @@ public static class MultiplayerScene
         // The played level's board: SimulatorManager holds the level that the menu chose.
         Build.Button("Leaderboard", root.transform.Find("GameWin").gameObject, () => mp.ShowLeaderboardForEndless(SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().leaderboardID));
 
-        // The host's part: the matched peer, who can quit the match.
-        Build.Button("PeerQuit", Build.Go("Peer", root), () => { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.PeerQuit(); });
+        // The host's part: the matched peer, who can quit the match or pass its next checkpoint.
+        GameObject peer = Build.Go("Peer", root);
+        Build.Button("PeerQuit", peer, GPGSMultiplayer.PeerQuit);
+        Build.Button("PeerCheckpoint", peer, GPGSMultiplayer.PeerPassCheckpoint);
     }
 }

@@ -137,7 +137,7 @@ public static class GameScenes
         Build.Button("Pause", hud, menu.PauseGame);
         Build.Button("OptionsButton", hud, menu.OptionsMenu);
         // Respawn: at the last passed checkpoint in races, at the level start (after a count) in arenas.
-        Build.Button("Respawn", hud, () => { if (race) Gm(root).ResetCarToLastCheckpoint(); else Gm(root).ResetVehicleAtSpawnPoint(); });
+        Button respawn = Build.Button("Respawn", hud);
         Button camButton = Build.Button("CamButton", hud);
         GameObject nitro = Build.Button("Nitro", controls).gameObject, handbrake = Build.Button("Handbrake", controls).gameObject;
         Button shoot = Build.Button("Shoot", controls);
@@ -188,7 +188,8 @@ public static class GameScenes
         unlocked.gameObject.SetActive(false);
         Build.Add<RaceInfoUI>(Build.Label("RaceInfo", gameWin).gameObject, x => x.unlockedYeah = unlocked);
         Build.Add<DisplayTotal>(Build.Label("Total", gameWin).gameObject);
-        Build.Button("NextLevel", gameWin, menu.NextLevel);
+        // Free drive is a single level: its win screen has no next level.
+        Build.Button("NextLevel", gameWin, menu.NextLevel).gameObject.SetActive(sceneName != "FreeDrive");
         Build.Button("Restart", gameWin, menu.RestartScene);
         Build.Button("MainMenu", gameWin, menu.MainMenu);
         Build.Label("Offer", refill, "Almost wrecked! Watch a video to repair?");
@@ -241,7 +242,7 @@ public static class GameScenes
 
         GameObject gmGo = Build.Go("GameManagers", root);
         AudioSource endSound = Sound("SoundWin", gmGo, 2);
-        Build.Add<GameManager>(gmGo, g =>
+        GameManager gm = Build.Add<GameManager>(gmGo, g =>
         {
             g.globalTimeScale = 1; g.globalTargetFrameRate = 60; g.overrideMultiplayer = true; g.syncStart = true; g.brakeOnStart = true;
             g.collectableObjects = collectables; g.passableRings = rings; g.coinObjectString = "Coin"; g.energyObjectString = "Battery"; g.ringObjectString = "Ring";
@@ -250,6 +251,7 @@ public static class GameScenes
             g.vcc = vcc; g.endOfLevelSound = endSound; g.semaphore = semaphore; g.useGearbox = true;
             g.detonationPrefab = Effect("Detonation", 2);
         });
+        respawn.onClick.AddListener(race ? gm.ResetCarToLastCheckpoint : gm.ResetVehicleAtSpawnPoint);
 
         // Spawns the chosen vehicle at the level's start (the Inspector start is Level 1's).
         GameObject spawnerGo = At(Build.Go("VehicleSpawner", root), 0, 0, 5);

@@ -51,9 +51,9 @@ public static class Host
             return path + " is not a button";
         if (!go.activeInHierarchy || !button.enabled || !button.interactable)
             return path + " is inactive";
-        // As Unity does, a listener's exception is logged (as Engine.Report logs one) and the program goes on.
+        // As Unity does, a listener's exception is logged and the program goes on.
         try { button.onClick.Invoke(); }
-        catch (Exception e) { Console.WriteLine("Exception in " + path + ".onClick: " + e.Message + "\n  " + (e.StackTrace ?? "").Split('\n')[0].Trim()); }
+        catch (Exception e) { Engine.Report(path, "onClick", e); }
         Engine.Step();
         return "clicked " + path;
     }

@@ -428,11 +428,10 @@ public class GameManager : ALRORIOSingleton<GameManager>
 				GPGSActions.I.SubmitScoreForLeaderboard (SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager> ().leaderboardID, (int) (playerTime * 100f));
 
 				string currentLevel = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "SelectedLevelGameObjectName");
-				// The level number is the second space-separated word of the selected name. A name
-				// with no space throws IndexOutOfRangeException and ends this coroutine before the
-				// win screen is shown.
+				// The level number is the last space-separated word of the selected name ("FreeDrive"
+				// has only one).
 				string[] result = currentLevel.Split(' ');
-				string levelNum = result [1];
+				string levelNum = result [result.Length - 1];
 
 				// Win Data for this level
 				string keyTimesWon = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_bestTime";
@@ -458,7 +457,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 			{
 				string currentLevel = PlayerPrefs.GetString (VehicleList.Instance.getPrefsPrefix () + "SelectedLevelGameObjectName");
 				string[] result = currentLevel.Split(' ');
-				string levelNum = result [1];
+				string levelNum = result [result.Length - 1];
 
 				// Win Data for this level
 				string keyTimesWon = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesWon";

@@ -428,7 +428,7 @@ public static class Engine {
         if (body != null) Deliver(body, name, arg, true);
     }
 
-    internal static void Report(string type, string method, Exception e) {
+    public static void Report(string type, string method, Exception e) {
         string[] lines = (e.StackTrace ?? "").Split('\n');
         Console.WriteLine("Exception in " + type + "." + method + ": " + e.Message + (lines[0].Trim().Length > 0 ? "\n  " + lines[0].Trim() : ""));
     }

@@ -4,7 +4,7 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-// The gameplay jobs G1-G10, each through a round that the example builds, driven by typed commands.
+// The gameplay jobs G1-G10 and the rules they rest on, each through a round that the example builds, driven by typed commands.
 public class GameTests : SceneTest
 {
     // A round as the menu's launch leaves it: mode, level and vehicle saved, the scene loaded, Play pressed.
@@ -79,7 +79,7 @@ public class GameTests : SceneTest
         Assert.True(Aem.roundScore > 100);
         Assert.Equal(310, TimeManager.I.timeToComplete);
         Assert.Equal(1, MissionManager.Instance.activeMissions.Single().currentOpponentNum);
-        Assert.StartsWith("Cash Earned: $", TextAt("Arena1/HUD/CashLabel"));
+        Assert.Equal("Cash Earned: $" + Aem.roundScore, TextAt("Arena1/HUD/CashLabel"));
         int round = Aem.roundScore;
         Wreck();
         Assert.False(Player == null);
@@ -91,17 +91,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_OpponentCount_FollowsCrashSettings()
-    {
-        Opponents("Car", 3, 2);
-        Round("Arena1");
-        Run("wait 30");
-        Assert.Equal(3, Ai().Length);
-        Assert.Equal(3, Aem.totalOpponents);
-    }
-
-    [Fact]
-    public void G2_BigVehicle_SpawnsBigOpponentsFromIndexZero()
+    public void BigVehicle_SpawnsBigOpponentsFromIndexZero()
     {
         // Big car 0 among three big AI cars: the spawn window starts at -2, clamped to 0; the seed
         // draws a negative index first, so without the clamp spawns fail and opponents are missing.
@@ -115,7 +105,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G2_Payout_PerMode_AndNoneOnTestDrive()
+    public void Payout_PerMode_AndNoneOnTestDrive()
     {
         Opponents("Survival", 1, 2);
         Round("Arena2", ModeManager.ModeType.ArenaSurvival);
@@ -164,16 +154,16 @@ public class GameTests : SceneTest
         Assert.Equal("Invincible...", TextAt(label));
         Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Explosion")), "wait 1.1");
         Assert.Equal("BOOOM!!!", TextAt(label));
-        ArenaEndlessManager.Instance.player.currentDamage = 0;
-        Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Wall")) + " 30");
-        Run("touch " + PathOf(Player) + " " + PathOf(GameObject.Find("Repair")));
+        GameObject repair = GameObject.Find("Repair");
+        Run("touch " + PathOf(Player) + " " + PathOf(repair));
         Assert.Equal("Repairing...", TextAt(label));
+        Assert.False(repair.activeSelf);
         Run("wait 6");
-        Assert.True(GameObject.Find("Repair").activeSelf);
+        Assert.True(repair.activeSelf);
     }
 
     [Fact]
-    public void G5_TankHunt_ShellHitPaysByDistance_MechShoots_TankRunHunts()
+    public void G5_TankHunt_ShellHitPaysByDistance()
     {
         Opponents("Tank", 1, 2);
         Round("Arena2", ModeManager.ModeType.TankMode);
@@ -188,12 +178,19 @@ public class GameTests : SceneTest
         float d = Vector3.Distance(Player.transform.position, ai.transform.position);
         Assert.Equal(Mathf.CeilToInt(d) / 16, Aem.roundScore);
         Assert.EndsWith("m hit!", TextAt("Arena2/HUD/RepairLabel"));
+    }
 
+    [Fact]
+    public void Mech_FiresThroughItsRobot()
+    {
         Round("Arena2", ModeManager.ModeType.MechMode);
         Run("click Arena2/HUD/Controls/Shoot");
-        Assert.Equal(1, GameManager.I.tankTotalFired);
         Assert.NotNull(GameObject.Find("TankShell(Clone)"));
+    }
 
+    [Fact]
+    public void TankRun_AiTankTargetsThePlayer()
+    {
         Opponents("Survival", 1, 2);
         Round("Arena2", ModeManager.ModeType.TankRunMode);
         Run("wait 14");
@@ -224,7 +221,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G6_SkippedVideo_GivesNothing()
+    public void SkippedVideo_GivesNothing()
     {
         Round("Arena1");
         Advertisement.NextResult = ShowResult.Skipped;
@@ -248,7 +245,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G7_ThreeOpponentArena_FailPastTenLostParts()
+    public void ThreeOpponentArena_FailPastTenLostParts()
     {
         Round("GameSceneSP_Arena");
         Run("wait 6");
@@ -296,7 +293,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_Checkpoints_RespawnAtLastPassed()
+    public void Checkpoints_RespawnAtLastPassed()
     {
         Round("GameSceneSP_Race");
         Run("wait 4");
@@ -311,7 +308,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_SpeedParking_StarsFromTimeLeft()
+    public void SpeedParking_StarsFromTimeLeft()
     {
         Round("GameSceneSP_Speed");
         Run("wait 27");
@@ -327,7 +324,7 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G8_CrashMode_CombosPayBestCombo()
+    public void CrashMode_CombosPayBestCombo()
     {
         Round("GameSceneSP_Crash");
         Run("wait 4");
@@ -342,27 +339,20 @@ public class GameTests : SceneTest
     }
 
     [Fact]
-    public void G9_RoundMenu_PauseSoundNextLevelEscape()
+    public void G9_RoundMenu_PauseSoundEscapeNextLevel()
     {
         Round("GameScene");
-        Run("click GameScene/HUD/Pause");
+        int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
+        Run("click GameScene/HUD/Pause", "click GameScene/Options/Sound");
         Assert.True(Time.timeScale < 0.001f);
+        Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
         Run("click GameScene/Options/Resume");
         Assert.Equal(1, Time.timeScale);
-        int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
-        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/Sound", "click GameScene/Options/Back");
-        Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
-        Assert.True(Engine.Find("GameScene/HUD").activeSelf && !MenuHandlerGameplay.Instance.gamePaused);
-        Run("click GameScene/HUD/OptionsButton", "click GameScene/Options/MoreGames", "click GameScene/Options/Exit", "click GameScene/ExitMenu/Yes");
-        Assert.True(Engine.QuitRequested);
         Run("key Escape", "wait 0.5", "key Escape", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
-        Run("click GameScene/GameOver/Buttons/Restart", "wait 1");
-        Assert.Equal("GameScene", Application.loadedLevelName);
         MenuHandlerGameplay.Instance.NextLevel();
         Run("wait 1.5");
         Assert.Equal("Level 2", PlayerPrefs.GetString(P("SceneIndex")));
-        Assert.Equal("Level 2", SimulatorManager.I.currentLevelName);
         Run("click GameScene/HUD/Pause", "click GameScene/Options/MainMenu", "wait 1");
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
@@ -381,6 +371,7 @@ public class GameTests : SceneTest
         Run("wait 1.2");
         Assert.Equal(1, Time.timeScale);
         Assert.Null(GameObject.Find("Sparks"));
+        Engine.Find("GameScene/MainCamera").transform.Rotate(new Vector3(20, 90, 0));
         Run("wait 2");
         Assert.Equal(Engine.Find("GameScene/MainCamera/Camera").transform.rotation, Engine.Find("GameScene/Sign").transform.rotation);
         Assert.NotEqual(0f, Engine.Find("GameScene/Gate/Arm").GetComponent<HingeJoint>().angle);

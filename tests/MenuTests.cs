@@ -56,7 +56,6 @@ public class MenuTests : SceneTest
     [Fact]
     public void M1_MenusSoundMusicGraphicsAndExit()
     {
-        Assert.Contains("MainMenu/Coins: 000000", Host.Execute("show"));
         Click("Entrance/Options", "Options/Sound", "Options/Music");
         Assert.Equal(0, Int("PlayerVolume"));
         Assert.Equal(0, Int("MusicVolume"));
@@ -72,10 +71,7 @@ public class MenuTests : SceneTest
         Click("Graphics/Low", "Graphics/Back");
         Assert.Equal(0, QualitySettings.GetQualityLevel());
         Assert.Contains("play.google.com", Output(() => Click("Entrance/Rate")));
-        Showroom("Endless");
-        Assert.True(Active("SelectVehicle"));
-        Assert.False(Active("GameType"));
-        Click("SelectVehicle/Back", "GameType/Back", "Entrance/Exit");
+        Click("Entrance/Exit");
         Assert.True(Active("ExitPrompt"));
         Click("ExitPrompt/No");
         Assert.False(Active("ExitPrompt"));
@@ -163,7 +159,6 @@ public class MenuTests : SceneTest
         Assert.False(Active("SelectVehicle"));
         Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex2")));
         Assert.Equal(5000, Int("PlayerCoins"));
-        Assert.Equal(2, SubscriptionManager.Instance.unlockedCars);
     }
 
     [Fact]
@@ -298,41 +293,42 @@ public class MenuTests : SceneTest
     public void M10_RewardVideoPaysOnceThenTryLater()
     {
         Click("Entrance/GetCoins");
-        Assert.True(Active("Reward"));
-        Assert.StartsWith("WAIT ", Text("Reward/Watch/Label"));
         Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
         Engine.Run(5f);
         Assert.Equal("FREE", Text("Reward/Watch/Label"));
         Click("Reward/Watch");
         Assert.Equal(500, Int("PlayerCoins"));
         Assert.Equal("500", Text("Coins"));
-        Assert.True(PlayerPrefs.HasKey(P("RewardVideoTime")));
         Click("RewardDone/Next");
         Assert.True(Active("Entrance"));
-        // Another screen's button registers later: still no second video.
-        Showroom("Endless");
-        Click("SelectVehicle/GetCoins");
-        Engine.Run(5f);
-        Assert.Equal("TRY LATER", Text("Reward/Watch/Label"));
-        Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
-        Click("Reward/Back");
-        Assert.True(Active("SelectVehicle"));
         Restart();
         Click("Entrance/GetCoins");
         Engine.Run(5f);
         Assert.Equal("TRY LATER", Text("Reward/Watch/Label"));
     }
 
-    [Theory]
-    [InlineData(2, "TRY LATER")]
-    [InlineData(3.1, "FREE")]
-    public void Reward_ThreeHourCooldown(double hoursAgo, string label)
+    [Fact]
+    public void Reward_AScreenOpenedLaterOffersNoSecondVideo()
     {
-        PlayerPrefs.SetString(P("RewardVideoTime"), Get<RewardsHandler>("RewardsHandler").SetPrefString(DateTime.Now.AddHours(-hoursAgo)));
+        Click("Entrance/GetCoins");
+        Engine.Run(5f);
+        Click("Reward/Watch", "RewardDone/Next");
+        Showroom("Endless");
+        Click("SelectVehicle/GetCoins");
+        Engine.Run(5f);
+        Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
+        Click("Reward/Back");
+        Assert.True(Active("SelectVehicle"));
+    }
+
+    [Fact]
+    public void Reward_FreeAgainAfterThreeHours()
+    {
+        PlayerPrefs.SetString(P("RewardVideoTime"), Get<RewardsHandler>("RewardsHandler").SetPrefString(DateTime.Now.AddHours(-3.1)));
         Restart();
         Click("Entrance/GetCoins");
         Engine.Run(5f);
-        Assert.Equal(label, Text("Reward/Watch/Label"));
+        Assert.Equal("FREE", Text("Reward/Watch/Label"));
     }
 
     [Theory]

@@ -3,10 +3,10 @@ using UnityEngine;
 using Xunit;
 
 // Leaderboards, achievements and XP (G11) and the quick match (G12), through the example's scenes.
-public class MultiplayerTests : SceneTest, System.IDisposable
+public class MultiplayerTests : SceneTest
 {
     // The service's room outlives the scenes: a failed test must not leave it open for the next.
-    public void Dispose() { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.Leave(); }
+    public override void Dispose() { if (GPGSMultiplayer.room != null) GPGSMultiplayer.room.Leave(); base.Dispose(); }
 
     static string PathOf(GameObject g) { return Host.PathOf(g.transform); }
 

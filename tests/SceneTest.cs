@@ -2,22 +2,24 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test starts the example afresh: new PlayerPrefs file, engine reset, MainMenu loaded.
-public abstract class SceneTest
+// Each test starts the example afresh: new PlayerPrefs file, engine reset, MainMenu loaded; the file goes after the test.
+public abstract class SceneTest : IDisposable
 {
+    readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+
     protected SceneTest()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"));
+        Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
         Engine.Reset();
-        Advertisement.NextResult = ShowResult.Finished;
         Host.Start();
     }
+
+    public virtual void Dispose() { File.Delete(prefs); }
 
     protected static string Run(params string[] commands)
     {

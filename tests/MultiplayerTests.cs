@@ -66,7 +66,7 @@ public class MultiplayerTests : SceneTest
     }
 
     [Fact]
-    public void G12_PeerQuit_WinsAMatchInPlay_NotALostOne()
+    public void PeerQuit_WinsAMatchInPlay_NotALostOne()
     {
         QuickMatch();
         Run("click GameSceneMP/Loading/Play", "wait 5", "click GameSceneMP/Peer/PeerQuit", "wait 1");

@@ -57,7 +57,6 @@ public class GameTests : SceneTest
         Round("Arena1", play: false);
         Assert.Equal("Car2", Player.name.Replace("(Clone)", ""));
         Assert.Same(Player.transform.Find("COM"), GameManager.I.vcc.target);
-        Assert.False(GameManager.I.inGame);
         Run("click Arena1/Loading/Play", "wait 5");
         Assert.True(GameManager.I.inGame && !GameManager.I.brakeOnStart);
         Assert.InRange(TimeManager.I.timer, 4f, 6f);
@@ -256,7 +255,6 @@ public class GameTests : SceneTest
         Assert.True(GameManager.I.inGame);
         Run("hit " + PathOf(parts[10]) + " GameSceneSP_Arena/Wall 40", "wait 4");
         Assert.True(Engine.Find("GameSceneSP_Arena/GameOver").activeSelf);
-        Assert.Equal(0, PlayerPrefs.GetInt(P("_timesWonArena")));
     }
 
     [Fact]

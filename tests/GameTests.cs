@@ -362,7 +362,7 @@ public class GameTests : SceneTest
         GameObject traffic = Engine.Find("GameScene/Traffic/TrafficCar1");
         Run("hit " + PathOf(Player) + " GameScene/Traffic/TrafficCar1 20", "wait 0.3");
         Assert.False(traffic.GetComponent<TrafficCarController>().canControl);
-        Assert.True(traffic.GetComponent<TrafficCarController>().signalLights.Any(l => l.intensity > 0));
+        Assert.Contains(traffic.GetComponent<TrafficCarController>().signalLights, l => l.intensity > 0);
         GameManager.I.SloMo(Player);
         Run("wait 0.1");
         Assert.Equal(0.5f, Time.timeScale);

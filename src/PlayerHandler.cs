@@ -62,9 +62,11 @@ public class PlayerHandler : MonoBehaviour
                 gm.lastCheckpointSpawnPoint = cm.checkpoints[next];
                 // In a match, the car's transform packet tells the peer the checkpoint (its last field); its
                 // input fields stay 0, as no inputs are kept here.
-                Vector3 p = transform.position, r = transform.eulerAngles, v = GetComponent<Rigidbody>().velocity;
                 if (!gm.overrideMultiplayer)
-                    gm.mpObject.GetComponent<GPGSActions>().SendTransformUnreliable("T", p.x, p.y, p.z, r.x, r.y, r.z, v.x, v.y, v.z, 0f, 0f, 0f, true, cm.lastSpotPassedIndex);
+                {
+                    Vector3 p = transform.position, r = transform.eulerAngles, v = GetComponent<Rigidbody>().velocity;
+                    GPGSActions.I.SendTransformUnreliable("T", p.x, p.y, p.z, r.x, r.y, r.z, v.x, v.y, v.z, 0f, 0f, 0f, true, cm.lastSpotPassedIndex);
+                }
                 return;
             }
         }

@@ -410,20 +410,23 @@ public static class Engine {
         if (g.destroyed || !g.activeInHierarchy) return false;
         Collider c = g.GetComponent<Collider>();
         if (c != null && !c.enabled) return false;
+        Rigidbody rb = BodyOf(g);
+        return rb == null || rb.detectCollisions;
+    }
+    // The nearest Rigidbody on the object or above it.
+    static Rigidbody BodyOf(GameObject g) {
         for (Transform t = g.transform; t != null; t = t.parentTr) {
             Rigidbody rb = t.gameObject.GetComponent<Rigidbody>();
-            if (rb != null) return rb.detectCollisions;
+            if (rb != null) return rb;
         }
-        return true;
+        return null;
     }
     // A contact goes to the scripts of the object and of the object carrying its Rigidbody (disabled scripts too).
     static void Contact(GameObject g, string name, object arg) {
         if (g.destroyed || !g.activeInHierarchy) return;
         // The body's object is picked before any callback runs (a part may detach in its own handler).
-        GameObject body = null;
-        if (g.GetComponent<Rigidbody>() == null)
-            for (Transform t = g.transform.parentTr; t != null && body == null; t = t.parentTr)
-                if (t.gameObject.GetComponent<Rigidbody>() != null) body = t.gameObject;
+        Rigidbody rb = BodyOf(g);
+        GameObject body = rb != null && rb.gameObject != g ? rb.gameObject : null;
         Deliver(g, name, arg, true);
         if (body != null) Deliver(body, name, arg, true);
     }

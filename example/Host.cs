@@ -43,6 +43,8 @@ public static class Host
 
     public static string Click(string path)
     {
+        // Input comes after the frame's Starts, so a scene just loaded has started.
+        Engine.RunStarts();
         GameObject go = Engine.Find(path);
         if (go == null)
             return "no object at " + path;

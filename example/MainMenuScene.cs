@@ -223,6 +223,7 @@ public static class MainMenuScene
         GameObject boards = B.Go("Leaderboards", root);
         B.Button("Level", boards, mp.ShowLeaderboardForSelectedLevelIndex);
         B.Button("Arena", boards, () => mp.ShowLeaderboardForEndless("lb_arena"));
+        B.Button("All", boards, gpgs.ShowLeaderboards);
 
         GameObject free = menu.freeRideStagesMenu = Panel("FreeRide", root);
         B.Button("FreeDrive", free, menu.LoadFreeDrive);

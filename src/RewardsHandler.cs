@@ -339,13 +339,13 @@ public class RewardsHandler : MonoBehaviour
             MenuHandlerMainMenu.Instance.EnableMenu(MenuHandlerMainMenu.Instance.levelSelectionEndless);
         }
 
-        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.ArenaSurvival)
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.ArenaSurvival ||
+            ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankRunMode)
         {
             MenuHandlerMainMenu.Instance.EnableMenu(MenuHandlerMainMenu.Instance.levelSelectionSurvival);
         }
 
-        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankMode ||
-            ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankRunMode)
+        if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankMode)
         {
             MenuHandlerMainMenu.Instance.EnableMenu(MenuHandlerMainMenu.Instance.levelSelectionHunt);
         }

@@ -210,7 +210,8 @@ public static class Engine {
         if (!active && c.awoken && c is MonoBehaviour && coroutines.Count > 0) StopCoroutines((MonoBehaviour)c, co => true);
     }
 
-    static void RunStarts() {
+    /// <summary>Start on each enabled script not yet started; a frame begins with it, before input and contacts.</summary>
+    public static void RunStarts() {
         for (int pass = 0; pass < 100; pass++) {
             bool any = false;
             foreach (Component c in comps.ToArray())

@@ -40,15 +40,16 @@ public struct Quaternion {
     public float x, y, z, w;
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
     public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+    // Product of (w1, u1) and (w2, u2): scalar part w1w2 - u1.u2, vector part w1u2 + w2u1 + u1 x u2.
     public static Quaternion operator *(Quaternion a, Quaternion b) {
-        return new Quaternion(a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y, a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x, a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+        Vector3 u1 = new Vector3(a.x, a.y, a.z), u2 = new Vector3(b.x, b.y, b.z);
+        Vector3 u = u2 * a.w + u1 * b.w + Vector3.Cross(u1, u2);
+        return new Quaternion(u.x, u.y, u.z, a.w * b.w - Vector3.Dot(u1, u2));
     }
+    // v turned by (w, u): v + 2w(u x v) + 2u x (u x v).
     public static Vector3 operator *(Quaternion q, Vector3 v) {
-        float x2 = q.x * 2, y2 = q.y * 2, z2 = q.z * 2, xx = q.x * x2, yy = q.y * y2, zz = q.z * z2, xy = q.x * y2, xz = q.x * z2,
-            yz = q.y * z2, wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
-        return new Vector3((1 - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z, (xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
-            (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
+        Vector3 u = new Vector3(q.x, q.y, q.z), t = Vector3.Cross(u, v) * 2f;
+        return v + t * q.w + Vector3.Cross(u, t);
     }
     // The same rotation but for float rounding (q and -q turn alike).
     public static bool operator ==(Quaternion a, Quaternion b) { return Angle(a, b) < 1e-3f; }

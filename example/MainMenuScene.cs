@@ -204,10 +204,11 @@ public static class MainMenuScene
         CarMode(menu, mode, tankRun, "TankRun", ModeManager.ModeType.TankRunMode, selSurvival, carSelect, false, notLogged).onClick.AddListener(() => tankRun.SetTankRunMode(true));
         B.Button("Mech", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MechMode); tankRun.SetTankRunMode(false); menu.SetSelectedLevelType(selHunt); menu.LoadSelectedLevelType(); showroom.SpawnTank(); });
         B.Button("Multiplayer", types, () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.MultiplayerMode); gpgs.QuickSceneMatch("1"); }).onClick.AddListener(gpgs.StartQuickMatch);
-        Button quick = B.Button("QuickMatch", types, ads.DisplayInterstitial);
-        quick.onClick.AddListener(() => gpgs.QuickSceneMatchSingle("1"));
         // The races are driven in a car: each launch sets the car mode as the arena buttons do.
         UnityEngine.Events.UnityAction carMode = () => { mode.SetActiveModeByIndex((int)ModeManager.ModeType.ArenaEndless); tankRun.SetTankRunMode(false); };
+        Button quick = B.Button("QuickMatch", types, carMode);
+        quick.onClick.AddListener(ads.DisplayInterstitial);
+        quick.onClick.AddListener(() => gpgs.QuickSceneMatchSingle("1"));
         B.Button("Career", types, carMode).onClick.AddListener(menu.MenuNextLevel);
         B.Button("FreeRide", types, carMode).onClick.AddListener(() => menu.EnableMenu(menu.freeRideStagesMenu));
         B.Button("Parking", types, carMode).onClick.AddListener(() => menu.EnableMenu(menu.parkingStagesMenu));

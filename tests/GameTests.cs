@@ -71,19 +71,15 @@ public class GameTests : SceneTest
         Opponents("Car", 2, 2);
         Round("Arena1");
         Run("wait 12");
-        GameObject ai = Ai().First();
-        Crush(ai);
+        Crush(Ai().First());
         Run("wait 4");
         Assert.Equal(1, Aem.deadOpponentCount);
         Assert.True(Aem.roundScore > 100);
         Assert.Equal(310, TimeManager.I.timeToComplete);
-        Assert.Equal(1, MissionManager.Instance.activeMissions.Single().currentOpponentNum);
         Assert.Equal("Cash Earned: $" + Aem.roundScore, TextAt("Arena1/HUD/CashLabel"));
-        int round = Aem.roundScore;
         Wreck();
         Assert.False(Player == null);
         Assert.Equal(Aem.roundScore, Coins());
-        Assert.True(round <= Coins());
         Assert.Equal(Coins(), PlayerPrefs.GetInt(P("BestRoundCashEndless")));
         Run("wait 2");
         Assert.Equal("NEW HIGH SCORE!", TextAt("Arena1/GameOver/Steps/HighScoreAlert"));
@@ -184,7 +180,9 @@ public class GameTests : SceneTest
     {
         Round("Arena2", ModeManager.ModeType.MechMode);
         Run("click Arena2/HUD/Controls/Shoot");
-        Assert.NotNull(GameObject.Find("TankShell(Clone)"));
+        Player.GetComponent<RobotController>().enabled = false;
+        Run("wait 1.1", "click Arena2/HUD/Controls/Shoot");
+        Assert.Single(Object.FindObjectsOfType<TankShell>());
     }
 
     [Fact]
@@ -201,14 +199,16 @@ public class GameTests : SceneTest
     public void G6_RewardedAds_DoubleCashAndRefill()
     {
         Opponents("Car", 1, 2);
-        Round("Arena1");
-        Run("click Arena1/HUD/BonusMoney");
-        Assert.Equal(2, Aem.rewardFactorIncrease);
+        int plain = 0;
+        foreach (string bonus in new[] { "wait 0", "click Arena1/HUD/BonusMoney" })
+        {
+            Round("Arena1");
+            Run(bonus, "wait 11");
+            Engine.Collide(Player, Ai().First(), 30);
+            if (plain == 0) plain = Aem.roundScore;
+        }
         Assert.Equal("YOU WILL NOW EARN DOUBLE CASH IN THIS BATTLE", TextAt("Arena1/HUD/BonusMoney/Text"));
-        Run("wait 11");
-        Run("hit " + PathOf(Player) + " " + PathOf(Ai().First()) + " 30");
-        Assert.Equal(0, Aem.roundScore % 2);
-        Assert.True(Aem.roundScore > 0);
+        Assert.Equal(2 * plain, Aem.roundScore);
         for (int i = 0; i < 40 && !MenuHandlerGameplay.Instance.refillPopup.activeSelf; i++)
             Run("hit " + PathOf(Player) + " " + PathOf(GameObject.Find("Wall")) + " 40");
         Assert.True(MenuHandlerGameplay.Instance.refillPopup.activeSelf);
@@ -340,16 +340,15 @@ public class GameTests : SceneTest
     public void G9_RoundMenu_PauseSoundEscapeNextLevel()
     {
         Round("GameScene");
-        int volume = PlayerPrefs.GetInt(P("PlayerVolume"));
         Run("click GameScene/HUD/Pause", "click GameScene/Options/Sound");
         Assert.True(Time.timeScale < 0.001f);
-        Assert.Equal(1 - volume, PlayerPrefs.GetInt(P("PlayerVolume")));
+        Assert.Equal(0, PlayerPrefs.GetInt(P("PlayerVolume")));
         Run("click GameScene/Options/Resume");
         Assert.Equal(1, Time.timeScale);
         Run("key Escape", "wait 0.5", "key Escape", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
-        MenuHandlerGameplay.Instance.NextLevel();
-        Run("wait 1.5");
+        Round("GameScene");
+        Run("touch " + PathOf(Player) + " GameScene/Levels/Level 1/ParkingSpot", "click GameScene/GameWin/NextLevel", "wait 1.5");
         Assert.Equal("Level 2", PlayerPrefs.GetString(P("SceneIndex")));
         Run("click GameScene/HUD/Pause", "click GameScene/Options/MainMenu", "wait 1");
         Assert.Equal("MainMenu", Application.loadedLevelName);

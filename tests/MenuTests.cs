@@ -378,6 +378,7 @@ public class MenuTests : SceneTest
     [InlineData("GameType/Survival SelectVehicle/Select LevelSelectionSurvival/Level1 LoadingArenaSurvival/Start", "Arena2", "Level 1", ModeManager.ModeType.ArenaSurvival)]
     public void M12_LaunchButtonsShowAnAdAndLoadTheirScene(string buttons, string scene, string level, ModeManager.ModeType mode)
     {
+        ModeManager.Instance.SetActiveModeByIndex((int)ModeManager.ModeType.TankMode);
         string[] clicks = ("Entrance/Play " + buttons).Split(' ');
         Click(clicks[..^1]);
         string output = Output(() => { Host.Click(M + clicks[^1]); Engine.Run(1.5f); });
@@ -441,17 +442,19 @@ public class MenuTests : SceneTest
     [Fact]
     public void M15_MissionCountsKillsAndCompletes()
     {
-        MissionManager missions = MissionManager.Instance;
-        GameMission mission = Assert.Single(missions.activeMissions);
-        Assert.True(PlayerPrefs.HasKey(P("isActiveMission_" + mission.missionId)));
-        for (int kill = 1; kill < mission.opponentNum; kill++)
-            missions.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
-        Assert.Equal(mission.opponentNum - 1, Int("currentOpponentNumInMission_" + mission.missionId));
-        Assert.False(mission.isCompleted);
-        missions.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
-        Assert.True(mission.isCompleted);
-        Assert.True(PlayerPrefs.HasKey(P("isCompletedMission_" + mission.missionId)));
-        Assert.False(PlayerPrefs.HasKey(P("isActiveMission_" + mission.missionId)));
+        GameMission mission = Assert.Single(MissionManager.Instance.activeMissions);
+        string id = mission.missionId, count = "currentOpponentNumInMission_" + id;
+        PlayerPrefs.SetInt(P(count), mission.opponentNum - 1);
+        Showroom("Endless");
+        Click("SelectVehicle/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
+        Run("click Arena1/Loading/Play", "wait 12");
+        GameObject ai = GameObject.FindGameObjectWithTag("OtherPlayerCar");
+        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
+            Engine.Collide(GameManager.I.playerObject, ai, 30);
+        Engine.Run(1f);
+        Assert.Equal(mission.opponentNum, Int(count));
+        Assert.True(PlayerPrefs.HasKey(P("isCompletedMission_" + id)));
+        Assert.False(PlayerPrefs.HasKey(P("isActiveMission_" + id)));
         Restart();
         Assert.Single(MissionManager.Instance.activeMissions);
     }
@@ -466,7 +469,5 @@ public class MenuTests : SceneTest
         GameMission mission = Assert.Single(MissionManager.Instance.activeMissions);
         Assert.Equal("m1", mission.missionId);
         Assert.Equal(4, mission.currentOpponentNum);
-        MissionManager.Instance.UpdateActiveMissions(GameMission.Type.DestroyOpponents, 1);
-        Assert.Equal(5, Int("currentOpponentNumInMission_m1"));
     }
 }

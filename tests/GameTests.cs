@@ -31,14 +31,6 @@ public class GameTests : SceneTest
     static GameObject[] Ai() { return GameObject.FindGameObjectsWithTag("OtherPlayerCar"); }
     static int Coins() { return PlayerPrefs.GetInt(P("PlayerCoins")); }
 
-    // Hits until the AI is dead (its health bar reports AI_Died).
-    static void Crush(GameObject ai)
-    {
-        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
-            Run("hit " + PathOf(Player) + " " + PathOf(ai) + " 30");
-        Run("wait 0.1");
-    }
-
     static void Wreck()
     {
         GameObject wall = GameObject.Find("Wall");

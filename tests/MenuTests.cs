@@ -448,9 +448,7 @@ public class MenuTests : SceneTest
         Showroom("Endless");
         Click("SelectVehicle/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
         Run("click Arena1/Loading/Play", "wait 12");
-        GameObject ai = GameObject.FindGameObjectWithTag("OtherPlayerCar");
-        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
-            Engine.Collide(GameManager.I.playerObject, ai, 30);
+        Crush(GameObject.FindGameObjectWithTag("OtherPlayerCar"));
         Engine.Run(1f);
         Assert.Equal(mission.opponentNum, Int(count));
         Assert.True(PlayerPrefs.HasKey(P("isCompletedMission_" + id)));

@@ -21,9 +21,7 @@ public class MultiplayerTests : SceneTest
     {
         Run("click MainMenu/Entrance/Play", "click MainMenu/GameType/Endless", "click MainMenu/SelectVehicle/Select", "click MainMenu/LevelSelectionEndless/Level1",
             "click MainMenu/LoadingArenaEndless/Start", "wait 1", "click Arena1/Loading/Play", "wait 12");
-        GameObject player = GameManager.I.playerObject, ai = GameObject.FindGameObjectsWithTag("OtherPlayerCar").First();
-        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
-            Run("hit " + PathOf(player) + " " + PathOf(ai) + " 30");
+        Crush(GameObject.FindGameObjectsWithTag("OtherPlayerCar").First());
         Run("wait 2");
         Assert.Equal(10.0, Social.Achievements["ach_kills_10"]);
         int round = ArenaEndlessManager.Instance.roundScore;

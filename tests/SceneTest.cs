@@ -26,6 +26,14 @@ public abstract class SceneTest : IDisposable
         return string.Join("\n", commands.Select(Host.Execute));
     }
 
+    // The player hits the AI until it is dead (its health bar reports AI_Died).
+    protected static void Crush(GameObject ai)
+    {
+        for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
+            Run("hit " + Host.PathOf(GameManager.I.playerObject.transform) + " " + Host.PathOf(ai.transform) + " 30");
+        Run("wait 0.1");
+    }
+
     protected static string TextAt(string path)
     {
         return Engine.Find(path).GetComponent<Text>().text;

@@ -118,7 +118,7 @@ public class ComboManager : MonoBehaviour
         lastHitTime = TimeManager.I.timer;
 
         // A hit within timeStepMax of the previous combo hit extends the combo; a later hit starts
-        // a new part list with only this part.
+        // a new part list with only this part, and a new damage total.
         if (TimeManager.I.timer-lastComboTime < timeStepMax)
         {
             if (isCrashing == false)
@@ -157,6 +157,7 @@ public class ComboManager : MonoBehaviour
             lastComboTime = lastHitTime;
             partHitList = new string[1];
             partHitList[0] = partName;
+            lastComboDamage = 0f;
         }
     }
 

@@ -316,14 +316,19 @@ public class GameTests : SceneTest
     [Fact]
     public void CrashMode_CombosPayBestCombo()
     {
+        // A lone hit three seconds before the combo is not part of it.
         Round("GameSceneSP_Crash");
         Run("wait 4");
-        foreach (Transform part in Player.GetComponent<DamageManager>().parts.Take(3).Select(p => p.transform))
-            Run("hit " + PathOf(part.gameObject) + " GameSceneSP_Crash/Wall 60");
-        Assert.True(SimulatorManager.I.GetComponent<ComboManager>().isCrashing);
+        ComboManager combo = SimulatorManager.I.GetComponent<ComboManager>();
+        GameObject[] parts = Player.GetComponent<DamageManager>().parts;
+        Run("hit " + PathOf(parts[3]) + " GameSceneSP_Crash/Wall 60", "wait 3");
+        float lone = combo.lastComboDamage;
+        foreach (GameObject part in parts.Take(3))
+            Run("hit " + PathOf(part) + " GameSceneSP_Crash/Wall 60");
+        Assert.True(combo.isCrashing);
         Run("wait 3", "key Escape", "wait 2");
-        float best = SimulatorManager.I.GetComponent<ComboManager>().comboDamages.Max();
-        Assert.True(best > 0);
+        float best = combo.comboDamages.Max();
+        Assert.Equal(3 * lone, best);
         Assert.Equal((int)best, Coins());
         Assert.Equal((int)best, PlayerPrefs.GetInt(P("_bestComboScore")));
     }

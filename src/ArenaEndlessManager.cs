@@ -288,15 +288,14 @@ public class ArenaEndlessManager : MonoBehaviour
         if (totalOpponents != maxOpponents)
         {
 
-            // Random.Range with int arguments excludes the upper bound, so passing childCount - 1
-            // means the last spawn child is never picked; with exactly one child this still
-            // returns 0.
-            int positionIndex = Random.Range(0, (spawnPositions.childCount - 1));
+            // Random.Range with int arguments excludes the upper bound, so any spawn child can be
+            // picked.
+            int positionIndex = Random.Range(0, spawnPositions.childCount);
 
             //spawn tanks GameObject tankEnemy
             if (isTankRun && !isTankSpawned)
             {
-                int posIndex = Random.Range(0, (spawnPositions.childCount - 1));
+                int posIndex = Random.Range(0, spawnPositions.childCount);
 
                 GameObject tankEnemy = (GameObject)Instantiate(VehicleList.Instance.aiTankEnemy, spawnPosition[posIndex].transform.position, spawnPosition[posIndex].transform.rotation);
                 isTankSpawned = true;
@@ -850,8 +849,7 @@ public class ArenaEndlessManager : MonoBehaviour
     public void CashOnImpact(int amount)
     {
 
-        // This adds cash even in special modes and never updates the label text; only the colour
-        // blinks.
+        // This adds cash even in special modes.
         if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {
             // For example, an amount of 100 gives 6 here and 4 at /24, and at double cash those
@@ -862,6 +860,7 @@ public class ArenaEndlessManager : MonoBehaviour
         {
             roundScore += (int)(amount / 24 * rewardFactorIncrease);
         }
+        dmgCounterLabel.text = "Cash Earned: $" + roundScore.ToString();
         StartCoroutine(BlinkScore());
     }
 

@@ -65,9 +65,11 @@ public class ArenaHandler : MonoBehaviour {
             allAiCars.Add(carAINew.gameObject);
 
         }
+        // Opponent i stands at waypoints[i + 1], so the draw skips that entry.
         for (int i = 0; i < aiCar.Length; i++)
         {
-            allAiCars[i].GetComponent<SAICSmartAICar>().waypoint = waypoints[UnityEngine.Random.Range(0, waypoints.Count)];
+            int w = UnityEngine.Random.Range(0, waypoints.Count - 1);
+            allAiCars[i].GetComponent<SAICSmartAICar>().waypoint = waypoints[w < i + 1 ? w : w + 1];
         }
 
         // nametags is only filled here, so SpawnAI must run before the countdown ends or the intro
@@ -141,6 +143,7 @@ public class ArenaHandler : MonoBehaviour {
     }
     public void SkipIntro()
     {
+        StopCoroutine("CountDown");
 
         introCamera.gameObject.SetActive(false);
         gameplayCamera.gameObject.SetActive(true);

@@ -125,19 +125,19 @@ public class ArenaManager : MonoBehaviour
 
             playerSlider.value = totalPlayerParts-player.detachedParts;
 
-            // Both checks run in the same frame, so a frame where both hold calls EndGame twice,
-            // first with Win.
+            // A frame where both hold ends the round once, as a win. The manager is disabled, not
+            // deactivated, so the last "Opponent crushed!!!" label still hides.
             if(totalDead == 3)
             {
                 GameManager.I.EndGame("Win");
-                this.gameObject.SetActive(false);
+                this.enabled = false;
             }
 
             // This limit is fixed and does not depend on how many parts the player has.
-            if(player.detachedParts > 10)
+            else if(player.detachedParts > 10)
             {
                 GameManager.I.EndGame("Fail");
-                this.gameObject.SetActive(false);
+                this.enabled = false;
             }
         }
     }

@@ -26,6 +26,7 @@ public class ComboManager : MonoBehaviour
     public float[] comboDamages;
     public float lastComboDamage;
     float levelScore;
+    Coroutine pointsLabelRoutine;
     
 
 
@@ -168,7 +169,9 @@ public class ComboManager : MonoBehaviour
         {
             lastComboDamage += amount;
 
-            StartCoroutine(ShowPointsLabel(amount));
+            // A newer amount restarts the label's second.
+            if (pointsLabelRoutine != null) StopCoroutine(pointsLabelRoutine);
+            pointsLabelRoutine = StartCoroutine(ShowPointsLabel(amount));
         }
     }
 

@@ -694,14 +694,15 @@ public class GameManager : ALRORIOSingleton<GameManager>
 					LeaderboardManager.Instance.SubmitScoreForRun (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager> ().coinCashCollected);
 				}
 
-				// Unlike the other branches, this one pays coins and experience even on a test
-				// drive. It can also run after the survival or tank-run branch in the same call
-				// and pay a second time.
 				if (aem.mechMode)
 				{
 					int gameScore = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "PlayerCoins");
 					int addScore = gameScore + SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager> ().coinCashCollected;
-					PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "PlayerCoins", addScore);
+
+					if (!isTestDrive)
+					{
+						PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "PlayerCoins", addScore);
+					}
 
 					int currentRoundCash = PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "BestRoundCashSurvival");
 					int thisRoundCash = aem.roundScore;
@@ -711,7 +712,7 @@ public class GameManager : ALRORIOSingleton<GameManager>
 					{
 						PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "BestRoundCashSurvival", thisRoundCash);
 					}
-					if (PlayerData.Instance)
+					if (PlayerData.Instance && !isTestDrive)
 					{
 						PlayerData.Instance.UpdatePlayerExp (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager> ().coinCashCollected);
 					}

@@ -260,14 +260,14 @@ public class SceneVehicleSpawner : MonoBehaviour
         {
             Debug.Log("Staring mech mode...");
             Vector3 spawnPos = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y + 2, startingPosition.transform.position.z);
-            playerCar = Instantiate(VehicleList.Instance.playerMech, spawnPos, startingPosition.transform.rotation) as GameObject;
+            playerCar = PhotonNetwork.Instantiate(VehicleList.Instance.playerMech.name, spawnPos, startingPosition.transform.rotation, 0);
         }
         else if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode || ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {
             Debug.Log("Staring one BIG mode...");
             GameObject myPlayerCar;
             Vector3 spawnPos = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y + 2, startingPosition.transform.position.z);
-            myPlayerCar = Instantiate(VehicleList.Instance.bigPlayerCars[carIndex], spawnPos, startingPosition.transform.rotation) as GameObject;
+            myPlayerCar = PhotonNetwork.Instantiate(VehicleList.Instance.bigPlayerCars[carIndex].name, spawnPos, startingPosition.transform.rotation, 0);
             playerCar = myPlayerCar;
         }
         else

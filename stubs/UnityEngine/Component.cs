@@ -32,11 +32,14 @@ public class MonoBehaviour : Behaviour {
     public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     public Coroutine StartCoroutine(string methodName) {
         object r = Engine.CallByName(this, methodName);
-        if (r is IEnumerator) return Engine.StartCoroutine(this, (IEnumerator)r);
-        Debug.LogError("No coroutine method " + methodName);
-        return null;
+        Coroutine co = r is IEnumerator ? Engine.StartCoroutine(this, (IEnumerator)r) : null;
+        if (co != null) co.methodName = methodName;
+        else if (!(r is IEnumerator)) Debug.LogError("No coroutine method " + methodName);
+        return co;
     }
     public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
+    public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
+    public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
 
     public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 }

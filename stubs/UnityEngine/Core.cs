@@ -105,6 +105,7 @@ public sealed class WaitForEndOfFrame : YieldInstruction { }
 public sealed class Coroutine : YieldInstruction {
     internal MonoBehaviour owner;
     internal System.Collections.IEnumerator routine;
+    internal string methodName;
     internal readonly Stack<System.Collections.IEnumerator> stack = new Stack<System.Collections.IEnumerator>();
     internal bool done, endOfFrame;
     internal int frame;

@@ -47,10 +47,10 @@ public class PowerUpManager : MonoBehaviour{
 			if( mechOrTank == true &&  go.GetComponent<PowerUp>().giveHealth == true ){
 				continue;
 			}
-			int rand = Random.Range(0, spawnPosition.Length - 1);
+			int rand = Random.Range(0, spawnPosition.Length);
 			if(spawnPosition[rand].transform.childCount > 0){
 				Debug.Log("Already occupied spawn transform, calculating new one...");
-				rand = Random.Range(0, spawnPosition.Length - 1);
+				rand = Random.Range(0, spawnPosition.Length);
 			}
 			go.transform.position = spawnPosition[rand].transform.position;
 			// Parenting to the spawn point is what the childCount occupancy check reads.
@@ -84,11 +84,11 @@ public class PowerUpManager : MonoBehaviour{
 
 
 		foreach(GameObject go in coins){
-			int rand = Random.Range(0, coinSpawnPosition.Length - 1);
+			int rand = Random.Range(0, coinSpawnPosition.Length);
 
 			if(coinSpawnPosition[rand].transform.childCount > 0){
 				Debug.Log("Already occupied spawn transform, calculating new one...");
-				rand = Random.Range(0, coinSpawnPosition.Length - 1);
+				rand = Random.Range(0, coinSpawnPosition.Length);
 			}
 			go.transform.position = coinSpawnPosition[rand].transform.position;
 			go.transform.SetParent(coinSpawnPosition[rand].transform);
@@ -97,10 +97,10 @@ public class PowerUpManager : MonoBehaviour{
 
 	IEnumerator AssignNewCoinPosition(GameObject g){
 	
-		int rand1 = Random.Range(0, coinSpawnPosition.Length -1);
+		int rand1 = Random.Range(0, coinSpawnPosition.Length);
 		if(coinSpawnPosition[rand1].transform.childCount > 0){
 			Debug.Log("Already occupied spawn transform, calculating new one...");
-			rand1 = Random.Range(0, coinSpawnPosition.Length - 1);
+			rand1 = Random.Range(0, coinSpawnPosition.Length);
 		}
 		
 		g.transform.position = coinSpawnPosition[rand1].transform.position;
@@ -112,10 +112,10 @@ public class PowerUpManager : MonoBehaviour{
 	}
 
 	IEnumerator AssignNewPowerUpPosition(GameObject g){
-		int rand = Random.Range(0, spawnPosition.Length -1);
+		int rand = Random.Range(0, spawnPosition.Length);
 		if(spawnPosition[rand].transform.childCount > 0){
 			Debug.Log("Already occupied spawn transform, calculating new one...");
-			rand = Random.Range(0, spawnPosition.Length - 1);
+			rand = Random.Range(0, spawnPosition.Length);
 		}
 		g.transform.position = spawnPosition[rand].transform.position;
 		g.transform.SetParent(spawnPosition[rand].transform);

@@ -3,11 +3,14 @@ using UnityEngine;
 public class SFXAmbient : MonoBehaviour
 {
     public AudioSource wolf, owl;
+    private int lastSecond = -1;
 
     private void Update()
     {
-        // The seconds are cut to whole numbers, so the sound restarts on every frame of that whole
-        // second, every 100 s for the wolf and every 140 s for the owl.
+        // The seconds are cut to whole numbers, so each whole second is checked once: the wolf
+        // plays every 100 s and the owl every 140 s.
+        if ((int)Time.time == lastSecond) return;
+        lastSecond = (int)Time.time;
         if (Mathf.Approximately((int)Time.time % 100, 0))
         {
             wolf.Play();

@@ -31,6 +31,14 @@ public class GameTests : SceneTest
     static GameObject[] Ai() { return GameObject.FindGameObjectsWithTag("OtherPlayerCar"); }
     static int Coins() { return PlayerPrefs.GetInt(P("PlayerCoins")); }
 
+    // Draws again (seeded, at most 30 times) until the check holds.
+    static bool Drawn(System.Action draw, System.Func<bool> check)
+    {
+        Random.InitState(1);
+        for (int i = 0; i < 30; i++) { draw(); if (check()) return true; }
+        return false;
+    }
+
     static void Wreck()
     {
         GameObject wall = GameObject.Find("Wall");
@@ -127,6 +135,7 @@ public class GameTests : SceneTest
         Assert.False(GameManager.I.inGame);
         Assert.Equal(50, Coins());
         Assert.Equal(1, PlayerPrefs.GetInt(P("_level_1_timesLost")));
+        Assert.True(Drawn(() => Round("Arena2", ModeManager.ModeType.ArenaSurvival, play: false), () => Engine.Find("Arena2/CoinSpots/Spot6").transform.childCount > 0));
     }
 
     [Fact]
@@ -147,6 +156,9 @@ public class GameTests : SceneTest
         Assert.False(repair.activeSelf);
         Run("wait 6");
         Assert.True(repair.activeSelf);
+        // The last spot is drawn too, at a respawn and at the round's start.
+        Assert.True(Drawn(() => Run("touch " + PathOf(Player) + " " + PathOf(repair), "wait 5.1"), () => repair.transform.parent.name == "Spot5"));
+        Assert.True(Drawn(() => Round("Arena1", play: false), () => Engine.Find("Arena1/PowerUpSpots/Spot5").transform.childCount > 0));
     }
 
     [Fact]

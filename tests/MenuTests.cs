@@ -56,6 +56,8 @@ public class MenuTests : SceneTest
     [Fact]
     public void M1_MenusSoundMusicGraphicsAndExit()
     {
+        Engine.Run(3.2f);
+        Assert.False(Get<AudioSource>("SFXAmbient/Wolf").isPlaying);
         Click("Entrance/Options", "Options/Sound", "Options/Music");
         Assert.Equal(0, Int("PlayerVolume"));
         Assert.Equal(0, Int("MusicVolume"));

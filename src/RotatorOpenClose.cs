@@ -9,6 +9,7 @@ public class RotatorOpenClose : MonoBehaviour {
 
     private HingeJoint arm;
     private JointMotor armMotor;
+    private Coroutine pause;
     public int topPause;
     public int bottomPause;
 
@@ -21,15 +22,21 @@ public class RotatorOpenClose : MonoBehaviour {
 
     void FixedUpdate () {
 
-        if (arm.angle == 90)
+        // One pause at a time; the angle may pass its end a little, so each end is a bound.
+        if (pause == null && arm.angle >= 90)
         {
-            StartCoroutine(DelayedBack());
+            pause = StartCoroutine(DelayedBack());
         }
 
-        if (arm.angle == 0)
+        if (pause == null && arm.angle <= 0)
         {
-            StartCoroutine(DelayedForward());
+            pause = StartCoroutine(DelayedForward());
         }
+    }
+
+    // A pause cut off by deactivation must not block the next one.
+    void OnDisable () {
+        pause = null;
     }
 
     IEnumerator DelayedBack()
@@ -42,6 +49,7 @@ public class RotatorOpenClose : MonoBehaviour {
         // The motor drives the arm only if the joint's useMotor is enabled.
         motorTemp.force = 99999;
         arm.motor = motorTemp;
+        pause = null;
     }
 
     IEnumerator DelayedForward()
@@ -52,5 +60,6 @@ public class RotatorOpenClose : MonoBehaviour {
         motorTemp.targetVelocity = 10; ;
         motorTemp.force = 99999;
         arm.motor = motorTemp;
+        pause = null;
     }
 }

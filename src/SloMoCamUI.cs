@@ -10,25 +10,26 @@ public class SloMoCamUI : MonoBehaviour
 
 	public GameObject bgImg;
 	public GameObject textLabel;
+	private IEnumerator blink;
 
 	void OnEnable()
 	{
 		bgImg.SetActive(true);
 		textLabel.SetActive(true);
 
-		StartCoroutine(Blink());
+		StartCoroutine(blink = Blink());
 	}
 
 	void OnDisable()
 	{
-		StopCoroutine(Blink());
+		StopCoroutine(blink);
 		bgImg.SetActive(false);
 		textLabel.SetActive(false);
 
 	}
 
 	/// <summary>
-	/// Loops forever, so it only stops when the object is disabled, which halts its coroutines.
+	/// Loops forever; OnDisable stops it, as does disabling the object, which halts its coroutines.
 	/// </summary>
 	IEnumerator Blink()
 	{

@@ -371,6 +371,11 @@ public class GameTests : SceneTest
         Assert.Equal(0.5f, Time.timeScale);
         Run("wait 1.2");
         Assert.Equal(1, Time.timeScale);
+        GameObject sloMo = Engine.Find("GameScene/HUD/SloMoCam");
+        sloMo.SetActive(true);
+        sloMo.GetComponent<SloMoCamUI>().enabled = false;
+        Run("wait 0.7");
+        Assert.False(sloMo.transform.Find("Bg").gameObject.activeSelf);
         Assert.Null(GameObject.Find("Sparks"));
         Engine.Find("GameScene/MainCamera").transform.Rotate(new Vector3(20, 90, 0));
         Run("wait 2");

@@ -104,9 +104,9 @@ public class CollectableObjets : MonoBehaviour
                             collectableRenderers[i].enabled = true;
                         }
                         if (distance < 30) {
-                            // Time.deltaTime is the frame time, not the 0.04 s tick. At 60 fps
-                            // that is 100 × 0.0167 ≈ 1.7° per tick, about 42° a second.
-                            collectableObjects[i].GetChild(0).transform.Rotate(Vector3.up * objectRotateSpeed * Time.deltaTime);
+                            // Turns by one 0.04 s tick's share of objectRotateSpeed (degrees a
+                            // second), not by the frame time.
+                            collectableObjects[i].GetChild(0).transform.Rotate(Vector3.up * objectRotateSpeed * 0.04f);
                         }
                     } else {
                         if (collectableObjects[i].gameObject.activeSelf) {

@@ -45,7 +45,7 @@ public class ShootUITimeout : MonoBehaviour
 		Image img = gameObject.GetComponent<Image>();
 		Color color = img.color;
 
-		color.a = 120;
+		color.a = 120 / 255f;
 		img.color = new Color(255,255,255,color.a);
 
 		isCooling = true;

@@ -27,14 +27,17 @@ public class TankTurret : MonoBehaviour
 		aiming = TargetInRange();
 		if(aiming)
 		{
-			turret.transform.rotation = Quaternion.RotateTowards(this.transform.rotation, aimRotation, weaponAimSpeed);
+			AimAtTarget();
+			// The turret turns toward the aim by at most weaponAimSpeed degrees a frame, then keeps
+			// only its yaw; the barrel takes the target's pitch.
+			turret.transform.rotation = Quaternion.RotateTowards(turret.transform.rotation, aimRotation, weaponAimSpeed);
 
 			Quaternion flippedRot = new Quaternion(-aimRotation.x, -aimRotation.y, -aimRotation.z, -aimRotation.w);
 			Vector3 targetDir = target.position - this.transform.position;
 			Quaternion targetRot = Quaternion.LookRotation(targetDir);
 			Vector3 rotationAngle = targetRot.eulerAngles;
-			turret.transform.Rotate(turret.transform.up, rotationAngle.y);
-			barrel.transform.Rotate(barrel.transform.right, rotationAngle.x);
+			turret.transform.localEulerAngles = new Vector3(0, turret.transform.localEulerAngles.y, 0);
+			barrel.transform.localEulerAngles = new Vector3(rotationAngle.x, 0, 0);
 			
 			if(this.transform.rotation == aimRotation || this.transform.rotation == flippedRot)
 			{

@@ -230,12 +230,12 @@ public class Turret_CS : MonoBehaviour
 			
 			foreach (Transform potentialTarget in targets)
 			{
+				// Null entries keep their slot at Infinity, so they never count as the nearest.
 				if(potentialTarget != null)
 				{
-					// Null entries are skipped, leaving their slots at 0, which then counts as the
-					// nearest distance.
 					distances[i++] = (potentialTarget.position - transform.position).sqrMagnitude;
 				}
+				else distances[i++] = Mathf.Infinity;
 			}
 			
 			float minDist = MinValue(distances);

@@ -208,11 +208,11 @@ public class BigShowroomHandler : MonoBehaviour
 
     public void BuyVehicle()
     {
-        // Any one of best time, unlocked level count or playerCoins reaching the price qualifies,
-        // whatever unlock mode is active.
-        if ((currentBestTime >= vehiclePrices[carIndex]) ||
-            (unlockedLevelCount >= vehiclePrices[carIndex]) ||
-            (playerCoins >= vehiclePrices[carIndex])) {
+        // Only the active unlock mode's counter counts: best time, unlocked level count, or
+        // playerCoins (stars or cash), as Update shows them.
+        if ((unlockByTime && currentBestTime >= vehiclePrices[carIndex]) ||
+            (unlockByLevel && unlockedLevelCount >= vehiclePrices[carIndex]) ||
+            ((unlockByStars || unlockByCash) && playerCoins >= vehiclePrices[carIndex])) {
             // carIndex is zero-based and unlockedCars is a count. For example, car index 2 needs
             // unlockedCars of at least 3; otherwise the rewards screen replaces the menu.
             int carIndexPlus = carIndex + 1;

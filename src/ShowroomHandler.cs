@@ -326,9 +326,8 @@ public class ShowroomHandler : MonoBehaviour
 
     public void BuyVehicle() //called in the button's OnClick
     {
-        // This test ignores the unlock mode: any one of the three counters reaching the price is
-        // enough.
-        if (currentBestTime >= vehiclePrices[carIndex] || unlockedLevelCount >= vehiclePrices[carIndex] || playerCoins >= vehiclePrices[carIndex])
+        // Only the active unlock mode's counter is tested against the price, as Update shows it.
+        if ((unlockByTime && currentBestTime >= vehiclePrices[carIndex]) || (unlockByLevel && unlockedLevelCount >= vehiclePrices[carIndex]) || ((unlockByStars || unlockByCash) && playerCoins >= vehiclePrices[carIndex]))
         {
             // processingIndex is one-based. A vehicle at index 2 needs unlockedCars to be at least
             // 3 to skip the reward screen.

@@ -280,8 +280,8 @@ public class TankShowroomHandler : MonoBehaviour
 
     public void BuyVehicle() //called in the button's OnClick
     {
-        // Any counter reaching the price passes this test, whatever the active unlock mode.
-        if (currentBestTime >= vehiclePrices[carIndex] || unlockedLevelCount >= vehiclePrices[carIndex] || playerCoins >= vehiclePrices[carIndex])
+        // Only the active unlock mode's counter is tested against the price, as Update shows it.
+        if ((unlockByTime && currentBestTime >= vehiclePrices[carIndex]) || (unlockByLevel && unlockedLevelCount >= vehiclePrices[carIndex]) || ((unlockByStars || unlockByCash) && playerCoins >= vehiclePrices[carIndex]))
         {
             int processingIndex = carIndex + 1;
 

@@ -182,6 +182,48 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Showroom_CashModeNeedsTheCoinsWhateverTheLevel()
+    {
+        PlayerPrefs.SetInt(P("unlockedLevelCount"), 5000);
+        Coins(500);
+        Showroom("Endless");
+        Click("SelectVehicle/Next", "SelectVehicle/Buy");
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex1")));
+        Assert.Equal(500, Int("PlayerCoins"));
+        Assert.True(Active("Reward"));
+    }
+
+    [Fact]
+    public void Showroom_BigLevelModeNeedsTheLevelWhateverTheCoins()
+    {
+        PlayerPrefs.SetInt(P("unlockedLevelCount"), 1);
+        Coins(5000);
+        BigShowroomHandler handler = Get<BigShowroomHandler>("BigSelect");
+        handler.unlockByCash = false;
+        handler.unlockByLevel = true;
+        handler.vehiclePrices = new[] { 0, 3 };
+        Showroom("BigVehicle");
+        Click("BigSelect/Next", "BigSelect/Buy");
+        Assert.Equal("Finish level 3 to unlock.", Text("BigSelect/NotEnoughCoins/Message"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedBigCarIndex1")));
+        Assert.Equal(5000, Int("PlayerCoins"));
+    }
+
+    [Fact]
+    public void Showroom_TankTimeModeNeedsTheTimeWhateverTheCoins()
+    {
+        Coins(5000);
+        TankShowroomHandler handler = Get<TankShowroomHandler>("TankSelect");
+        handler.unlockByCash = false;
+        handler.unlockByTime = true;
+        handler.vehiclePrices = new[] { 0, 90 };
+        Showroom("Tank");
+        Click("TankSelect/Next", "TankSelect/Buy");
+        Assert.Equal("Reach 01:30 in Time Trial to unlock.", Text("TankSelect/NotEnoughCoins/Message"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedTankIndex1")));
+    }
+
+    [Fact]
     public void M4_BigShowroomBuyAndSelect()
     {
         Coins(1500);

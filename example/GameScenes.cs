@@ -160,9 +160,8 @@ public static class GameScenes
         Build.Button("Back", options, menu.OptionsMenu).onClick.AddListener(() => menu.EnableMenu(menu.gameplayCanvas));
         Build.Button("Sound", options, menu.EnableSound);
         Build.Button("ResetCar", options, menu.ResetCar);
-        // The options panel is also the pause panel: leaving it first restores the time its waits run on.
-        Build.Button("Restart", options, menu.UnFreezeGame).onClick.AddListener(menu.RestartScene);
-        Build.Button("MainMenu", options, menu.UnFreezeGame).onClick.AddListener(menu.MainMenu);
+        Build.Button("Restart", options, menu.RestartScene);
+        Build.Button("MainMenu", options, menu.MainMenu);
         Build.Button("MoreGames", options, () => menu.OpenURL("https://example.com/more-games"));
         Build.Button("Exit", options, () => menu.EnableMenu(exit));
         Build.Label("Question", exit, "Quit the game?");

@@ -390,6 +390,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 	IEnumerator RestartSceneNoAd()
 	{
 		AdManager.I.HideBanner();
+		// A pause leaves time near zero; normal speed keeps the waits below in real seconds.
+		Time.timeScale = 1;
 		yield return new WaitForSeconds(0.1f);
 
 		AdManager.I.DisplayInterstitial();
@@ -408,6 +410,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 	IEnumerator MainMenuNoAd()
 	{
 		AdManager.I.HideBanner();
+		// A pause leaves time near zero; normal speed keeps the waits below in real seconds.
+		Time.timeScale = 1;
 		yield return new WaitForSeconds(0.1f);
 
 		AdManager.I.DisplayInterstitial();

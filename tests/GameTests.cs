@@ -347,6 +347,15 @@ public class GameTests : SceneTest
     }
 
     [Fact]
+    public void Round_RestartFromThePauseMenuReloadsTheRound()
+    {
+        Round("GameScene");
+        Run("click GameScene/HUD/Pause", "click GameScene/Options/Restart", "wait 1");
+        Assert.True(Engine.Find("GameScene/Loading").activeSelf);
+        Assert.False(GameManager.I.inGame);
+    }
+
+    [Fact]
     public void G10_SceneBehaviours()
     {
         Round("GameScene");

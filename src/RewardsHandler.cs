@@ -212,19 +212,12 @@ public class RewardsHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Rough difference: a year counts as 365 days and a month as 30. Each field difference may be
-    /// negative, and only the sum has meaning. For example, 31 Jan 23:00 to 1 Feb 01:00 gives
-    /// 2592000 − 2592000 + 7200 = 7200 seconds.
+    /// Whole seconds from before to now, whatever the month lengths: 31 Mar 23:00 to 1 Apr 01:00
+    /// gives 7200.
     /// </summary>
     public int CalcTimeDiff(DateTime now, DateTime before)
     {
-        int yearSeg = (now.Year - before.Year) * 60 * 60 * 24 * 365;
-        int monthSeg = (now.Month - before.Month) * 60 * 60 * 24 * 30;
-        int daySeg = (now.Day - before.Day) * 60 * 60 * 24;
-        int hourSeg = (now.Hour - before.Hour) * 60 * 60;
-        int minSeg = (now.Minute - before.Minute) * 60;
-        int secSeg = (now.Second - before.Second);
-        int totalSeg = yearSeg + monthSeg + daySeg + hourSeg + minSeg + secSeg;
+        int totalSeg = (int)(now - before).TotalSeconds;
         return totalSeg;
     }
 

@@ -364,6 +364,14 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Reward_CooldownGapAcrossAMonthsEnd()
+    {
+        RewardsHandler rewards = Get<RewardsHandler>("RewardsHandler");
+        Assert.Equal(7200, rewards.CalcTimeDiff(new DateTime(2021, 4, 1, 0, 30, 0), new DateTime(2021, 3, 31, 22, 30, 0)));
+        Assert.Equal(7200, rewards.CalcTimeDiff(new DateTime(2021, 3, 1, 1, 0, 0), new DateTime(2021, 2, 28, 23, 0, 0)));
+    }
+
+    [Fact]
     public void Reward_FreeAgainAfterThreeHours()
     {
         PlayerPrefs.SetString(P("RewardVideoTime"), Get<RewardsHandler>("RewardsHandler").SetPrefString(DateTime.Now.AddHours(-3.1)));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using EVP;
 using UnityEngine;
 
@@ -373,13 +374,13 @@ public class DamageManager : MonoBehaviour
 
         if (colorArray != string.Empty)
         {
-            // The saved color is comma-separated red, green and blue; float.Parse follows the
-            // current culture.
+            // The saved color is comma-separated red, green and blue with dot decimals, read the
+            // same in every culture.
             string[] colorArrays = colorArray.Split(new char[] { ',' });
 
             Color colorOfBody;
 
-            colorOfBody = new Color(float.Parse(colorArrays[0]), float.Parse(colorArrays[1]), float.Parse(colorArrays[2]));
+            colorOfBody = new Color(float.Parse(colorArrays[0], CultureInfo.InvariantCulture), float.Parse(colorArrays[1], CultureInfo.InvariantCulture), float.Parse(colorArrays[2], CultureInfo.InvariantCulture));
 
             Renderer[] mr1;
 

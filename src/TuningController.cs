@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Registers the car's TuningParts and paints the chassis from the saved colour.
@@ -51,12 +52,12 @@ public class TuningController : MonoBehaviour {
 
         
 
-        // No saved colour leaves materials untouched. The value is stored as "r,g,b" floats;
-        // "1,0.5,0" gives orange with alpha 1.
+        // No saved colour leaves materials untouched. The value is stored as "r,g,b" floats with
+        // dot decimals, read the same in every culture; "1,0.5,0" gives orange with alpha 1.
         if (theColor != string.Empty)
         {
             string[] values = theColor.Split(',');
-            Color customColor = new Color(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+            Color customColor = new Color(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture));
 
             // Paints every Chasis-tagged object in the scene, not only children of this car.
             GameObject[] go = GameObject.FindGameObjectsWithTag("Chasis");

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One tunable slot on a car. Its children are the alternative parts, and index 999 means none is
@@ -147,7 +148,7 @@ public class TuningPart : MonoBehaviour {
         if (theColor != string.Empty)
         {
             string[] values = theColor.Split(',');
-            Color customColor = new Color(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2]));
+            Color customColor = new Color(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture));
 
             // Without includeInactive, only active children are collected, so hidden parts keep
             // their colour.

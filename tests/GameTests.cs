@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -344,6 +345,20 @@ public class GameTests : SceneTest
         Assert.Equal("Level 2", PlayerPrefs.GetString(P("SceneIndex")));
         Run("click GameScene/HUD/Pause", "click GameScene/Options/MainMenu", "wait 1");
         Assert.Equal("MainMenu", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void Paint_SavedBodyColourReadsTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PlayerPrefs.SetString(P("current_color_carIndex_0"), "1,0.5,0");
+            Round("Arena1");
+            Assert.Equal(new Color(1, 0.5f, 0), Player.transform.Find("Body").GetComponent<MeshRenderer>().materials[0].color);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -329,6 +330,28 @@ public class MenuTests : SceneTest
         Click("SelectVehicle/Select", "LevelSelectionEndless/Level1", "LoadingArenaEndless/Start");
         Engine.Run(1f);
         Assert.True(GameManager.I.playerObject.transform.Find("RearWing/WingRace").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Paint_SavedTuningColoursReadTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PlayerPrefs.SetString(P("current_color_carIndex_0"), "1,0.5,0");
+            PlayerPrefs.SetString(P("_carIndex_0_current_color_RearWing"), "0.25,0.5,1");
+            Showroom("Endless");
+            GameObject car = GameObject.FindGameObjectWithTag("DummyCar");
+            GameObject body = new GameObject("Body") { tag = "Chasis" };
+            MeshRenderer bodyPaint = body.AddComponent<MeshRenderer>(), wingPaint = car.transform.Find("RearWing").gameObject.AddComponent<MeshRenderer>();
+            bodyPaint.sharedMaterials = wingPaint.sharedMaterials = new[] { new Material(Shader.Find("3DAutosports/Car Paint")) };
+            car.GetComponent<TuningController>().ApplyColorValues();
+            car.GetComponentInChildren<TuningPart>().ApplyColorValues();
+            Assert.Equal(new Color(1, 0.5f, 0), bodyPaint.materials[0].color);
+            Assert.Equal(new Color(0.25f, 0.5f, 1), wingPaint.materials[0].color);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

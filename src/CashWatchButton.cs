@@ -74,7 +74,7 @@ public class CashWatchButton : MonoBehaviour
     {
         // While canWatch is false the countdown stays frozen and the label keeps its "TRY LATER"
         // text.
-        if (watchLabel && RewardsHandler.Instance.canWatch)
+        if (watchLabel && RewardsHandler.Instance && RewardsHandler.Instance.canWatch)
         {
             timer -= Time.deltaTime;
             if (timer > 0)

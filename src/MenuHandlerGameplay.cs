@@ -337,9 +337,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 
 	public void EnableSound()
 	{
-		// GetInt returns 0 for a missing key, so the first call with no saved value switches sound
-		// on and stores 1.
-		if (PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerVolume") == 0) {
+		// Toggles from the state that Start read, where a missing key counts as sound on.
+		if (!soundsOn) {
 			
 			
 			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix() + "PlayerVolume", 1);

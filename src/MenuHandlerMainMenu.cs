@@ -212,7 +212,7 @@ public class MenuHandlerMainMenu : MonoBehaviour
 		{
 			// Escape opens the exit prompt only while none of these rooms or the shop are open.
 			if (!showroomMenuOn && !upgradeMenuOn && !bigCustomizeMenuOn 
-				&& !customizeMenuOn && !upgradeMenuOn && !shopMenuOn)
+				&& !customizeMenuOn && !bigUpgradeMenuOn && !shopMenuOn)
 			{
 				StartCoroutine(ShowExitDelayed());
 			}

@@ -156,7 +156,7 @@ public class TuningPart : MonoBehaviour {
 
             if (renderers.Length > 0)
             {
-                foreach (MeshRenderer m in renderers)
+                foreach (Renderer m in renderers)
                 {
                     foreach (Material mat in m.materials)
                     {

@@ -337,9 +337,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 
 	public void EnableSound()
 	{
-		// GetInt returns 0 for a missing key, so the first call with no saved value switches sound
-		// on and stores 1.
-		if (PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "PlayerVolume") == 0) {
+		// Toggles from the state that Start read, where a missing key counts as sound on.
+		if (!soundsOn) {
 			
 			
 			PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix() + "PlayerVolume", 1);
@@ -390,6 +389,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 	IEnumerator RestartSceneNoAd()
 	{
 		AdManager.I.HideBanner();
+		// A pause leaves time near zero; normal speed keeps the waits below in real seconds.
+		Time.timeScale = 1;
 		yield return new WaitForSeconds(0.1f);
 
 		AdManager.I.DisplayInterstitial();
@@ -408,6 +409,8 @@ public class MenuHandlerGameplay : MonoBehaviour
 	IEnumerator MainMenuNoAd()
 	{
 		AdManager.I.HideBanner();
+		// A pause leaves time near zero; normal speed keeps the waits below in real seconds.
+		Time.timeScale = 1;
 		yield return new WaitForSeconds(0.1f);
 
 		AdManager.I.DisplayInterstitial();

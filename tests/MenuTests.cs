@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -184,6 +185,48 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Showroom_CashModeNeedsTheCoinsWhateverTheLevel()
+    {
+        PlayerPrefs.SetInt(P("unlockedLevelCount"), 5000);
+        Coins(500);
+        Showroom("Endless");
+        Click("SelectVehicle/Next", "SelectVehicle/Buy");
+        Assert.False(PlayerPrefs.HasKey(P("OwnedCarIndex1")));
+        Assert.Equal(500, Int("PlayerCoins"));
+        Assert.True(Active("Reward"));
+    }
+
+    [Fact]
+    public void Showroom_BigLevelModeNeedsTheLevelWhateverTheCoins()
+    {
+        PlayerPrefs.SetInt(P("unlockedLevelCount"), 1);
+        Coins(5000);
+        BigShowroomHandler handler = Get<BigShowroomHandler>("BigSelect");
+        handler.unlockByCash = false;
+        handler.unlockByLevel = true;
+        handler.vehiclePrices = new[] { 0, 3 };
+        Showroom("BigVehicle");
+        Click("BigSelect/Next", "BigSelect/Buy");
+        Assert.Equal("Finish level 3 to unlock.", Text("BigSelect/NotEnoughCoins/Message"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedBigCarIndex1")));
+        Assert.Equal(5000, Int("PlayerCoins"));
+    }
+
+    [Fact]
+    public void Showroom_TankTimeModeNeedsTheTimeWhateverTheCoins()
+    {
+        Coins(5000);
+        TankShowroomHandler handler = Get<TankShowroomHandler>("TankSelect");
+        handler.unlockByCash = false;
+        handler.unlockByTime = true;
+        handler.vehiclePrices = new[] { 0, 90 };
+        Showroom("Tank");
+        Click("TankSelect/Next", "TankSelect/Buy");
+        Assert.Equal("Reach 01:30 in Time Trial to unlock.", Text("TankSelect/NotEnoughCoins/Message"));
+        Assert.False(PlayerPrefs.HasKey(P("OwnedTankIndex1")));
+    }
+
+    [Fact]
     public void M4_BigShowroomBuyAndSelect()
     {
         Coins(1500);
@@ -292,6 +335,28 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void Paint_SavedTuningColoursReadTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            PlayerPrefs.SetString(P("current_color_carIndex_0"), "1,0.5,0");
+            PlayerPrefs.SetString(P("_carIndex_0_current_color_RearWing"), "0.25,0.5,1");
+            Showroom("Endless");
+            GameObject car = GameObject.FindGameObjectWithTag("DummyCar");
+            GameObject body = new GameObject("Body") { tag = "Chasis" };
+            MeshRenderer bodyPaint = body.AddComponent<MeshRenderer>(), wingPaint = car.transform.Find("RearWing").gameObject.AddComponent<MeshRenderer>();
+            bodyPaint.sharedMaterials = wingPaint.sharedMaterials = new[] { new Material(Shader.Find("3DAutosports/Car Paint")) };
+            car.GetComponent<TuningController>().ApplyColorValues();
+            car.GetComponentInChildren<TuningPart>().ApplyColorValues();
+            Assert.Equal(new Color(1, 0.5f, 0), bodyPaint.materials[0].color);
+            Assert.Equal(new Color(0.25f, 0.5f, 1), wingPaint.materials[0].color);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void M10_RewardVideoPaysOnceThenTryLater()
     {
         Click("Entrance/GetCoins");
@@ -321,6 +386,14 @@ public class MenuTests : SceneTest
         Assert.EndsWith("is inactive", Host.Click(M + "Reward/Watch"));
         Click("Reward/Back");
         Assert.True(Active("SelectVehicle"));
+    }
+
+    [Fact]
+    public void Reward_CooldownGapAcrossAMonthsEnd()
+    {
+        RewardsHandler rewards = Get<RewardsHandler>("RewardsHandler");
+        Assert.Equal(7200, rewards.CalcTimeDiff(new DateTime(2021, 4, 1, 0, 30, 0), new DateTime(2021, 3, 31, 22, 30, 0)));
+        Assert.Equal(7200, rewards.CalcTimeDiff(new DateTime(2021, 3, 1, 1, 0, 0), new DateTime(2021, 2, 28, 23, 0, 0)));
     }
 
     [Fact]

@@ -32,9 +32,9 @@ public class MonoBehaviour : Behaviour {
     public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
     public Coroutine StartCoroutine(string methodName) {
         object r = Engine.CallByName(this, methodName);
-        Coroutine co = r is IEnumerator ? Engine.StartCoroutine(this, (IEnumerator)r) : null;
+        if (!(r is IEnumerator)) { Debug.LogError("No coroutine method " + methodName); return null; }
+        Coroutine co = Engine.StartCoroutine(this, (IEnumerator)r);
         if (co != null) co.methodName = methodName;
-        else if (!(r is IEnumerator)) Debug.LogError("No coroutine method " + methodName);
         return co;
     }
     public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -367,15 +366,12 @@ public class GameTests : SceneTest
     [Fact]
     public void Paint_SavedBodyColourReadsTheSameUnderACommaDecimalCulture()
     {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        InCulture("de-DE", () =>
         {
             PlayerPrefs.SetString(P("current_color_carIndex_0"), "1,0.5,0");
             Round("Arena1");
             Assert.Equal(new Color(1, 0.5f, 0), Player.transform.Find("Body").GetComponent<MeshRenderer>().materials[0].color);
-        }
-        finally { CultureInfo.CurrentCulture = culture; }
+        });
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -337,9 +336,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void Paint_SavedTuningColoursReadTheSameUnderACommaDecimalCulture()
     {
-        CultureInfo culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-        try
+        InCulture("de-DE", () =>
         {
             PlayerPrefs.SetString(P("current_color_carIndex_0"), "1,0.5,0");
             PlayerPrefs.SetString(P("_carIndex_0_current_color_RearWing"), "0.25,0.5,1");
@@ -352,8 +349,7 @@ public class MenuTests : SceneTest
             car.GetComponentInChildren<TuningPart>().ApplyColorValues();
             Assert.Equal(new Color(1, 0.5f, 0), bodyPaint.materials[0].color);
             Assert.Equal(new Color(0.25f, 0.5f, 1), wingPaint.materials[0].color);
-        }
-        finally { CultureInfo.CurrentCulture = culture; }
+        });
     }
 
     [Fact]

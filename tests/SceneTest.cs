@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -32,6 +33,15 @@ public abstract class SceneTest : IDisposable
         for (int i = 0; i < 40 && !ai.GetComponent<DamageManager>().isDead; i++)
             Run("hit " + Host.PathOf(GameManager.I.playerObject.transform) + " " + Host.PathOf(ai.transform) + " 30");
         Run("wait 0.1");
+    }
+
+    // Runs the check under the named culture, then puts the thread's culture back.
+    protected static void InCulture(string name, Action check)
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(name);
+        try { check(); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     protected static string TextAt(string path)

@@ -64,7 +64,7 @@ public class CrashSettingsManager : MonoBehaviour
         {
             // Delays are saved as whole seconds, so a fractional inspector value comes back
             // rounded; 7.4 is stored and read back as 7.
-            spawnDelay = (float)PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayTank");
+            spawnDelay = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayTank");
         }
         else
         {
@@ -83,7 +83,7 @@ public class CrashSettingsManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar"))
         {
-            spawnDelayCar = (float)PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");
+            spawnDelayCar = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelayCar");
         }
         else
         {
@@ -101,7 +101,7 @@ public class CrashSettingsManager : MonoBehaviour
 
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "_spawnDelaySurvival"))
         {
-            spawnDelaySurvival = (float)PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelaySurvival");
+            spawnDelaySurvival = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "_spawnDelaySurvival");
         }
         else
         {

@@ -434,20 +434,20 @@ public class GameManager : ALRORIOSingleton<GameManager>
 				string levelNum = result [result.Length - 1];
 
 				// Win Data for this level
-				string keyTimesWon = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_bestTime";
+				string keyBestTime = VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_bestTime";
 				PlayerPrefs.SetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed", PlayerPrefs.GetInt (VehicleList.Instance.getPrefsPrefix () + "_level_" + levelNum + "_timesPlayed") + 1);
-				float bestTime = PlayerPrefs.GetFloat (keyTimesWon);
+				float bestTime = PlayerPrefs.GetFloat (keyBestTime);
 				// A stored 0 means no best time yet. After that, only a strictly faster time
 				// replaces it.
 				if (bestTime == 0f)
 				{
-					PlayerPrefs.SetFloat (keyTimesWon, playerTime);
+					PlayerPrefs.SetFloat (keyBestTime, playerTime);
 				}
 				else 
 				{
 					if (playerTime < bestTime) 
 					{
-						PlayerPrefs.SetFloat (keyTimesWon, playerTime);
+						PlayerPrefs.SetFloat (keyBestTime, playerTime);
 					}
 				}
             }

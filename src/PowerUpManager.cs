@@ -97,14 +97,14 @@ public class PowerUpManager : MonoBehaviour{
 
 	IEnumerator AssignNewCoinPosition(GameObject g){
 	
-		int rand1 = Random.Range(0, coinSpawnPosition.Length);
-		if(coinSpawnPosition[rand1].transform.childCount > 0){
+		int rand = Random.Range(0, coinSpawnPosition.Length);
+		if(coinSpawnPosition[rand].transform.childCount > 0){
 			Debug.Log("Already occupied spawn transform, calculating new one...");
-			rand1 = Random.Range(0, coinSpawnPosition.Length);
+			rand = Random.Range(0, coinSpawnPosition.Length);
 		}
 		
-		g.transform.position = coinSpawnPosition[rand1].transform.position;
-		g.transform.SetParent(coinSpawnPosition[rand1].transform);
+		g.transform.position = coinSpawnPosition[rand].transform.position;
+		g.transform.SetParent(coinSpawnPosition[rand].transform);
 		// Coins wait a random whole number of seconds: the int Random.Range includes 1 and
 		// excludes spawnDelay, so a spawnDelay of 5 gives 1 to 4 seconds.
 		yield return new WaitForSeconds(Random.Range(1, spawnDelay));

@@ -167,10 +167,8 @@ public class SceneVehicleSpawner : MonoBehaviour
         else if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode || ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {
             Debug.Log("Staring one BIG mode...");
-            GameObject myPlayerCar;
             Vector3 spawnPos = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y + 2, startingPosition.transform.position.z);
-            myPlayerCar = Instantiate(VehicleList.Instance.bigPlayerCars[carIndex], spawnPos, startingPosition.transform.rotation) as GameObject;
-            playerCar = myPlayerCar;
+            playerCar = Instantiate(VehicleList.Instance.bigPlayerCars[carIndex], spawnPos, startingPosition.transform.rotation) as GameObject;
         }
         else
         {
@@ -265,10 +263,8 @@ public class SceneVehicleSpawner : MonoBehaviour
         else if (ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVehicleMode || ModeManager.Instance.activeGameMode == ModeManager.ModeType.BigVsSmallMode)
         {
             Debug.Log("Staring one BIG mode...");
-            GameObject myPlayerCar;
             Vector3 spawnPos = new Vector3(startingPosition.transform.position.x, startingPosition.transform.position.y + 2, startingPosition.transform.position.z);
-            myPlayerCar = PhotonNetwork.Instantiate(VehicleList.Instance.bigPlayerCars[carIndex].name, spawnPos, startingPosition.transform.rotation, 0);
-            playerCar = myPlayerCar;
+            playerCar = PhotonNetwork.Instantiate(VehicleList.Instance.bigPlayerCars[carIndex].name, spawnPos, startingPosition.transform.rotation, 0);
         }
         else
         {

@@ -9,7 +9,7 @@ public class Soundtracks : MonoBehaviour
     static Soundtracks _Instance;
 
     public AudioClip[] clips;
-    int no;
+    int clipIndex;
 
     public static Soundtracks Instance
     {
@@ -45,14 +45,14 @@ public class Soundtracks : MonoBehaviour
         // pauses the rotation.
         if (!source.isPlaying && source.isActiveAndEnabled)
         {
-            source.clip = clips[no];
+            source.clip = clips[clipIndex];
             source.Play();
-            no++;
+            clipIndex++;
             // Wraps the index back to the first clip after the last one. An empty clips array
             // fails on first use.
-            if (no == clips.Length)
+            if (clipIndex == clips.Length)
             {
-                no = 0;
+                clipIndex = 0;
             }
         }
     }

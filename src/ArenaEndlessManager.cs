@@ -232,7 +232,7 @@ public class ArenaEndlessManager : MonoBehaviour
 
         // A spawn delay of 0, which is what a missing preference key returns, makes
         // InvokeRepeating call SpawnThings only once. No spawns repeat after that.
-        float fTempSpawnDelay = (float)(spawnDelay);
+        float fTempSpawnDelay = spawnDelay;
 
 
         if (specialMode)
@@ -549,8 +549,8 @@ public class ArenaEndlessManager : MonoBehaviour
                 if (!player.useDeform)
                 {
                     totalPlayerParts = player.totalParts;
-                    playerSlider.maxValue = (float)totalPlayerParts;
-                    playerSlider.value = (float)totalPlayerParts;
+                    playerSlider.maxValue = totalPlayerParts;
+                    playerSlider.value = totalPlayerParts;
                 }
 
                 //deformable parts
@@ -668,13 +668,13 @@ public class ArenaEndlessManager : MonoBehaviour
 
             // This gives 1 to 99, so slow motion triggers on 33 of 99 values and a health drop on
             // 23 of 99.
-            int c = (int)Random.Range(1, 100);
+            int c = Random.Range(1, 100);
             if (c > 66)
             {
                 ALRORIOSingleton<GameManager>.I.SendMessage("SloMo", g, SendMessageOptions.DontRequireReceiver);
             }
 
-            int d = (int)Random.Range(1, 100);
+            int d = Random.Range(1, 100);
             if (d < 25)
             {
                 //health drop

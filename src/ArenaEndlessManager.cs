@@ -240,17 +240,17 @@ public class ArenaEndlessManager : MonoBehaviour
             //tank level
             InvokeRepeating("SpawnThings", 5, fTempSpawnDelay);
             huntCamSettings.SetActive(true);
-            var ff = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<EVP.VehicleCameraController>();
+            var cameraController = GameObject.FindGameObjectWithTag("MainCamera").GetComponent<EVP.VehicleCameraController>();
 
             //mech , COM 
             if (!mechMode)
             {
-                ff.target = GameObject.FindGameObjectWithTag("Turret").transform;
+                cameraController.target = GameObject.FindGameObjectWithTag("Turret").transform;
             }
 
             if (mechMode)
             {
-                ff.target = GameObject.FindGameObjectWithTag("CamTargetCOM").transform;
+                cameraController.target = GameObject.FindGameObjectWithTag("CamTargetCOM").transform;
             }
         }
         else
@@ -668,14 +668,14 @@ public class ArenaEndlessManager : MonoBehaviour
 
             // This gives 1 to 99, so slow motion triggers on 33 of 99 values and a health drop on
             // 23 of 99.
-            int c = Random.Range(1, 100);
-            if (c > 66)
+            int sloMoChance = Random.Range(1, 100);
+            if (sloMoChance > 66)
             {
                 ALRORIOSingleton<GameManager>.I.SendMessage("SloMo", g, SendMessageOptions.DontRequireReceiver);
             }
 
-            int d = Random.Range(1, 100);
-            if (d < 25)
+            int healthDropChance = Random.Range(1, 100);
+            if (healthDropChance < 25)
             {
                 //health drop
                 ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<PowerUpManager>().DropHealth(g.transform);
@@ -691,9 +691,9 @@ public class ArenaEndlessManager : MonoBehaviour
 
         DamageManager dm = g.GetComponent<DamageManager>();
         // The detached parts are reparented to the dead car's root, so they stay with the wreck.
-        foreach (GameObject wheel in dm.parts)
+        foreach (GameObject part in dm.parts)
         {
-            wheel.transform.SetParent(dm.gameObject.transform);
+            part.transform.SetParent(dm.gameObject.transform);
         }
 
         if (g.GetComponent<BlobFollow>())

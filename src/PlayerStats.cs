@@ -24,34 +24,30 @@ public class PlayerStats : MonoBehaviour {
     private int GetTimesPlayed() {
         // The zero-based selected index plus one gives a one-based level in the key. A level never
         // played reads as 0.
-        var tmpIndex = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
-        var xHolder = VehicleList.Instance.getPrefsPrefix() + "_level_" + tmpIndex + "_timesPlayed";
-        var yHolder = PlayerPrefs.GetInt(xHolder);
-        return yHolder;
+        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesPlayed";
+        return PlayerPrefs.GetInt(key);
     }
 
     private float GetBestTime()
     {
-        var tmpIndex = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
-        var xHolder = VehicleList.Instance.getPrefsPrefix() + "_level_" + tmpIndex + "_bestTime";
-        var yHolder = PlayerPrefs.GetFloat(xHolder);
-        return yHolder;
+        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_bestTime";
+        return PlayerPrefs.GetFloat(key);
     }
 
     private int GetTimesWon()
     {
-        var tmpIndex = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
-        var xHolder = VehicleList.Instance.getPrefsPrefix() + "_level_" + tmpIndex + "_timesWon";
-        var yHolder = PlayerPrefs.GetInt(xHolder);
-        return yHolder;
+        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesWon";
+        return PlayerPrefs.GetInt(key);
     }
 
     private int GetTimesLost()
     {
-        var tmpIndex = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
-        var xHolder = VehicleList.Instance.getPrefsPrefix() + "_level_" + tmpIndex + "_timesLost";
-        var yHolder = PlayerPrefs.GetInt(xHolder);
-        return yHolder;
+        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesLost";
+        return PlayerPrefs.GetInt(key);
     }
 
     // Show Stats

@@ -52,14 +52,14 @@ public class RewardsHandler : MonoBehaviour
 
     void Start()
     {
-        DateTime t1 = GetPrefString();
-        DateTime t2 = DateTime.Now;
+        DateTime lastReward = GetPrefString();
+        DateTime now = DateTime.Now;
 
         // This gap is worked out once, at Start, so canWatch does not turn true mid-session as the
         // cooldown runs out.
-        total = CalcTimeDiff(t2, t1);
+        total = CalcTimeDiff(now, lastReward);
 
-        Debug.Log("Diff in seconds between: " + t2 + " and " + t1 + " === " + total + " seconds.");
+        Debug.Log("Diff in seconds between: " + now + " and " + lastReward + " === " + total + " seconds.");
 
         // Launch counter; ShowUnityAd skips interstitials for the first three loads.
         currentTimesLoaded = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "timesLoaded");
@@ -106,8 +106,7 @@ public class RewardsHandler : MonoBehaviour
         canWatch = false;
         total = 0;
 
-        var tmp = SetPrefString(DateTime.Now);
-        writePrefString(tmp);
+        writePrefString(SetPrefString(DateTime.Now));
     }
 
     /// <summary>
@@ -173,21 +172,19 @@ public class RewardsHandler : MonoBehaviour
     public DateTime GetPrefString()
     {
         if (PlayerPrefs.HasKey(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime")) {
-            string tmp = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime");
-            string[] tmp2 = tmp.Split('.');
-            int year = int.Parse(tmp2[2]);
-            int month = int.Parse(tmp2[1]);
-            int day = int.Parse(tmp2[0]);
-            int hour = int.Parse(tmp2[3]);
-            int min = int.Parse(tmp2[4]);
-            int sec = int.Parse(tmp2[5]);
+            string stored = PlayerPrefs.GetString(VehicleList.Instance.getPrefsPrefix() + "RewardVideoTime");
+            string[] fields = stored.Split('.');
+            int year = int.Parse(fields[2]);
+            int month = int.Parse(fields[1]);
+            int day = int.Parse(fields[0]);
+            int hour = int.Parse(fields[3]);
+            int min = int.Parse(fields[4]);
+            int sec = int.Parse(fields[5]);
 
-            DateTime final = new DateTime(year, month, day, hour, min, sec);
-            return final;
+            return new DateTime(year, month, day, hour, min, sec);
         }
         else {
-            DateTime final = new DateTime(2017, 1, 1, 0, 0, 0);
-            return final;
+            return new DateTime(2017, 1, 1, 0, 0, 0);
         }
     }
 
@@ -202,8 +199,7 @@ public class RewardsHandler : MonoBehaviour
 
         // Unpadded fields separated by dots, for example 5 March 2021 14:07:09 becomes
         // "5.3.2021.14.7.9". GetPrefString reads them back in the same order.
-        var tmp = day+"."+month+"."+year+"."+hour+"."+min+"."+sec;
-        return tmp;
+        return day+"."+month+"."+year+"."+hour+"."+min+"."+sec;
     }
 
     public void writePrefString(string s)
@@ -217,8 +213,7 @@ public class RewardsHandler : MonoBehaviour
     /// </summary>
     public int CalcTimeDiff(DateTime now, DateTime before)
     {
-        int totalSeg = (int)(now - before).TotalSeconds;
-        return totalSeg;
+        return (int)(now - before).TotalSeconds;
     }
 
     /// <summary>

@@ -48,9 +48,9 @@ public class TankShell : MonoBehaviour
 			ALRORIOSingleton<GameManager>.I.tankHits++;
 			countTank = false;
 
-			float distant = Vector3.Distance(ALRORIOSingleton<GameManager>.I.playerObject.transform.position, col.transform.position);
+			float distance = Vector3.Distance(ALRORIOSingleton<GameManager>.I.playerObject.transform.position, col.transform.position);
 			// Passes the shooter-to-target distance to any ShowDistanceLabel receiver.
-			ALRORIOSingleton<SimulatorManager>.I.gameObject.SendMessage("ShowDistanceLabel", distant, SendMessageOptions.DontRequireReceiver);
+			ALRORIOSingleton<SimulatorManager>.I.gameObject.SendMessage("ShowDistanceLabel", distance, SendMessageOptions.DontRequireReceiver);
 
 			StartCoroutine(CountTankRefresh());
 
@@ -67,8 +67,8 @@ public class TankShell : MonoBehaviour
 			
 			// Random.Range(1,100) gives 1 to 99, so values 67 to 99 (33 of 99, about one in three)
 			// trigger slow motion.
-			int b = Random.Range(1,100);
-			if(b > 66)
+			int sloMoChance = Random.Range(1,100);
+			if(sloMoChance > 66)
 			{
 				ALRORIOSingleton<GameManager>.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
 			}
@@ -89,8 +89,8 @@ public class TankShell : MonoBehaviour
 			
 			StartCoroutine(DestroyGO(gameObject));
 			
-			int c = Random.Range(1,100);
-			if(c > 66)
+			int sloMoChance = Random.Range(1,100);
+			if(sloMoChance > 66)
 			{
 				ALRORIOSingleton<GameManager>.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
 			}

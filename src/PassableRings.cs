@@ -34,40 +34,40 @@ public class PassableRings : MonoBehaviour {
         }
 
 
-        foreach (Transform go1 in ringObjects)
+        foreach (Transform ring in ringObjects)
         {
-            if (go1.name == ringBigName)
+            if (ring.name == ringBigName)
             {
-                ringsBig.Add(go1);
-                go1.tag = "Ring";
+                ringsBig.Add(ring);
+                ring.tag = "Ring";
             }
         }
 
-        foreach (Transform go2 in ringObjects)
+        foreach (Transform ring in ringObjects)
         {
-            if (go2.name == ringMediumName)
+            if (ring.name == ringMediumName)
             {
-                ringsMedium.Add(go2);
-                go2.tag = "Ring";
+                ringsMedium.Add(ring);
+                ring.tag = "Ring";
             }
         }
 
-        foreach (Transform go3 in ringObjects)
+        foreach (Transform ring in ringObjects)
         {
-            if (go3.name == ringSmallName)
+            if (ring.name == ringSmallName)
             {
-                ringsSmall.Add(go3);
-                go3.tag = "Ring";
+                ringsSmall.Add(ring);
+                ring.tag = "Ring";
             }
         }
 
 
         //Add ring renderers to a list
-        foreach (Transform go4 in ringObjects)
+        foreach (Transform ring in ringObjects)
         {
             // Entry i matches ringObjects[i]; a child without a MeshRenderer adds null, which
             // keeps the indices aligned.
-            ringRenderers.Add(go4.GetComponent<MeshRenderer>());
+            ringRenderers.Add(ring.GetComponent<MeshRenderer>());
         }
 }
 

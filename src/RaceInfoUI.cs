@@ -24,8 +24,8 @@ public class RaceInfoUI : MonoBehaviour
                 int minutes = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) / 60f);
                 int seconds = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) - (minutes * 60));
 
-                string tmp = string.Format(format, minutes, seconds);
-                label.text = "Time played: " + tmp + "\n\nYou got " + ALRORIOSingleton<GameManager>.I.newStarsForThisLevel + " stars.";
+                string timePlayed = string.Format(format, minutes, seconds);
+                label.text = "Time played: " + timePlayed + "\n\nYou got " + ALRORIOSingleton<GameManager>.I.newStarsForThisLevel + " stars.";
             }
             else if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer && !ALRORIOSingleton<GameManager>.I.isSpeedParking)
             {

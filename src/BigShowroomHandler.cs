@@ -79,8 +79,8 @@ public class BigShowroomHandler : MonoBehaviour
         uh = GameObject.FindObjectOfType<UpgradeHandler>();
         playerCoins = MenuHandlerMainMenu.Instance.playerCoins;
 		// Every key carries the VehicleList prefix, so each prefix keeps its own saved progress.
-		string scoreKey = VehicleList.Instance.getPrefsPrefix() + "_timesPlayedEndless";
-		timesPlayed = PlayerPrefs.GetInt(scoreKey);
+		string timesPlayedKey = VehicleList.Instance.getPrefsPrefix() + "_timesPlayedEndless";
+		timesPlayed = PlayerPrefs.GetInt(timesPlayedKey);
 
 		// A missing key reads as 0.
 		unlockedLevelCount = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "unlockedLevelCount");

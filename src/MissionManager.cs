@@ -90,14 +90,14 @@ public class MissionManager : MonoBehaviour
                 "isCompletedMission_" + gm.missionId))
             {
                 count = count + 1;
-                int missionId = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
+                int missionIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
                     "isActiveMission_" + gm.missionId);
                 // Indexes by the saved position rather than gm itself, so it relies on allMissions
                 // keeping its order.
-                allMissions[missionId].isActive = true;
-                allMissions[missionId].currentOpponentNum = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
+                allMissions[missionIndex].isActive = true;
+                allMissions[missionIndex].currentOpponentNum = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
                     "currentOpponentNumInMission_" + gm.missionId);
-                activeMissions.Add(allMissions[missionId]);
+                activeMissions.Add(allMissions[missionIndex]);
             }
         }
     }
@@ -116,18 +116,18 @@ public class MissionManager : MonoBehaviour
                 "isCompletedMission_" + gm.missionId))
             {
                 count = count + 1;
-                int missionId = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
+                int missionIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() +
                     "isCompletedMission_" + gm.missionId);
                 // Completed missions are added to activeMissions too.
-                activeMissions.Add(allMissions[missionId]);
+                activeMissions.Add(allMissions[missionIndex]);
             }
         }
     }
 
-    private void CompleteActiveMission(int missionId)
+    private void CompleteActiveMission(int missionIndex)
     {
-        // missionId here is an index into activeMissions, not allMissions.
-        GameMission gm = activeMissions[missionId];
+        // missionIndex here is an index into activeMissions, not allMissions.
+        GameMission gm = activeMissions[missionIndex];
         // Only an active, uncompleted mission is changed, so repeat calls do nothing.
         if (!gm.isCompleted && gm.isActive)
         {
@@ -135,7 +135,7 @@ public class MissionManager : MonoBehaviour
             gm.isCompleted = true;
 
             PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "isCompletedMission_"
-                + gm.missionId, missionId);
+                + gm.missionId, missionIndex);
 
             PlayerPrefs.DeleteKey(VehicleList.Instance.getPrefsPrefix() + "isActiveMission_"
                 + gm.missionId);
@@ -147,13 +147,13 @@ public class MissionManager : MonoBehaviour
         foreach (GameMission gm in gms)
         {
             int count = 0;
-            int missionId = 0;
+            int missionIndex = 0;
             // Finds the mission's position in allMissions; it stays 0 when no id matches.
             foreach (GameMission gmAll in allMissions)
             {
                 if (gm.missionId == gmAll.missionId)
                 {
-                    missionId = count;
+                    missionIndex = count;
                     break;
                 }
                 count = count + 1;
@@ -164,7 +164,7 @@ public class MissionManager : MonoBehaviour
                 gm.isCompleted = true;
 
                 PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "isCompletedMission_"
-                    + gm.missionId, missionId);
+                    + gm.missionId, missionIndex);
 
                 PlayerPrefs.DeleteKey(VehicleList.Instance.getPrefsPrefix() + "isActiveMission_"
                     + gm.missionId);

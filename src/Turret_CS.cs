@@ -197,17 +197,17 @@ public class Turret_CS : MonoBehaviour
 			
 			float minDist = MinValue(distances);
 			
-			int closestId = 0, id2 = 0;		
+			int closestId = 0, id = 0;		
 			foreach (float dist in distances)
 			{
 				// On equal distances, the last live transform wins; if every nearest is dead,
 				// index 0 is picked even if dead.
 				if (dist == minDist)
 				{
-					if(!aem.aiTransforms[id2].GetComponent<DamageManager>().isDead)
-						closestId = id2;
+					if(!aem.aiTransforms[id].GetComponent<DamageManager>().isDead)
+						closestId = id;
 				}
-				id2++;
+				id++;
 			}
 			
 			target = aem.aiTransforms[closestId];
@@ -240,15 +240,15 @@ public class Turret_CS : MonoBehaviour
 			
 			float minDist = MinValue(distances);
 			
-			int closestId = 0, id2 = 0;		
+			int closestId = 0, id = 0;		
 			foreach (float dist in distances)
 			{
 				if (dist == minDist)
 				{
-					if(!targets[id2].GetComponent<DamageManager>().isDead)
-						closestId = id2;
+					if(!targets[id].GetComponent<DamageManager>().isDead)
+						closestId = id;
 				}
-				id2++;
+				id++;
 			}
 			
 			target = targets[closestId];

@@ -69,9 +69,9 @@ public class DamageManager : MonoBehaviour
 
             if (isAI)
             {
-                VehicleDamage vd1 = this.gameObject.GetComponent<VehicleDamage>();
+                VehicleDamage vehicleDamage = this.gameObject.GetComponent<VehicleDamage>();
 
-                vd1.minVelocity = vd1.minVelocity + minVelocity;
+                vehicleDamage.minVelocity = vehicleDamage.minVelocity + minVelocity;
 
                 foreach (GameObject part in parts)
                 {
@@ -82,9 +82,9 @@ public class DamageManager : MonoBehaviour
 
             if (!isAI)
             {
-                VehicleDamage vd1 = this.gameObject.GetComponent<VehicleDamage>();
+                VehicleDamage vehicleDamage = this.gameObject.GetComponent<VehicleDamage>();
 
-                vd1.minVelocity = vd1.minVelocity + minVelocity;
+                vehicleDamage.minVelocity = vehicleDamage.minVelocity + minVelocity;
 
                 foreach (GameObject part in parts)
                 {
@@ -209,9 +209,9 @@ public class DamageManager : MonoBehaviour
 
     public void OverridePlayerValues(float vel, float looseF, float breakF)
     {
-        VehicleDamage vd1 = this.gameObject.GetComponent<VehicleDamage>();
+        VehicleDamage vehicleDamage = this.gameObject.GetComponent<VehicleDamage>();
 
-        vd1.minVelocity = vd1.minVelocity + vel;
+        vehicleDamage.minVelocity = vehicleDamage.minVelocity + vel;
 
         foreach (GameObject part in parts)
         {
@@ -224,16 +224,16 @@ public class DamageManager : MonoBehaviour
 
     public void OverrideAIValues(float vel, float looseF, float breakF, float torque, float antiroll)
     {
-        VehicleDamage vd1 = this.gameObject.GetComponent<VehicleDamage>();
+        VehicleDamage vehicleDamage = this.gameObject.GetComponent<VehicleDamage>();
 
-        vd1.minVelocity = vd1.minVelocity + vel;
+        vehicleDamage.minVelocity = vehicleDamage.minVelocity + vel;
 
-        SAICSmartAICar sc1 = this.gameObject.GetComponent<SAICSmartAICar>();
+        SAICSmartAICar aiCar = this.gameObject.GetComponent<SAICSmartAICar>();
 
-        if(sc1)
+        if(aiCar)
         {
-            sc1.engineTorque = sc1.engineTorque + torque;
-            sc1.antiRoll = sc1.antiRoll + antiroll;
+            aiCar.engineTorque = aiCar.engineTorque + torque;
+            aiCar.antiRoll = aiCar.antiRoll + antiroll;
         }
 
         foreach (GameObject part in parts)
@@ -382,20 +382,20 @@ public class DamageManager : MonoBehaviour
 
             colorOfBody = new Color(float.Parse(colorArrays[0], CultureInfo.InvariantCulture), float.Parse(colorArrays[1], CultureInfo.InvariantCulture), float.Parse(colorArrays[2], CultureInfo.InvariantCulture));
 
-            Renderer[] mr1;
+            Renderer[] renderers;
 
-            mr1 = new Renderer[this.gameObject.GetComponent<VehicleDamage>().meshes.Length];
+            renderers = new Renderer[this.gameObject.GetComponent<VehicleDamage>().meshes.Length];
 
             int i = 0;
             foreach (MeshFilter meshfilter in this.gameObject.GetComponent<VehicleDamage>().meshes)
             {
-                mr1[i] = meshfilter.gameObject.GetComponent<MeshRenderer>();
+                renderers[i] = meshfilter.gameObject.GetComponent<MeshRenderer>();
                 i++;
             }
 
-            if (mr1.Length > 0)
+            if (renderers.Length > 0)
             {
-                foreach (MeshRenderer obj in mr1)
+                foreach (MeshRenderer obj in renderers)
                 {
                     foreach (Material mat in obj.materials)
                     {

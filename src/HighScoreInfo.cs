@@ -5,7 +5,7 @@ public class HighScoreInfo : MonoBehaviour
 {
     public Text highScoreAlert;
 
-    private int roundGameScore;
+    private int bestRoundScore;
     private int thisRoundScore;
 
     // Use this for initialization
@@ -17,26 +17,26 @@ public class HighScoreInfo : MonoBehaviour
         {
             // GetInt returns 0 for a missing key, so a first round with a non-negative score
             // counts as a new best. Keys are prefixed by getPrefsPrefix().
-            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashEndless");
+            bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashEndless");
             thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
         }
 
         if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == true && ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
         {
-            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashSurvival");
+            bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashSurvival");
             thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
         }
 
         if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == true)
         {
-            roundGameScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundSpecial");
+            bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundSpecial");
             thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().deadOpponentCount;
         }
 
         // A tie counts as a new high score; only the non-special modes show a dollar sign.
         if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
         {
-            if (thisRoundScore >= roundGameScore)
+            if (thisRoundScore >= bestRoundScore)
             {
                 gameObject.GetComponent<Text>().text = "Best so far: $" + thisRoundScore.ToString();
                 highScoreAlert.text = "NEW HIGH SCORE!";
@@ -44,12 +44,12 @@ public class HighScoreInfo : MonoBehaviour
             }
             else
             {
-                gameObject.GetComponent<Text>().text = "Best so far: $" + roundGameScore.ToString();
+                gameObject.GetComponent<Text>().text = "Best so far: $" + bestRoundScore.ToString();
                 highScoreAlert.text = "NEW HIGH SCORE!";
                 highScoreAlert.gameObject.SetActive(false);
             }
         }
-        else if (thisRoundScore >= roundGameScore)
+        else if (thisRoundScore >= bestRoundScore)
         {
             gameObject.GetComponent<Text>().text = "Best so far: " + thisRoundScore.ToString();
             highScoreAlert.text = "NEW HIGH SCORE!";
@@ -57,7 +57,7 @@ public class HighScoreInfo : MonoBehaviour
         }
         else
         {
-            gameObject.GetComponent<Text>().text = "Best so far: " + roundGameScore.ToString();
+            gameObject.GetComponent<Text>().text = "Best so far: " + bestRoundScore.ToString();
             highScoreAlert.text = "NEW HIGH SCORE!";
             highScoreAlert.gameObject.SetActive(false);
         }

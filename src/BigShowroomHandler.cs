@@ -241,7 +241,7 @@ public class BigShowroomHandler : MonoBehaviour
                 notEnoughCoins.SetActive(true);
                 int minutes = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) / 60F);
 				int seconds = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) - minutes * 60);
-				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, minutes, seconds).ToString() + " in Time Trial to unlock.";
+				notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, minutes, seconds) + " in Time Trial to unlock.";
             }
             if (unlockByStars) {
                 notEnoughCoins.SetActive(true);

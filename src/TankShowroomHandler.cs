@@ -329,7 +329,7 @@ public class TankShowroomHandler : MonoBehaviour
                 int pmin = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) / 60);
                 int psec = Mathf.FloorToInt(float.Parse(vehiclePrices[carIndex].ToString()) - pmin * 60);
 
-                notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, pmin, psec).ToString() + " in Time Trial to unlock.";
+                notEnoughCoins.GetComponentInChildren<Text>().text = "Reach " + string.Format(format, pmin, psec) + " in Time Trial to unlock.";
             }
 
             if (unlockByStars)

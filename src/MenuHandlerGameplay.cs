@@ -419,10 +419,10 @@ public class MenuHandlerGameplay : MonoBehaviour
 		Application.LoadLevel("MainMenu");
 	}
 
-	public void OpenURL(string mgURL)
+	public void OpenURL(string url)
 
 	{
-		Application.OpenURL(mgURL);
+		Application.OpenURL(url);
 	}
 
 	public void Exit()

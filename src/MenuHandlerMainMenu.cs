@@ -539,10 +539,10 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	/// <summary>
 	/// The same string is saved both as the scene index and as the selected level name.
 	/// </summary>
-	public void SelectScene(string selectedLevelIndex)
+	public void SelectScene(string levelName)
     {
-		PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", selectedLevelIndex);
-		SetLevelStringName(selectedLevelIndex);
+		PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", levelName);
+		SetLevelStringName(levelName);
 		StartCoroutine(showAdDelayed());
 	}
 
@@ -621,9 +621,9 @@ public class MenuHandlerMainMenu : MonoBehaviour
 		Application.Quit();
 	}
 
-	public void OpenURL(string mgURL)
+	public void OpenURL(string url)
 	{
-		Application.OpenURL(mgURL);
+		Application.OpenURL(url);
 	}
 
     public void MenuNextLevel()

@@ -185,7 +185,7 @@ public class ArenaEndlessManager : MonoBehaviour
         //show cash label
         dmgCounterLabel.text = "Cash Earned: $0";
 
-        if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+        if (GameManager.I.isTestDrive)
         {
             dmgCounterLabel.color = Color.green;
             dmgCounterLabel.text = "TEST DRIVE";
@@ -540,7 +540,7 @@ public class ArenaEndlessManager : MonoBehaviour
         if (!specialMode)
         {
             //get actual valeus.
-            player = ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<DamageManager>();
+            player = GameManager.I.playerObject.GetComponent<DamageManager>();
 
             if (player)
             {
@@ -571,9 +571,9 @@ public class ArenaEndlessManager : MonoBehaviour
         if (!mechMode && Time.timeSinceLevelLoad > 1)
         {
             //detachable variation
-            if (ALRORIOSingleton<GameManager>.I.inGame)
+            if (GameManager.I.inGame)
             {
-                if (ALRORIOSingleton<GameManager>.I.inGame && !specialMode)
+                if (GameManager.I.inGame && !specialMode)
                 {
                     if (!player.useDeform)
                     {
@@ -585,18 +585,18 @@ public class ArenaEndlessManager : MonoBehaviour
                             StartCoroutine(EndGameDelay());
                             // inGame is cleared in the same frame, so the end sequence starts only
                             // once even though Update keeps running.
-                            ALRORIOSingleton<GameManager>.I.inGame = false;
+                            GameManager.I.inGame = false;
                         }
                     }
 
                     //deformable variation
-                    if (!specialMode && ALRORIOSingleton<GameManager>.I.inGame && player.useDeform)
+                    if (!specialMode && GameManager.I.inGame && player.useDeform)
                     {
                         playerSlider.value = player.maxDamage - player.currentDamage;
                         if (player.currentDamage >= player.maxDamage && !specialMode)
                         {
                             StartCoroutine(EndGameDelay());
-                            ALRORIOSingleton<GameManager>.I.inGame = false;
+                            GameManager.I.inGame = false;
                         }
                     }
                 }
@@ -623,7 +623,7 @@ public class ArenaEndlessManager : MonoBehaviour
 
         // EndGame runs about 3 seconds after the crash, after the explosion and the fire have
         // played.
-        ALRORIOSingleton<GameManager>.I.EndGame("Fail");
+        GameManager.I.EndGame("Fail");
     }
 
 
@@ -637,7 +637,7 @@ public class ArenaEndlessManager : MonoBehaviour
             roundScore += (int)(Random.Range(45, 75) * rewardFactorIncrease);
             notificationLabel.gameObject.GetComponentInChildren<Text>().text = "Opponent crushed!!!";
 
-            if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+            if (GameManager.I.isTestDrive)
             {
                 dmgCounterLabel.color = Color.green;
                 dmgCounterLabel.text = "TEST DRIVE";
@@ -653,7 +653,7 @@ public class ArenaEndlessManager : MonoBehaviour
             notificationLabel.gameObject.GetComponentInChildren<Text>().text = "Opponent crushed!!! Time added!";
             roundScore += (int)(100 * rewardFactorIncrease);
 
-            if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+            if (GameManager.I.isTestDrive)
             {
                 dmgCounterLabel.color = Color.green;
                 dmgCounterLabel.text = "TEST DRIVE";
@@ -664,21 +664,21 @@ public class ArenaEndlessManager : MonoBehaviour
                 dmgCounterLabel.text = "Cash Earned: $" + roundScore.ToString();
             }
             // Only regular modes add 10 seconds per kill. Special modes get cash and nothing else.
-            ALRORIOSingleton<TimeManager>.I.timeToComplete += 10;
+            TimeManager.I.timeToComplete += 10;
 
             // This gives 1 to 99, so slow motion triggers on 33 of 99 values and a health drop on
             // 23 of 99.
             int sloMoChance = Random.Range(1, 100);
             if (sloMoChance > 66)
             {
-                ALRORIOSingleton<GameManager>.I.SendMessage("SloMo", g, SendMessageOptions.DontRequireReceiver);
+                GameManager.I.SendMessage("SloMo", g, SendMessageOptions.DontRequireReceiver);
             }
 
             int healthDropChance = Random.Range(1, 100);
             if (healthDropChance < 25)
             {
                 //health drop
-                ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<PowerUpManager>().DropHealth(g.transform);
+                SimulatorManager.I.gameObject.GetComponent<PowerUpManager>().DropHealth(g.transform);
             }
         }
 
@@ -720,7 +720,7 @@ public class ArenaEndlessManager : MonoBehaviour
 
         // Kill bookkeeping is skipped entirely once the game is over, so kills after a crash are
         // not counted.
-        if (ALRORIOSingleton<GameManager>.I.inGame)
+        if (GameManager.I.inGame)
         {
             notificationLabel.SetActive(true);
             SoundEffects(MenuHandlerGameplay.Instance.blastSFX);
@@ -740,7 +740,7 @@ public class ArenaEndlessManager : MonoBehaviour
             // Regular modes repair the player 3 seconds after each kill.
             if (!specialMode)
             {
-                ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(2);
+                GameManager.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(2);
                 repairLabel.gameObject.GetComponentInChildren<Text>().text = "Repairing...";
                 repairLabel.SetActive(true);
                 yield return new WaitForSeconds(1f);
@@ -769,7 +769,7 @@ public class ArenaEndlessManager : MonoBehaviour
                 roundScore += (int)(partValue / 5 * rewardFactorIncrease);
             }
 
-            if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+            if (GameManager.I.isTestDrive)
             {
                 dmgCounterLabel.color = Color.green;
                 dmgCounterLabel.text = "TEST DRIVE";
@@ -796,7 +796,7 @@ public class ArenaEndlessManager : MonoBehaviour
             roundScore += (int)(partValue / 16 * rewardFactorIncrease);
         }
 
-        if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+        if (GameManager.I.isTestDrive)
         {
             dmgCounterLabel.color = scoreIncreaseColor;
             dmgCounterLabel.text = "TEST DRIVE";
@@ -942,7 +942,7 @@ public class ArenaEndlessManager : MonoBehaviour
                     rewardFactorIncrease = 2;
 
                     SoundEffects(MenuHandlerGameplay.Instance.coinsSFX);
-                    ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Watched video bonus money");
+                    AnalyticsManager.I.OnMenuEnable("Watched video bonus money");
 
                 }
 
@@ -951,7 +951,7 @@ public class ArenaEndlessManager : MonoBehaviour
                     refilHealthButton.GetComponent<Button>().interactable = false;
 
                     //do work
-                    ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(3);
+                    GameManager.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(3);
                     // The damage and smoke are reset on the tracked player as well as the
                     // vehicle's own damage, so the slider and the end-of-game check see full
                     // health.
@@ -964,20 +964,20 @@ public class ArenaEndlessManager : MonoBehaviour
 
                     // Normal time is restored from GameManager on every outcome, since the refill
                     // popup is shown while the game may be paused or slowed.
-                    Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
-                    ALRORIOSingleton<GameManager>.I.ResetCarAtPosition();
+                    Time.timeScale = GameManager.I.globalTimeScale;
+                    GameManager.I.ResetCarAtPosition();
 
-                    ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Watched video refill health");
+                    AnalyticsManager.I.OnMenuEnable("Watched video refill health");
                 }
 
                 break;
             case ShowResult.Skipped:
-                Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
+                Time.timeScale = GameManager.I.globalTimeScale;
                 Debug.Log("The ad was skipped before reaching the end.");
                 // No reward should be given
                 break;
             case ShowResult.Failed:
-                Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
+                Time.timeScale = GameManager.I.globalTimeScale;
                 Debug.LogError("The ad failed to be shown.");
                 // No reward should be given
                 break;
@@ -989,7 +989,7 @@ public class ArenaEndlessManager : MonoBehaviour
     {
         // Offered once per arena round to a player not yet wrecked (none in tank and mech hunts, where
         // the player is indestructible); time holds until the refill or "no thanks" restores it.
-        if (!enabled || offeredRefillOnce || specialMode || !ALRORIOSingleton<GameManager>.I.inGame || player.currentDamage >= player.maxDamage)
+        if (!enabled || offeredRefillOnce || specialMode || !GameManager.I.inGame || player.currentDamage >= player.maxDamage)
             return;
         offeredRefillOnce = true;
         MenuHandlerGameplay.Instance.refillPopup.SetActive(true);
@@ -1001,8 +1001,8 @@ public class ArenaEndlessManager : MonoBehaviour
         MenuHandlerGameplay.Instance.refillPopup.SetActive(false);
         // This restores normal time as it is after an ad, so declining the refill does not leave
         // the game paused.
-        Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
-        ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Watched video refill NO thanks");
+        Time.timeScale = GameManager.I.globalTimeScale;
+        AnalyticsManager.I.OnMenuEnable("Watched video refill NO thanks");
     }
 
 }

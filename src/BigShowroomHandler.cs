@@ -196,10 +196,10 @@ public class BigShowroomHandler : MonoBehaviour
         }
 		if (unlockByLevel) {
 			// unlockedLevelCount is shown plus one. The star maximum is three per menu level.
-			infoLabel.text = "Current unlocked level: " + (unlockedLevelCount+1).ToString() + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length.ToString();
+			infoLabel.text = "Current unlocked level: " + (unlockedLevelCount+1).ToString() + " / " + MenuLevelManager.I.menuLevels.Length.ToString();
 		}
 		if (unlockByStars) {
-			infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length * 3;
+			infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + MenuLevelManager.I.menuLevels.Length * 3;
 		}
 		if (unlockByCash) {
 			infoLabel.text = "Current cash earned: $" + MenuHandlerMainMenu.Instance.playerCoins.ToString();
@@ -226,7 +226,7 @@ public class BigShowroomHandler : MonoBehaviour
                 PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "OwnedBigCarIndex" + carIndex.ToString(), 1);
                 isUnlocked[carIndex] = true;
                 if (unlockByCash) {
-                    ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Big vehicle buy: " + carIndex);
+                    AnalyticsManager.I.OnMenuEnable("Big vehicle buy: " + carIndex);
                     // The deduction starts from the menu's current coin total. The new value goes
                     // to memory, PlayerPrefs and the label.
                     playerCoins = MenuHandlerMainMenu.Instance.playerCoins - vehiclePrices[carIndex];

@@ -8,8 +8,8 @@ public class CashStartScreen : MonoBehaviour
 {
     private void OnEnable()
     {
-        if (ALRORIOSingleton<AdManager>.I) {
-            ALRORIOSingleton<AdManager>.I.RequestRewardedVideo(); 
+        if (AdManager.I) {
+            AdManager.I.RequestRewardedVideo(); 
         }
     }
 

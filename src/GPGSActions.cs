@@ -18,7 +18,7 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
 
     public void QuitMatch() {
         Time.timeScale = 1;
-        ALRORIOSingleton<GameManager>.I.EndGame("Fail");
+        GameManager.I.EndGame("Fail");
     }
 
     public void AuthUser(){
@@ -211,10 +211,10 @@ public class GPGSActions : ALRORIOSingleton<GPGSActions>
         _lastMessageTime = gameObject.GetComponent<MP_GameManager>().timeSinceStart;
         // The peer's ready status lets the synced start go.
         if (msg == "P,True")
-            ALRORIOSingleton<GameManager>.I.opponentReady = true;
+            GameManager.I.opponentReady = true;
         // The peer's transform packet ends with its last checkpoint, which PositionUI compares.
         if (msg.StartsWith("T,"))
-            ALRORIOSingleton<GameManager>.I.lastOpponentCheckpointIndex = int.Parse(msg.Substring(msg.LastIndexOf(',') + 1));
+            GameManager.I.lastOpponentCheckpointIndex = int.Parse(msg.Substring(msg.LastIndexOf(',') + 1));
         // The peer's quit message marks the game over and flags the quit as a disconnect.
         if (msg == "PlayerQuit") {
             _isGameOver = true;

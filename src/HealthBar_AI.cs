@@ -53,7 +53,7 @@ public class HealthBar_AI : MonoBehaviour
             return;
         }
 
-        if (ALRORIOSingleton<GameManager>.I.inGame)
+        if (GameManager.I.inGame)
         {
             if (!ai.isDead)
             {
@@ -72,7 +72,7 @@ public class HealthBar_AI : MonoBehaviour
             // again.
             if (ai.isDead)
             {
-                ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().AI_Died(ai.gameObject);
+                SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().AI_Died(ai.gameObject);
                 isDead = true;
                 gameObject.SetActive(false);
             }

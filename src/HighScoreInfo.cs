@@ -13,28 +13,28 @@ public class HighScoreInfo : MonoBehaviour
     {
         // Picks the stored best and this round's score by mode: endless and survival compare round
         // cash, special mode compares opponents killed.
-        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == false && ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        if (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == false && SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
         {
             // GetInt returns 0 for a missing key, so a first round with a non-negative score
             // counts as a new best. Keys are prefixed by getPrefsPrefix().
             bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashEndless");
-            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
+            thisRoundScore = SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
         }
 
-        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == true && ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        if (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().isSurvival == true && SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
         {
             bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundCashSurvival");
-            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
+            thisRoundScore = SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().roundScore;
         }
 
-        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == true)
+        if (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == true)
         {
             bestRoundScore = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "BestRoundSpecial");
-            thisRoundScore = ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().deadOpponentCount;
+            thisRoundScore = SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().deadOpponentCount;
         }
 
         // A tie counts as a new high score; only the non-special modes show a dollar sign.
-        if (ALRORIOSingleton<SimulatorManager>.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
+        if (SimulatorManager.I.gameObject.GetComponent<ArenaEndlessManager>().specialMode == false)
         {
             if (thisRoundScore >= bestRoundScore)
             {
@@ -63,7 +63,7 @@ public class HighScoreInfo : MonoBehaviour
         }
 
         // Test drive overrides whatever text and alert the comparisons above set.
-        if (ALRORIOSingleton<GameManager>.I.isTestDrive)
+        if (GameManager.I.isTestDrive)
         {
             gameObject.GetComponent<Text>().text = "TEST DRIVE";
             highScoreAlert.gameObject.SetActive(false);

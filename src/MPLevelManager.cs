@@ -22,7 +22,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
 
     public void ShowLeaderboardForSelectedLevelIndex()
     {   
-        ALRORIOSingleton<GPGSActions>.I.ShowLeaderboard(leaderboardIds[selectedLevelIndex]);
+        GPGSActions.I.ShowLeaderboard(leaderboardIds[selectedLevelIndex]);
     }
 
     public void StartTimeTrialForSelectedLevelIndex()
@@ -30,16 +30,16 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         // The selected index is zero-based and the level number one-based, so index 0 gives level
         // 1.
         int level = selectedLevelIndex + 1;
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
-        ALRORIOSingleton<GPGSActions>.I.QuickSceneMatchSingle(level.ToString());
+        AdManager.I.DisplayInterstitial();
+        GPGSActions.I.QuickSceneMatchSingle(level.ToString());
     }
 
     public void StartMuliplayerForSelectedLevelIndex()
     {
         int level = selectedLevelIndex + 1;
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
-        ALRORIOSingleton<GPGSActions>.I.QuickSceneMatch(level.ToString());
-        ALRORIOSingleton<GPGSActions>.I.StartQuickMatch();
+        AdManager.I.DisplayInterstitial();
+        GPGSActions.I.QuickSceneMatch(level.ToString());
+        GPGSActions.I.StartQuickMatch();
     }
 
     public void StartTimeTrialEndlessForSelectedLevelIndex()
@@ -49,7 +49,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         // prefix. Both values hold the text "Level 1".
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + level);
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + level);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         StartCoroutine (LoadScene ("GameSceneSP_Endless"));
     }
     
@@ -58,7 +58,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         int level = 1;
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + level);
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + level);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         StartCoroutine (LoadScene ("GameSceneSP_Free"));
     }
 
@@ -67,7 +67,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         int level = 1;
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + level);
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + level);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         StartCoroutine (LoadScene ("GameSceneSP_Race"));
     }
 
@@ -76,7 +76,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         int level = 1;
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + level);
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + level);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         StartCoroutine (LoadScene ("GameSceneSP_Speed"));
     }
 
@@ -85,7 +85,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
         int level = 1;
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SceneIndex", "Level " + level);
         PlayerPrefs.SetString (VehicleList.Instance.getPrefsPrefix() + "SelectedLevelGameObjectName", "Level " + level);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         StartCoroutine (LoadScene ("GameSceneSP_Crash"));
     }
 
@@ -140,7 +140,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
     IEnumerator LoadScene(string sceneName)
     {
         yield return new WaitForSeconds(0.0f);
-        ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+        AdManager.I.DisplayInterstitial();
         yield return new WaitForSeconds(0.5f);
         Application.LoadLevel (sceneName); //loads scene
     }
@@ -148,7 +148,7 @@ public class MPLevelManager : ALRORIOSingleton<MPLevelManager>
     public void ShowLeaderboardForEndless(string lid)
     {   
         // The board id is passed through unchanged.
-        ALRORIOSingleton<GPGSActions>.I.ShowLeaderboard ( lid );
+        GPGSActions.I.ShowLeaderboard ( lid );
     }
 
 }

@@ -64,7 +64,7 @@ public class MP_GameManager : MonoBehaviour
         opponentEndLabel.SetActive(false);
 
         // Requires the active level object to carry a CheckpointManager.
-        cm = ALRORIOSingleton<SimulatorManager>.I.currentActiveLevel.GetComponent<CheckpointManager>();
+        cm = SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>();
 
         // The disconnect countdown starts at the notice time.
         timer = disconnectNoticeTime;
@@ -77,7 +77,7 @@ public class MP_GameManager : MonoBehaviour
     void Update()
     {
         timeSinceStart += Time.deltaTime;
-        if (!disconnectQuit || firedQuit || !ALRORIOSingleton<GameManager>.I.inGame)
+        if (!disconnectQuit || firedQuit || !GameManager.I.inGame)
             return;
         disconnectNotice.SetActive(true);
         timer -= Time.deltaTime;
@@ -95,9 +95,9 @@ public class MP_GameManager : MonoBehaviour
     /// </summary>
     IEnumerator EndGameDisconnected() {
         yield return new WaitForSeconds(.1f);
-        ALRORIOSingleton<GameManager>.I.inGame = false;
-        ALRORIOSingleton<GPGSActions>.I.LeaveRoom();
-        ALRORIOSingleton<GameManager>.I.EndGame("Win");
+        GameManager.I.inGame = false;
+        GPGSActions.I.LeaveRoom();
+        GameManager.I.EndGame("Win");
     }
 
 
@@ -105,7 +105,7 @@ public class MP_GameManager : MonoBehaviour
 
     public void ShowLeaderboardForEndless(string lid)
     {
-        ALRORIOSingleton<GPGSActions>.I.ShowLeaderboard(lid);
+        GPGSActions.I.ShowLeaderboard(lid);
     }
 
     #endregion

@@ -525,7 +525,7 @@ public class MenuHandlerMainMenu : MonoBehaviour
     {
 		PlayerPrefs.SetInt(VehicleList.Instance.getPrefsPrefix() + "CarIndex", carIndex);
         activeCarIndex = carIndex;
-		ALRORIOSingleton<TuningHandler>.I.selectedCarIndex = carIndex;
+		TuningHandler.I.selectedCarIndex = carIndex;
     }
 	public void SelectTank(int carIndex)
     {
@@ -554,9 +554,9 @@ public class MenuHandlerMainMenu : MonoBehaviour
 	IEnumerator showAdDelayed()
 	{
 		yield return new WaitForSeconds(0.5f);
-		if (ALRORIOSingleton<AdManager>.I.gameObject.activeInHierarchy)
+		if (AdManager.I.gameObject.activeInHierarchy)
 		{
-			ALRORIOSingleton<AdManager>.I.DisplayInterstitial();
+			AdManager.I.DisplayInterstitial();
 		}
 	}
 
@@ -629,7 +629,7 @@ public class MenuHandlerMainMenu : MonoBehaviour
     public void MenuNextLevel()
     {
         // The next level is the one after the unlocked count: 3 unlocked gives "Level 4".
-        int nextLevelCount = ALRORIOSingleton<MenuLevelManager>.I.unlockedLevelCount + 1;
+        int nextLevelCount = MenuLevelManager.I.unlockedLevelCount + 1;
         string nextLevelCountString = "Level " + nextLevelCount;
         PlayerPrefs.SetString(VehicleList.Instance.getPrefsPrefix() + "SceneIndex", nextLevelCountString);
         SetLevelStringName(nextLevelCountString);
@@ -648,10 +648,10 @@ public class MenuHandlerMainMenu : MonoBehaviour
     public void SetSelectedLevel(int levelIndex)
     {
         // levelIndex must be a valid index into mpLevels.
-        selectedLevel = ALRORIOSingleton<MPLevelManager>.I.mpLevels[levelIndex];
+        selectedLevel = MPLevelManager.I.mpLevels[levelIndex];
         selectedLevelTitle.text = "LEVEL: " + selectedLevel.gameObject.name;
         playerStatsHeader.text = "PLAYER STATS: " + selectedLevel.gameObject.name;
-        ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex = levelIndex;
+        MPLevelManager.I.selectedLevelIndex = levelIndex;
     }
 
     public void AddBunchOfCash(int cash)

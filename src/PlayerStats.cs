@@ -24,28 +24,28 @@ public class PlayerStats : MonoBehaviour {
     private int GetTimesPlayed() {
         // The zero-based selected index plus one gives a one-based level in the key. A level never
         // played reads as 0.
-        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var levelNumber = MPLevelManager.I.selectedLevelIndex + 1;
         var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesPlayed";
         return PlayerPrefs.GetInt(key);
     }
 
     private float GetBestTime()
     {
-        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var levelNumber = MPLevelManager.I.selectedLevelIndex + 1;
         var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_bestTime";
         return PlayerPrefs.GetFloat(key);
     }
 
     private int GetTimesWon()
     {
-        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var levelNumber = MPLevelManager.I.selectedLevelIndex + 1;
         var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesWon";
         return PlayerPrefs.GetInt(key);
     }
 
     private int GetTimesLost()
     {
-        var levelNumber = ALRORIOSingleton<MPLevelManager>.I.selectedLevelIndex + 1;
+        var levelNumber = MPLevelManager.I.selectedLevelIndex + 1;
         var key = VehicleList.Instance.getPrefsPrefix() + "_level_" + levelNumber + "_timesLost";
         return PlayerPrefs.GetInt(key);
     }

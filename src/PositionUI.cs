@@ -14,7 +14,7 @@ public class PositionUI : MonoBehaviour {
 	void Start () {
         positionLabel = gameObject.GetComponentInChildren<Text>();
 
-        if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer) {
+        if (!GameManager.I.overrideMultiplayer) {
             StartCoroutine(SlowUpdate());
         }
         
@@ -25,10 +25,10 @@ public class PositionUI : MonoBehaviour {
         while (true)
         {
             yield return new WaitForSeconds(.05f);
-            if (ALRORIOSingleton<GameManager>.I.playerReady && ALRORIOSingleton<GameManager>.I.opponentReady)
+            if (GameManager.I.playerReady && GameManager.I.opponentReady)
             {
-                var playerIndex = ALRORIOSingleton<SimulatorManager>.I.currentActiveLevel.GetComponent<CheckpointManager>().lastSpotPassedIndex;
-                var opponentIndex = ALRORIOSingleton<GameManager>.I.lastOpponentCheckpointIndex;
+                var playerIndex = SimulatorManager.I.currentActiveLevel.GetComponent<CheckpointManager>().lastSpotPassedIndex;
+                var opponentIndex = GameManager.I.lastOpponentCheckpointIndex;
                 string finalString = string.Empty;
 
                 // A tie counts as first place for the local player.

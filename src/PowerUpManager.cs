@@ -137,7 +137,7 @@ public class PowerUpManager : MonoBehaviour{
 		aem.oppCounterLabel.text = "Coins collected: " + aem.coinsCollectedCount.ToString();
 		aem.coinCashCollected += g.GetComponent<PowerUp>().coinValue;
 
-		if(ALRORIOSingleton<GameManager>.I.isTestDrive){
+		if(GameManager.I.isTestDrive){
 			aem.dmgCounterLabel.color = Color.green;
 			aem.dmgCounterLabel.text = "TEST DRIVE";
 			
@@ -162,9 +162,9 @@ public class PowerUpManager : MonoBehaviour{
 	
 	IEnumerator RepairPowerUpDelayed(GameObject g){
 
-		if(ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<EVP.VehicleDamage>()){
+		if(GameManager.I.playerObject.GetComponent<EVP.VehicleDamage>()){
 			// RepairReset runs only when the player has a VehicleDamage component.
-			ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(2);
+			GameManager.I.playerObject.GetComponent<EVP.VehicleDamage>().RepairReset(2);
 		}
 
 		powerUpLabel.gameObject.GetComponentInChildren<Text>().text = "Repairing...";
@@ -187,8 +187,8 @@ public class PowerUpManager : MonoBehaviour{
 		powerUpLabel.gameObject.GetComponentInChildren<Text>().text = "Booooooost!!...";
 		// One forward impulse of 20000 plus an upward impulse of 5000; the label stays up for 3
 		// seconds.
-		ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<Rigidbody>().AddForce(ALRORIOSingleton<GameManager>.I.playerObject.transform.forward * 20000, ForceMode.Impulse);
-		ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<Rigidbody>().AddForce(ALRORIOSingleton<GameManager>.I.playerObject.transform.up * 5000, ForceMode.Impulse);
+		GameManager.I.playerObject.GetComponent<Rigidbody>().AddForce(GameManager.I.playerObject.transform.forward * 20000, ForceMode.Impulse);
+		GameManager.I.playerObject.GetComponent<Rigidbody>().AddForce(GameManager.I.playerObject.transform.up * 5000, ForceMode.Impulse);
 		powerUpLabel.SetActive(true);
 		SendPowerUpToRespawn(g);
 		yield return new WaitForSeconds(3);
@@ -198,7 +198,7 @@ public class PowerUpManager : MonoBehaviour{
 	IEnumerator BoostPowerUpDelayed(GameObject g){
 
 		powerUpLabel.gameObject.GetComponentInChildren<Text>().text = "Boost Added...";
-		ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<PlayerHandler>().currentBoost += 100;
+		GameManager.I.playerObject.GetComponent<PlayerHandler>().currentBoost += 100;
 		powerUpLabel.SetActive(true);
 		SendPowerUpToRespawn(g);
 		yield return new WaitForSeconds(1);

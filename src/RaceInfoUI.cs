@@ -16,31 +16,31 @@ public class RaceInfoUI : MonoBehaviour
     {
         label = gameObject.GetComponent<Text>();
 
-        if (!ALRORIOSingleton<GameManager>.I.isRace)
+        if (!GameManager.I.isRace)
         {
-            if (ALRORIOSingleton<GameManager>.I.isSpeedParking && ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+            if (GameManager.I.isSpeedParking && GameManager.I.overrideMultiplayer)
             {
                 // Whole minutes and leftover seconds, for example 125.7 gives 02:05.
-                int minutes = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) / 60f);
-                int seconds = Mathf.FloorToInt(Mathf.Floor(ALRORIOSingleton<TimeManager>.I.timer) - (minutes * 60));
+                int minutes = Mathf.FloorToInt(Mathf.Floor(TimeManager.I.timer) / 60f);
+                int seconds = Mathf.FloorToInt(Mathf.Floor(TimeManager.I.timer) - (minutes * 60));
 
                 string timePlayed = string.Format(format, minutes, seconds);
-                label.text = "Time played: " + timePlayed + "\n\nYou got " + ALRORIOSingleton<GameManager>.I.newStarsForThisLevel + " stars.";
+                label.text = "Time played: " + timePlayed + "\n\nYou got " + GameManager.I.newStarsForThisLevel + " stars.";
             }
-            else if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer && !ALRORIOSingleton<GameManager>.I.isSpeedParking)
+            else if (!GameManager.I.overrideMultiplayer && !GameManager.I.isSpeedParking)
             {
-                label.text = "Your time: " + ALRORIOSingleton<GameManager>.I.playerTime.ToString("F2") + " sec" + "\n" +
-                           "Opponent time: " + ALRORIOSingleton<GameManager>.I.opponentTime.ToString("F2") + " sec";
+                label.text = "Your time: " + GameManager.I.playerTime.ToString("F2") + " sec" + "\n" +
+                           "Opponent time: " + GameManager.I.opponentTime.ToString("F2") + " sec";
 
             }
             else
             {
-                label.text = "Your time: " + ALRORIOSingleton<GameManager>.I.playerTime.ToString("F2") + " sec";
+                label.text = "Your time: " + GameManager.I.playerTime.ToString("F2") + " sec";
             }
         }
         else
         {
-            PositionManager pm = ALRORIOSingleton<SimulatorManager>.I.currentActiveLevel.GetComponent<PositionManager>();
+            PositionManager pm = SimulatorManager.I.currentActiveLevel.GetComponent<PositionManager>();
             label.text = string.Empty;
             int counter = 0;
             int playerPos = 0;

@@ -76,9 +76,9 @@ public class RewardsHandler : MonoBehaviour
         // ready.
         if (!useUnity)
         {   
-            if (ALRORIOSingleton<AdManager>.I.isRewardedReady)
+            if (AdManager.I.isRewardedReady)
             {
-                ALRORIOSingleton<AdManager>.I.ShowRewardedVideo();
+                AdManager.I.ShowRewardedVideo();
             }
         }
         else {
@@ -240,7 +240,7 @@ public class RewardsHandler : MonoBehaviour
     public void ShowUnityAd()
     {
         // Subscribers never see interstitials.
-        if (ALRORIOSingleton<AdManager>.I.isSubscribed) {
+        if (AdManager.I.isSubscribed) {
             return;
         }
         if (currentTimesLoaded <= 3) {

@@ -61,7 +61,7 @@ public class SceneVehicleSpawner : MonoBehaviour
         // the scene runs at normal speed.
         if (GameObject.Find("GameManagers") != null)
         {
-            Time.timeScale = ALRORIOSingleton<GameManager>.I.globalTimeScale;
+            Time.timeScale = GameManager.I.globalTimeScale;
         }
         else
         {
@@ -88,16 +88,16 @@ public class SceneVehicleSpawner : MonoBehaviour
             currentCarIndex = PlayerPrefs.GetInt(VehicleList.Instance.getPrefsPrefix() + "CarIndex");
         }
 
-        if(ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+        if(GameManager.I.overrideMultiplayer)
         {
             multiplayerEnabled = false;
         }
 
         // The starting position is the "Start/StartingPosition" child of the level whose name
         // matches the current level name; if none matches, the inspector value stays in place.
-        foreach (GameObject go in ALRORIOSingleton<SimpleLevelManager>.I.levels)
+        foreach (GameObject go in SimpleLevelManager.I.levels)
         {
-            if (go.name.ToString() == ALRORIOSingleton<SimulatorManager>.I.currentLevelName.ToString())
+            if (go.name.ToString() == SimulatorManager.I.currentLevelName.ToString())
             {
                 Debug.Log(go.name);
                 startingPosition = go.gameObject.transform.Find("Start/" + "StartingPosition").transform;
@@ -131,7 +131,7 @@ public class SceneVehicleSpawner : MonoBehaviour
     /// </summary>
     private void Spawn(int carIndex)
     {
-        if(!ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+        if(!GameManager.I.overrideMultiplayer)
         {
             // This moves the shared start transform itself, not a copy, so every later spawn from
             // it starts from the shifted spot. Example: z of 10 becomes 12.5 with the offset, 7.5
@@ -183,14 +183,14 @@ public class SceneVehicleSpawner : MonoBehaviour
 
         if (GameObject.Find("GameManagers") != null)
         {
-            ALRORIOSingleton<GameManager>.I.playerObject = playerCar;
-            ALRORIOSingleton<GameManager>.I.lastCheckpointSpawnPoint = startingPosition.transform;
+            GameManager.I.playerObject = playerCar;
+            GameManager.I.lastCheckpointSpawnPoint = startingPosition.transform;
             // Without a gearbox, the gear UI is hidden and the input switches to continuous
             // forward and reverse, so one control drives both ways.
-            if (!ALRORIOSingleton<GameManager>.I.useGearbox)
+            if (!GameManager.I.useGearbox)
             {
-                ALRORIOSingleton<GearBoxUI>.I.gearboxButton.gameObject.SetActive(false);
-                ALRORIOSingleton<GearBoxUI>.I.gameObject.SetActive(false);
+                GearBoxUI.I.gearboxButton.gameObject.SetActive(false);
+                GearBoxUI.I.gameObject.SetActive(false);
                 if (playerCar.GetComponent<VehicleStandardInput>())
                 {
                     playerCar.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = true;
@@ -211,9 +211,9 @@ public class SceneVehicleSpawner : MonoBehaviour
         }
 
         // With a synced start, the player is held on the brake until the start is released.
-        if (ALRORIOSingleton<GameManager>.I.syncStart)
+        if (GameManager.I.syncStart)
         {
-            ALRORIOSingleton<GameManager>.I.brakeOnStart = true;
+            GameManager.I.brakeOnStart = true;
         }
 
     }
@@ -224,16 +224,16 @@ public class SceneVehicleSpawner : MonoBehaviour
     /// </summary>
     public void OnPhotonInstantiate(PhotonMessageInfo info)
     {
-        if (ALRORIOSingleton<GameManager>.I.syncStart)
+        if (GameManager.I.syncStart)
         {
-            ALRORIOSingleton<GameManager>.I.brakeOnStart = true;
+            GameManager.I.brakeOnStart = true;
         }
     }
 
     //Multiplayer Car Spawn
     public void SpawnMultiplayer(int carIndex)
     {
-        if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+        if (!GameManager.I.overrideMultiplayer)
         {
             if (spawnAtOffset)
             {
@@ -279,12 +279,12 @@ public class SceneVehicleSpawner : MonoBehaviour
 
         if (GameObject.Find("GameManagers") != null)
         {
-            ALRORIOSingleton<GameManager>.I.playerObject = playerCar;
-            ALRORIOSingleton<GameManager>.I.lastCheckpointSpawnPoint = startingPosition.transform;
-            if (!ALRORIOSingleton<GameManager>.I.useGearbox)
+            GameManager.I.playerObject = playerCar;
+            GameManager.I.lastCheckpointSpawnPoint = startingPosition.transform;
+            if (!GameManager.I.useGearbox)
             {
-                ALRORIOSingleton<GearBoxUI>.I.gearboxButton.gameObject.SetActive(false);
-                ALRORIOSingleton<GearBoxUI>.I.gameObject.SetActive(false);
+                GearBoxUI.I.gearboxButton.gameObject.SetActive(false);
+                GearBoxUI.I.gameObject.SetActive(false);
                 if (playerCar.GetComponent<VehicleStandardInput>())
                 {
                     playerCar.GetComponent<VehicleStandardInput>().continuousForwardAndReverse = true;
@@ -306,7 +306,7 @@ public class SceneVehicleSpawner : MonoBehaviour
     {
         // The short delay lets the player car finish setting up before the opponent appears.
         yield return new WaitForSeconds(.05f);
-        if (!ALRORIOSingleton<GameManager>.I.overrideMultiplayer)
+        if (!GameManager.I.overrideMultiplayer)
         {
             // Moves the start 5 units the opposite way from the player's 2.5 shift, so the
             // opponent ends up 2.5 units past the original point on the other side. Example: z of
@@ -326,6 +326,6 @@ public class SceneVehicleSpawner : MonoBehaviour
         // The match manager and GameManager both get the opponent and its waypoint controller.
         mp.otherPlayerCar = otherCar;
         mp.opController = otherCar.GetComponent<s_Waypoints_MP>();
-        ALRORIOSingleton<GameManager>.I.opponentObject = otherCar;
+        GameManager.I.opponentObject = otherCar;
     }
 }

@@ -308,13 +308,13 @@ public class ShowroomHandler : MonoBehaviour
         if(unlockByLevel)
         {
             // Shown as one-based, so a stored count of 0 displays "1 / N".
-            infoLabel.text = "Current unlocked level: " + (unlockedLevelCount +1) + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length.ToString();
+            infoLabel.text = "Current unlocked level: " + (unlockedLevelCount +1) + " / " + MenuLevelManager.I.menuLevels.Length.ToString();
         }
 
         if (unlockByStars)
         {
             // The maximum is three stars per menu level. With 10 levels it shows "/ 30".
-            infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length * 3;
+            infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + MenuLevelManager.I.menuLevels.Length * 3;
 
         }
 
@@ -353,7 +353,7 @@ public class ShowroomHandler : MonoBehaviour
 
                 if (unlockByCash)
                 {
-                    ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Car vehicle buy: " + carIndex);
+                    AnalyticsManager.I.OnMenuEnable("Car vehicle buy: " + carIndex);
 
                     // Coins are read from MenuHandlerMainMenu, not the cached copy, so the
                     // deduction uses the current balance.

@@ -48,7 +48,7 @@ public class TankLockTarget : MonoBehaviour
 		// Waits 3 s so the player object exists before reading its TankUpgrades; taps before then
 		// reach no tank turret.
 		yield return new WaitForSeconds(3);
-		GameObject playerObject = ALRORIOSingleton<GameManager>.I.playerObject;
+		GameObject playerObject = GameManager.I.playerObject;
 		tu = playerObject.GetComponent<TankUpgrades>();
 	}
 	
@@ -76,7 +76,7 @@ public class TankLockTarget : MonoBehaviour
 
 		if(isMechMode)
 		{
-			ALRORIOSingleton<GameManager>.I.playerObject.GetComponent<RobotController>().SetCanSeek(canSeek);
+			GameManager.I.playerObject.GetComponent<RobotController>().SetCanSeek(canSeek);
 		}
 		else
 		{

@@ -45,12 +45,12 @@ public class TankShell : MonoBehaviour
 		// countTank keeps one contact burst from counting as several hits.
 		if(countTank && col.gameObject.tag == "OtherPlayerCar")
 		{
-			ALRORIOSingleton<GameManager>.I.tankHits++;
+			GameManager.I.tankHits++;
 			countTank = false;
 
-			float distance = Vector3.Distance(ALRORIOSingleton<GameManager>.I.playerObject.transform.position, col.transform.position);
+			float distance = Vector3.Distance(GameManager.I.playerObject.transform.position, col.transform.position);
 			// Passes the shooter-to-target distance to any ShowDistanceLabel receiver.
-			ALRORIOSingleton<SimulatorManager>.I.gameObject.SendMessage("ShowDistanceLabel", distance, SendMessageOptions.DontRequireReceiver);
+			SimulatorManager.I.gameObject.SendMessage("ShowDistanceLabel", distance, SendMessageOptions.DontRequireReceiver);
 
 			StartCoroutine(CountTankRefresh());
 
@@ -70,7 +70,7 @@ public class TankShell : MonoBehaviour
 			int sloMoChance = Random.Range(1,100);
 			if(sloMoChance > 66)
 			{
-				ALRORIOSingleton<GameManager>.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
+				GameManager.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
@@ -92,7 +92,7 @@ public class TankShell : MonoBehaviour
 			int sloMoChance = Random.Range(1,100);
 			if(sloMoChance > 66)
 			{
-				ALRORIOSingleton<GameManager>.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
+				GameManager.I.SendMessage("SloMo",col.gameObject, SendMessageOptions.DontRequireReceiver);
 			}
 
 		}

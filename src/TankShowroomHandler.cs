@@ -262,13 +262,13 @@ public class TankShowroomHandler : MonoBehaviour
         if(unlockByLevel)
         {
             // The unlocked level is shown one-based against the total number of menu levels.
-            infoLabel.text = "Current unlocked level: " + (unlockedLevelCount +1) + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length.ToString();
+            infoLabel.text = "Current unlocked level: " + (unlockedLevelCount +1) + " / " + MenuLevelManager.I.menuLevels.Length.ToString();
         }
 
         if (unlockByStars)
         {
             // The maximum is three stars per menu level.
-            infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + ALRORIOSingleton<MenuLevelManager>.I.menuLevels.Length * 3;
+            infoLabel.text = "Current stars earned: " + MenuHandlerMainMenu.Instance.playerCoins.ToString() + " / " + MenuLevelManager.I.menuLevels.Length * 3;
 
         }
 
@@ -305,7 +305,7 @@ public class TankShowroomHandler : MonoBehaviour
 
                 if (unlockByCash)
                 {
-                    ALRORIOSingleton<AnalyticsManager>.I.OnMenuEnable("Tank vehicle buy: " + carIndex);
+                    AnalyticsManager.I.OnMenuEnable("Tank vehicle buy: " + carIndex);
 
                     // Deducts from the shared menu balance, then mirrors it into the cache and
                     // PlayerPrefs.

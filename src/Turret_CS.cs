@@ -44,7 +44,7 @@ public class Turret_CS : MonoBehaviour
 	{
 		trans = transform;
 		qGunStart = gun.transform.localRotation;
-		aem = ALRORIOSingleton<SimulatorManager>.I.GetComponent<ArenaEndlessManager>();
+		aem = SimulatorManager.I.GetComponent<ArenaEndlessManager>();
 		isAi = false;
 		if(ModeManager.Instance.activeGameMode == ModeManager.ModeType.TankRunMode)
 		{
@@ -183,7 +183,7 @@ public class Turret_CS : MonoBehaviour
 		// A locked turret keeps its current target.
 		if(!canSeek) return;
 
-		ALRORIOSingleton<SimulatorManager>.I.SendMessage("CleanUpOpponents", SendMessageOptions.DontRequireReceiver);
+		SimulatorManager.I.SendMessage("CleanUpOpponents", SendMessageOptions.DontRequireReceiver);
 
 		if(aem.aiTransforms.Length > 0)
 		{
@@ -221,7 +221,7 @@ public class Turret_CS : MonoBehaviour
 	void FindAnyClosestTarget()
 	{
 		// Adds the player again on every search, so the list grows by one each second.
-		targets.Add(ALRORIOSingleton<GameManager>.I.playerObject.transform);
+		targets.Add(GameManager.I.playerObject.transform);
 
 		if(targets.Count > 0)
 		{
